@@ -1,0 +1,19 @@
+using UnityEngine;
+using Core.QuestSystem.Configuration;
+
+namespace Core.QuestSystem
+{
+    namespace Observers
+    {
+        /// <summary>
+        /// Has no listener, so this observer never records progress.
+        /// </summary>
+        public class LevelQuestObserver : QuestAbstractObserver
+        {
+            public override void SetObservableQuest(QuestUnit quest, QuestCondition condition)
+            {
+                base.SetObservableQuest(quest, condition);
+            }
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+using GALMEZA.Patterns;
+using GameItems;
+using PG.Utils;
+using GameEvents;
+using GameSave;
+public class Invo : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+}

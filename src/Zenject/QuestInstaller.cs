@@ -1,0 +1,78 @@
+using UnityEngine;
+
+using Zenject;
+
+using Core.QuestSystem;
+using Core.QuestSystem.Data;
+using Core.QuestSystem.Observers;
+using Core.QuestSystem.Rewards;
+using UnityEngine.SceneManagement;
+
+using GameUI.Quest;
+using SaveSystem.Observers;
+
+
+namespace Zenject
+{
+    public class QuestInstaller : MonoInstaller<QuestInstaller>
+    {
+        private const string UI_SCENE_NAME = "QuestPanel";
+
+        [SerializeField]
+        private string _resourcePath = "Quests/TempConfig";
+        
+        [SerializeField]
+        private string _giversPath = "Quests/QuestGivers";
+
+        [SerializeField]
+        private bool _loadUIScene = true;
+
+        [SerializeField]
+        private bool _installSaves = true;
+
+
+        public override void InstallBindings()
+        {
+            InstallDataService();
+            InstallBuilders();
+
+            if (_installSaves)
+            {
+                InstallSaveObservers();
+            }
+
+            Container.Bind<QuestTracker>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+            Container.Bind<QuestGameManager>().FromNewComponentOnNewGameObject().AsSingle().NonLazy();
+
+            Container.Bind<ObserverFactory>().AsSingle().NonLazy();
+
+            if (_loadUIScene)
+            {
+                SceneManager.LoadScene(UI_SCENE_NAME, LoadSceneMode.Additive);
+            }
+        }
+
+        private void InstallDataService()
+        {
+            Container.Bind<QuestDataController>().FromNewComponentOnNewGameObject().UnderTransform(transform).AsSingle().NonLazy();
+
+            Container.Bind<string>().FromInstance(_resourcePath).AsSingle();            
+            Container.Bind<string>().FromInstance(_giversPath);
+
+            Container.Bind<IDataService>().To<DummyDataService>().AsSingle().NonLazy();
+        }
+
+        private void InstallBuilders()
+        {
+            Container.Bind<QuestBuilder>().AsSingle();
+            Container.Bind<RewardParser>().AsSingle();
+        }
+
+
+        private void InstallSaveObservers()
+        {
+            Container.Bind<QuestObserver>().AsSingle().NonLazy();
+            Container.Bind<System.IDisposable>().To<QuestObserver>().AsSingle().NonLazy();
+        }
+    }
+}
