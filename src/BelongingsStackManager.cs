@@ -1,5 +1,3 @@
-using GALMEZA.GUI;
-using GALMEZA.Itemized;
 using GameItems;
 using UnityEngine;
 using GameEvents;

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.SceneManagement;
-using Globals.RAID;
-using GameRaid;
 using Zenject;
 
 [RequireComponent(typeof(AudioSource))]

@@ -6,9 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using SmartLocalization;
-using VacuumShaders.MeshMaterializer;
-using PG.Controllers;
-using VehiclesFramework.Controllers;
 using GALMEZA.Reusable;
 
 /// <summary>

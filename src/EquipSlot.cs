@@ -1,7 +1,6 @@
 using GameItems;
 using UnityEngine;
 using UnityEngine.UI;
-using GALMEZA.Patterns.Pool;
 
 [ExecuteInEditMode]
 public class EquipSlot : BaseSlot
@@ -100,6 +99,16 @@ public class EquipSlot : BaseSlot
         {
             _wearImage.enabled = !state;
         }
+    }
+
+    /// <summary>
+    /// A click on a worn item takes it off.
+    /// </summary>
+    public override void SetActive()
+    {
+        if (isEmpty || items == null || items.Length == 0 || items[0].id == 0)
+            return;
+        GameEvents.EventManager.Instance.OnUnequip(BalanceManager.GetItemData(items[0].id));
     }
 
     public void SetDurabilityFill(float fill)

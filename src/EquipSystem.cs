@@ -190,24 +190,24 @@ public class EquipSystem : MonoBehaviour
     {
         switch (slot)
         {
-            case EquipReference.Hat:
+            case EquipReference.Head:
                 {
                     return 0.1f;
                 }
 
-            case EquipReference.Necklace:
+            case EquipReference.Legs:
                 {
                     return 0.1f;
                 }
-            case EquipReference.Armor:
+            case EquipReference.Chest:
                 {
                     return 0.1f;
                 }
-            case EquipReference.Gloves:
+            case EquipReference.Hands:
                 {
                     return 0.3f;
                 }
-            case EquipReference.Boots:
+            case EquipReference.Shoes:
                 {
                     return 0.4f;
                 }
@@ -263,7 +263,7 @@ public class EquipSystem : MonoBehaviour
 
         PlayerAttack.instance.anim.SetBool("Right", false);
 
-        if (item.hand == ItemData.Hand.right)
+        if (item.hand == EquipHand.Right)
         {
             hand = rightHand;
             PlayerAttack.instance.anim.SetBool("Right", true);

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using SelviRio.Ai;
 using UnityEngine;
 
 public class GameWater : MonoBehaviour

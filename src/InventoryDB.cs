@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using UnityEngine;
 using GameItems;
 using GameEvents;
-using PG.Analytics;
 using System.Linq;
-using Assets.Scripts.FirebaseRefactore;
 using UnityEngine.UI;
 using System;
-using Assets.Scripts.GameEvents;
 
 
-public class InventoryDB: Singleton<InventoryDB> {
+public partial class InventoryDB: Singleton<InventoryDB> {
 
 	public static string DatabaseKey = string.Empty;
 	public static string inventoryTableName = "InventoryDB_Record";
@@ -426,7 +423,7 @@ public class InventoryDB: Singleton<InventoryDB> {
 	}
 
 	public string UpdateInventoryCapacity () {
-		_inventoryCapacityCountText.text = GameItems.BelongingsStackManager.Instance.InventoryStacks.Count + "/" + InventoryCapacity;
+		_inventoryCapacityCountText.text = BelongingsStackManager.Instance.InventoryStacks.Count + "/" + InventoryCapacity;
 		return _inventoryCapacityCountText.text;
 	}
 	

@@ -2,7 +2,6 @@ using GALMEZA.Patterns;
 using UnityEngine.UI;
 using UnityEngine;
 using GameItems;
-using PG.Analytics;
 
 
 public class InventorySlot : BaseSlot {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using GALMEZA.Patterns;
 using GameItems;
-using PG.Utils;
 using GameEvents;
-using GameSave;
 public class Invo : MonoBehaviour {
 
 	// Use this for initialization

@@ -1,5 +1,4 @@
 using GameItems;
-using PG.Utils;
 
 [System.Serializable]
 public class Item {

@@ -330,10 +330,10 @@ public class ItemDescription : MonoBehaviour
 			CustomEventParams customEventParams = new CustomEventParams();
 			customEventParams.AddParam("stat", _activeValue);
 			customEventParams.AddParam("level", PlayerStats.GetCurrentLevel());
-			Analytics.CustomEvent("Refresh for coins", customEventParams);
+			DevToDev.Analytics.CustomEvent("Refresh for coins", customEventParams);
 			DisableAndClear();
 			Wallet.Buy(100);
-			ErrorDialog.Instance.SetActive(active: false);
+			ErrorDialog.Instance.SetActive(state: false);
 		}, null);
 	}
 
@@ -369,7 +369,7 @@ public class ItemDescription : MonoBehaviour
 		{
 			InventoryDB.inventoryDB.RemoveItemFromStack(_chosenSlot);
 			panel.SetActive(value: false);
-			ErrorDialog.Instance.SetActive(active: false);
+			ErrorDialog.Instance.SetActive(state: false);
 		}, null);
 	}
 

@@ -26,10 +26,10 @@ public class LoadSlot : SwappableSlot
 		{
 			SaveController.DeleteSave(saveID);
 			base.gameObject.SetActive(value: false);
-			ErrorDialog.Instance.SetActive(active: false);
+			ErrorDialog.Instance.SetActive(state: false);
 		}, delegate
 		{
-			ErrorDialog.Instance.SetActive(active: false);
+			ErrorDialog.Instance.SetActive(state: false);
 		});
 	}
 

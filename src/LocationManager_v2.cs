@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using GALMEZA.Reusable;
 using GameItems;
-using PG.EnvironmentStates;
+using GALMEZA.EnvironmentStates;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

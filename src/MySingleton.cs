@@ -3,8 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 
-using Assets.Scripts;
-using Assets.Scripts.Data;
 
 public class MySingleton : MonoBehaviour
 {

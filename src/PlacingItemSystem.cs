@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using GameItems;
-using EnvironmentalObjectsStuff;
 using GameEvents;
 using System.Linq;
 using Zenject;

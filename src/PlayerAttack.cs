@@ -2,12 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameStats;
 using Rating;
 using UnityEngine;
 using Zenject;
 using GameEvents;
-using SmartStorage;
 
 [RequireComponent(typeof(AudioSource))]
 public class PlayerAttack : MonoBehaviour {
@@ -588,7 +586,7 @@ public class PlayerAttack : MonoBehaviour {
         var hits = Physics.SphereCastAll(cameraTransform.position, aimRaduis, cameraTransform.forward, attackRange - aimRaduis, ~0, QueryTriggerInteraction.Ignore);
 
         var attackableObjects = new List<EnvironmentObject>();
-        if (damageType != GameItems.DamageType.None)
+        if (damageType != GameItems.DamageType.Null)
         {
             foreach (var t in hits)
             {

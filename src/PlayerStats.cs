@@ -10,7 +10,7 @@ using GameItems;
 using GALMEZA;
 using PG.Interfaces.Survival;
 using GALMEZA.Patterns;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 using GALMEZA.Reusable;
 using Player;
 using UnityEngine;
@@ -104,7 +104,7 @@ public class PlayerStats : EnvironmentObject, IEat, IWater
                     {"coins", Wallet.GetCurrency("GOLD")}
                 };
 
-                Analytics.LevelUp(lvl, customParams);
+                DevToDev.Analytics.LevelUp(lvl, customParams);
             }
 
             if (InterfaceController.Instance)
@@ -590,7 +590,7 @@ public class PlayerStats : EnvironmentObject, IEat, IWater
 
         if (MySingleton.isNewGame)
         {
-            Analytics.CustomEvent("New game loaded");
+            DevToDev.Analytics.CustomEvent("New game loaded");
             instance.SetDefaultStats();
         }
 
@@ -944,7 +944,7 @@ public class PlayerStats : EnvironmentObject, IEat, IWater
             customParams.AddParam("reason", reason);
             customParams.AddParam("level", GetCurrentLevel());
 
-            Analytics.CustomEvent("Death", customParams);
+            DevToDev.Analytics.CustomEvent("Death", customParams);
         }
     }
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.IO;
 using UnityEngine;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 using SA.Common.Pattern;
 using SaveSystem.InApp;
 
@@ -630,7 +630,7 @@ public class SaveController : MonoBehaviour
 			if (!chestComp)
 				tempGO.GetComponent<GameItems.PlaceItem>().Place(true);
 			else
-				tempGO.GetComponent<GameItems.DB_Chest>().Place(isNotNew: true, overrideID: rep.getExtendedInfo());
+				tempGO.GetComponent<GameItems.DB_Chest>().Place(isFromSave: true, idInfo: rep.getExtendedInfo());
 			objects.Add(tempGO);
 		}
 	}

@@ -213,7 +213,7 @@ public class SettingsController : MonoBehaviour
 		SetSound(toggle.isOn);
 		CustomEventParams p = new CustomEventParams();
 		p.AddParam("state", (toggle.isOn ? "on" : "off"));
-		Analytics.CustomEvent("Sound settings change", p);
+		DevToDev.Analytics.CustomEvent("Sound settings change", p);
 	}
 
 	#endregion

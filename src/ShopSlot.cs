@@ -139,7 +139,7 @@ public class ShopSlot : GameItems.DB_Core
         MySingleton.Instance.googleAnalytics.SendEvent("InnerShop",
             "Buy " + items[0].id + items[0].count, "label");
         EventManager.Instance.OnShopItemBuy(_model.Id);
-        Analytics.InAppPurchase(Name.text, _model.Type, 1,  _cost, "coins");
+        DevToDev.Analytics.InAppPurchase(Name.text, _model.Type, 1,  _cost, "coins");
         // The model's Type string must match a GameItems.ItemSource name exactly, or Enum.Parse
         // throws.
         BuyItem(_model, (GameItems.ItemSource)System.Enum.Parse(typeof(GameItems.ItemSource), _model.Type));
@@ -153,7 +153,7 @@ public class ShopSlot : GameItems.DB_Core
         MySingleton.Instance.googleAnalytics.SendEvent("InnerShop",
             "Buy " + items[0].id + items[0].count, "label");
         EventManager.Instance.OnShopItemBuy(_model.Id);
-        Analytics.InAppPurchase(Name.text, _model.Type, 1, _cost, "coins");
+        DevToDev.Analytics.InAppPurchase(Name.text, _model.Type, 1, _cost, "coins");
         BuyItem(_model, GameItems.ItemSource.FreeShopPurchase);
     }
 

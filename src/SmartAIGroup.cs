@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 
 /// <summary>
 /// Owns one nest and its animals, saves and restores them under a per-spawn-spot key, and respawns

@@ -106,7 +106,7 @@ public class SoundSystem : MonoBehaviour {
         _musicSwap = null;
     }
 
-    public void PlayOneshot(AudioClip clip, float volume) {
+    public void PlayOneshot(AudioClip clip, float volume = 1f) {
         audioSource.PlayOneShot(clip, volume);
     }
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.IO;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 
 public class SpawnRecord {
     public int Id;

@@ -1,8 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
-using BalanceManager;
+using static BalanceManager;
 using GameItems;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 using UnityEngine;
 
 [ExecuteInEditMode]
@@ -30,7 +30,7 @@ public class XMLCreating : MonoBehaviour
 
         var temp = new ItemDataDB();
         temp.id = 127;
-        temp.itemType = (int)ItemData.ItemType.Equip;
+        temp.itemType = (int)ItemTypes.Armour;
         // Stores the Correspondence index, so Shoes is 3 and Hands is 2.
         temp.equip = (int)Correspondence.Shoes;
         temp.runSpeed = -0.1f;
@@ -42,7 +42,7 @@ public class XMLCreating : MonoBehaviour
 
         temp = new ItemDataDB();
         temp.id = 128;
-        temp.itemType = (int)ItemData.ItemType.Equip;
+        temp.itemType = (int)ItemTypes.Armour;
         temp.equip = (int)Correspondence.Hands;
         temp.runSpeed = -0.1f;
         temp.bonusHp = 40;
@@ -81,7 +81,7 @@ public class XMLCreating : MonoBehaviour
             var temp = new ItemDataDB();
             temp.id = id;
             temp.equip = j;
-            temp.itemType = (int)ItemData.ItemType.Equip;
+            temp.itemType = (int)ItemTypes.Armour;
             temp.runSpeed = runSpeed;
             temp.bonusHp = bonusHp;
             temp.damageReduce = damageReduce;//defence; 
@@ -124,20 +124,20 @@ public class XMLCreating : MonoBehaviour
             resource.HP = 1000;
             resource.DropPeriod = 25;
 
-            List<Drops> drops = new List<Drops>();
-            var temp = new Drops();
+            List<BalanceManager.Drops> drops = new List<BalanceManager.Drops>();
+            var temp = new BalanceManager.Drops();
             temp.Item = "Log";
             temp.Cnt = 1;
             temp.Percent = 0.33f;
             drops.Add(temp);
 
-            temp = new Drops();
+            temp = new BalanceManager.Drops();
             temp.Item = "Log";
             temp.Cnt = 1;
             temp.Percent = 0.066f;
             drops.Add(temp);
 
-            temp = new Drops();
+            temp = new BalanceManager.Drops();
             temp.Item = "Leaves";
             temp.Cnt = 1;
             temp.Percent = 0.066f;

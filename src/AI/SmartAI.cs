@@ -5,7 +5,7 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 using Random = UnityEngine.Random;
 
 namespace AI
@@ -760,9 +760,8 @@ namespace AI
 
             SetLeader(PlayerStats.instance.transform);
 
-            // The static event is raised with no null check, so at least one handler must be
-            // subscribed before an animal is tamed.
-            OnChangeTamedAnimal(this, true);
+            // Raised only when someone listens; nothing in the game subscribes to it.
+            OnChangeTamedAnimal?.Invoke(this, true);
 
             PlayerStats.instance.ChooseTamedBeast(this);
 
@@ -886,7 +885,7 @@ namespace AI
             FSM.ChangeState(_dieState);
             if (InLove)
             {
-                OnChangeTamedAnimal(this, false);
+                OnChangeTamedAnimal?.Invoke(this, false);
                 PlayerStats.instance.ChooseTamedBeast(null);
             }
             return true;
@@ -1443,9 +1442,9 @@ namespace AI
             eventParams.AddParam("battle outcome", battleOutcome);
 
             var oneTimeEvent = new DevToDev.DevToDevOneTimeEvent(
-                id: "first_fight",
-                name: "First fight",
-                parameters: eventParams);
+                prefsName: "first_fight",
+                eventName: "First fight",
+                customParams: eventParams);
 
             var status = oneTimeEvent.Send();
             DevToDev.Analytics.CustomEvent("Fight", eventParams);

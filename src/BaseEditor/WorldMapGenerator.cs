@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Chinchillada;
 using GameItems;
-using LocationsGenerator;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 namespace BaseEditor

@@ -1,6 +1,6 @@
 using Comics.Data;
 using GameUI.Comics;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;

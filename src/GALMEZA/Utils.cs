@@ -16,7 +16,7 @@ namespace GALMEZA
         private static byte[] _cryptKey;
         private static string _initializationVector;
 
-        public static string RemoveBracketsInText(string txt)
+        public static string RemoveBracketsInText(this string txt)
         {
             txt = Regex.Replace(txt, @"\(.*?\)", string.Empty);
             txt = txt.TrimEnd(' ');

@@ -12,7 +12,7 @@ using DevToDev;
 using FenlaZa;
 using GameEvents;
 using GALMEZA.Patterns;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 
 namespace GameItems
 {
@@ -64,10 +64,10 @@ namespace GameItems
 
         private CraftSaveData _savedData;
 
-        private SQLite4Unity3d.TableQuery<CraftRecord> _craftTable;
+        private SQLite.TableQuery<CraftRecord> _craftTable;
 
 
-        public SQLite4Unity3d.TableQuery<CraftRecord> craftTable
+        public SQLite.TableQuery<CraftRecord> craftTable
         {
             get
             {

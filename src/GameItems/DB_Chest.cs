@@ -5,7 +5,7 @@ namespace GameItems
 {
     public class DB_Chest : DB_Core, PlaceAble
     {
-        public SQLite4Unity3d.SQLiteConnection _connection;
+        public SQLite.SQLiteConnection _connection;
         public int chestId = 1;
 
         public static DataService inventoryDB;

@@ -99,7 +99,7 @@ public class DB_Core : InteractableBase {
         // This assumes items holds at least one entry. An empty array throws here.
         parameters.AddParam ("item", items [0].name);
         parameters.AddParam("Level", PlayerStats.GetCurrentLevel());
-        Analytics.CustomEvent ("Item Collected", parameters);
+        DevToDev.Analytics.CustomEvent ("Item Collected", parameters);
 
         DespawnPointer();
 		if (!dontDestroy)

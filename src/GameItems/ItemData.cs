@@ -76,7 +76,7 @@ namespace GameItems
 		/// </summary>
 		public BitArray canAttackTarget {
 			get { 
-				BitArray bitArray = new BitArray(BitConverter.GetBytes(targetLock).ToArray()); 
+				BitArray bitArray = new BitArray(BitConverter.GetBytes((short)targetLock).ToArray()); 
                 return bitArray;
 
 			}
@@ -175,7 +175,7 @@ namespace GameItems
     /// <summary>
     /// Property names here follow the column names of the ItemDataDB table.
     /// </summary>
-    [SQLite4Unity3d.Table("ItemDataDB")]
+    [SQLite.Table("ItemDataDB")]
     public class TempData
 	{
         public int Id { get; set; }

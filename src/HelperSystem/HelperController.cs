@@ -1,6 +1,6 @@
 using GameItems;
 using GALMEZA.Patterns;
-using GALMEZA.Patterns.Base;
+using static GALMEZA.Patterns.Base;
 using Fishing;
 using HelperSystem.Actions.Fishing;
 using HelperSystem.Containers;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Zenject;
 using System.Collections.Generic;
-using BalanceScripts;
 using GameItems;
 using Core.QuestSystem.Configuration;
 

@@ -29,7 +29,7 @@ namespace Core.QuestSystem
             /// <summary>
             /// Парсинг файла конфига квестов 
             /// </summary>
-            public void Load(ref System.Collections.ObjectModel.ReadOnlyCollection<QuestConfig> configurationList,ref System.Collections.ObjectModel.ReadOnlyCollection<QuestGiverConfig>  questGivers, Action completeCallback)
+            public void Load(out System.Collections.ObjectModel.ReadOnlyCollection<QuestConfig> configurationList,out System.Collections.ObjectModel.ReadOnlyCollection<QuestGiverConfig>  questGivers, Action completeCallback)
             {
                 // Загрузить текст из файла конфигурации
 
@@ -48,7 +48,7 @@ namespace Core.QuestSystem
 
                 questGivers = new System.Collections.ObjectModel.ReadOnlyCollection<QuestGiverConfig>(config1);
 
-                // The callback fires only after both ref parameters are assigned, so listeners see
+                // The callback fires only after both out parameters are assigned, so listeners see
                 // both collections filled.
                 if(completeCallback != null)
                      completeCallback();

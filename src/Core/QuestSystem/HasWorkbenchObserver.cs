@@ -2,7 +2,6 @@ using UnityEngine;
 using Zenject;
 using Core.QuestSystem.Observers;
 using Core.QuestSystem.Configuration;
-using BaseBuildingParts;
 
 namespace Core.QuestSystem
 {

@@ -14,6 +14,10 @@ namespace Core.QuestSystem
             {
                 base.SetObservableQuest(quest, condition);
             }
+
+            protected override void UpdateQuestState()
+            {
+            }
         }
     }
 }

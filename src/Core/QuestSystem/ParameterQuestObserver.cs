@@ -15,6 +15,10 @@ namespace Core.QuestSystem
             {
                 base.SetObservableQuest(quest, condition);
             }
+
+            protected override void UpdateQuestState()
+            {
+            }
         }
     }
 }

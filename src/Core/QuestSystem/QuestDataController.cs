@@ -32,7 +32,7 @@ namespace Core.QuestSystem
             {
                 // Both fields are passed by ref, so the service replaces them in place.
                 if (_dataService != null)
-                    _dataService.Load(ref Configuration, ref QuestGivers , RaiseOnConfigsLoaded);
+                    _dataService.Load(out Configuration, out QuestGivers , RaiseOnConfigsLoaded);
             }
 
             private void RaiseOnConfigsLoaded()

@@ -69,6 +69,15 @@ namespace Core.QuestSystem
             return _quests.Find(q => q.ID == id);
         }
 
+        /// <summary>
+        /// The tracker's own quest with this ID (built at injection, given or not yet given), or
+        /// null when no configured quest has it. Used to restore a saved quest's progress.
+        /// </summary>
+        public QuestUnit GetLockedQuest(int id)
+        {
+            return _quests.Find(q => q.ID == id);
+        }
+
         public IQuestGiver GetGiver(int questID)
         {
             return _givers.Find(g => g.QuestID == questID);

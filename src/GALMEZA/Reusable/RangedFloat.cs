@@ -79,6 +79,14 @@ namespace GALMEZA.Reusable
         {
             _currentValue = MaxValue;
         }
+
+        /// <summary>
+        /// Takes damage off the current value, clamped at MinValue like any other change.
+        /// </summary>
+        public void Damage(float damage)
+        {
+            CurrentValue -= damage;
+        }
     }
 
 }

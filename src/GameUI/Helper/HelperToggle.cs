@@ -31,7 +31,7 @@ namespace GameUI.Helper
             var data = new CustomEventParams();
             // The analytics event is sent even when no controller exists to apply the change.
             data.AddParam("state", _toggle.isOn ? "on" : "off");
-            Analytics.CustomEvent("Hints settings change", data);
+            DevToDev.Analytics.CustomEvent("Hints settings change", data);
             
             if (SingletonMonoBehaviour<HelperSystem.HelperController>.HasInstance)
             {

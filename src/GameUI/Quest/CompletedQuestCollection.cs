@@ -20,7 +20,7 @@ namespace GameUI.Quest
         {
             List<QuestUnit> collection = new List<QuestUnit>();
 
-            List<int> list = _tracker.CompletedQuests;
+            IEnumerable<int> list = _tracker.CompletedQuests;
 
             foreach (var item in list)
             {

@@ -88,7 +88,7 @@ namespace SaveSystem.InApp
 
                 if (item != null)
                 {
-                    Item[] items = ToItems(item.files);
+                    Item[] items = BalanceManager.ToItems(item.files);
                     InventoryDB.inventoryDB.AddItems<InventoryDB_Record>(items, ItemSource.Null);
                 }
             }

@@ -1,0 +1,67 @@
+// Sets the engine stand-in up as the device would: paths, the game's servers (stand-ins) and the scenes.
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public static class Boot
+{
+    public const float FrameTime = 1f / 30f;
+
+    /// <summary>The checkout's root: the folder that holds Game.sln.</summary>
+    public static string Root
+    {
+        get
+        {
+            var dir = new DirectoryInfo(AppContext.BaseDirectory);
+            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln"))) dir = dir.Parent;
+            return dir == null ? Directory.GetCurrentDirectory() : dir.FullName;
+        }
+    }
+
+    /// <summary>Points the paths at Assets/ and the data folder, starts the servers, registers the scenes
+    /// and loads the first one.</summary>
+    public static void Start(string dataDir = null, string firstScene = "ContentManager")
+    {
+        Engine.Reset();
+        string assets = Path.Combine(Root, "Assets");
+        Application.dataPath = assets;
+        Application.streamingAssetsPath = Path.Combine(assets, "StreamingAssets");
+        Application.persistentDataPath = Path.GetFullPath(dataDir ?? Path.Combine(Root, "data"));
+        Application.temporaryCachePath = Path.Combine(Application.persistentDataPath, "cache");
+        Directory.CreateDirectory(Application.persistentDataPath);
+        Servers.Start();
+        SceneSetups.RegisterAll();
+        if (firstScene != null) SceneManager.LoadScene(firstScene);
+    }
+
+    public static void Stop()
+    {
+        Servers.Stop();
+    }
+
+    /// <summary>Runs frames until the condition holds or the count is spent; true when it held.</summary>
+    public static bool RunUntil(Func<bool> condition, int maxFrames = 600)
+    {
+        for (int i = 0; i < maxFrames; i++)
+        {
+            if (condition()) return true;
+            Engine.RunFrame(FrameTime);
+            System.Threading.Thread.Sleep(1);
+        }
+        return condition();
+    }
+
+    /// <summary>Clicks the active Button whose GameObject has the name; false when none is on screen.</summary>
+    public static bool Press(string name)
+    {
+        var button = UnityEngine.Object.FindObjectsOfType<Button>()
+            .FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy && b.interactable);
+        if (button == null) return false;
+        Debug.Log("[host] press " + name);
+        button.onClick.Invoke();
+        return true;
+    }
+}

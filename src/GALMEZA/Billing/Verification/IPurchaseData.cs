@@ -1,0 +1,7 @@
+namespace GALMEZA.Billing.Verification
+{
+    public interface IPurchaseData
+    {
+        string ProductID { get; }
+    }
+}

@@ -1,0 +1,106 @@
+// Stand-in for UnityEngine's NavMeshAgent, NavMesh, NavMeshHit and NavMeshPath (engine not present): every point is walkable; an agent walks straight to its destination.
+using System;
+
+namespace UnityEngine
+{
+    public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
+    public enum ObstacleAvoidanceType { NoObstacleAvoidance = 0, LowQualityObstacleAvoidance = 1, MedQualityObstacleAvoidance = 2, GoodQualityObstacleAvoidance = 3, HighQualityObstacleAvoidance = 4 }
+
+    public struct NavMeshHit
+    {
+        public Vector3 position { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public int mask { get; set; }
+        public bool hit { get; set; }
+    }
+
+    public sealed class NavMeshPath
+    {
+        public Vector3[] corners { get; internal set; } = new Vector3[0];
+        public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
+        public void ClearCorners() { corners = new Vector3[0]; status = NavMeshPathStatus.PathInvalid; }
+    }
+
+    public static class NavMesh
+    {
+        public const int AllAreas = -1;
+
+        /// <summary>The nearest navmesh point is the source itself (the whole world is walkable).</summary>
+        public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
+        {
+            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = 1, hit = true };
+            return true;
+        }
+
+        public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
+        {
+            path.corners = new[] { sourcePosition, targetPosition };
+            path.status = NavMeshPathStatus.PathComplete;
+            return true;
+        }
+    }
+
+    public class NavMeshAgent : Behaviour, IEngineUpdate
+    {
+        Vector3 m_Destination;
+        bool m_HasPath;
+
+        public float speed { get; set; } = 3.5f;
+        public float angularSpeed { get; set; } = 120f;
+        public float acceleration { get; set; } = 8f;
+        public float stoppingDistance { get; set; }
+        public bool autoBraking { get; set; } = true;
+        public bool updatePosition { get; set; } = true;
+        public bool updateRotation { get; set; } = true;
+        public float radius { get; set; } = 0.5f;
+        public float height { get; set; } = 2f;
+        public float baseOffset { get; set; }
+        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
+        public int avoidancePriority { get; set; } = 50;
+        public int areaMask { get; set; } = NavMesh.AllAreas;
+        public bool isStopped { get; set; }
+        public Vector3 velocity { get; set; }
+        public Vector3 nextPosition { get; set; }
+
+        public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
+        public bool hasPath => m_HasPath;
+        public bool pathPending => false;
+        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
+        public Vector3 destination { get => m_HasPath ? m_Destination : transform.position; set => SetDestination(value); }
+        public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
+        public Vector3 desiredVelocity => m_HasPath && !isStopped ? (m_Destination - transform.position).normalized * speed : Vector3.zero;
+        public NavMeshPath path { get { var p = new NavMeshPath(); if (m_HasPath) NavMesh.CalculatePath(transform.position, m_Destination, areaMask, p); return p; } }
+
+        public bool SetDestination(Vector3 target) { m_Destination = target; m_HasPath = true; return true; }
+        public bool CalculatePath(Vector3 target, NavMeshPath p) => NavMesh.CalculatePath(transform.position, target, areaMask, p);
+        public void ResetPath() { m_HasPath = false; velocity = Vector3.zero; }
+        public void Stop() { isStopped = true; velocity = Vector3.zero; }
+        public void Resume() => isStopped = false;
+        public bool Warp(Vector3 newPosition) { transform.position = newPosition; nextPosition = newPosition; m_HasPath = false; velocity = Vector3.zero; return true; }
+
+        void IEngineUpdate.EngineUpdate()
+        {
+            Transform t = transform;
+            Vector3 pos = t.position;
+            float dt = Time.deltaTime;
+            if (!m_HasPath || isStopped || dt <= 0f) { velocity = Vector3.zero; nextPosition = pos; return; }
+            Vector3 to = m_Destination - pos;
+            float dist = to.magnitude;
+            if (dist <= Math.Max(stoppingDistance, 0.01f))
+            {
+                velocity = Vector3.zero; nextPosition = pos;
+                if (dist <= 0.01f) m_HasPath = false;
+                return;
+            }
+            float step = Math.Min(speed * dt, stoppingDistance > 0f ? dist - stoppingDistance : dist);
+            Vector3 next = pos + to / dist * step;
+            velocity = (next - pos) / dt;
+            nextPosition = next;
+            if (updatePosition) t.position = next;
+            Vector3 flat = new Vector3(to.x, 0f, to.z);
+            if (updateRotation && flat.sqrMagnitude > 1e-6f)
+                t.rotation = Quaternion.RotateTowards(t.rotation, Quaternion.LookRotation(flat), angularSpeed * dt);
+        }
+    }
+}
