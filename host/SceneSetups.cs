@@ -1,15 +1,35 @@
 // The scenes the game loads by name. Scene files are not written: each scene is one method that creates
 // the GameObjects and components it holds and sets the Inspector fields that the code reads.
+using System;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using static Inspector;
 
+/// <summary>Marks a static method of SceneSetups as the setup of the named scene.</summary>
+[AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+public sealed class SceneAttribute : Attribute
+{
+    public readonly string Name;
+    public SceneAttribute(string name) { Name = name; }
+}
+
 public static partial class SceneSetups
 {
+    /// <summary>Registers every [Scene] method (in the order of the build's scene list: ContentManager first).</summary>
     public static void RegisterAll()
     {
-        SceneManager.Register("ContentManager", ContentManagerScene);
+        var scenes = typeof(SceneSetups).GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+            .SelectMany(m => m.GetCustomAttributes<SceneAttribute>().Select(a => new { a.Name, Method = m }))
+            .OrderBy(s => s.Name == "ContentManager" ? 0 : 1);
+        foreach (var scene in scenes)
+        {
+            var method = scene.Method;
+            var name = scene.Name;
+            SceneManager.Register(name, () => method.Invoke(null, method.GetParameters().Length == 0 ? null : new object[] { name }));
+        }
     }
 
     /// <summary>A text on a canvas.</summary>
@@ -24,6 +44,7 @@ public static partial class SceneSetups
         return button;
     }
 
+    [Scene("ContentManager")]
     static void ContentManagerScene()
     {
         var canvas = Add<Canvas>("ContentCanvas");

@@ -2,14 +2,14 @@ using UnityEngine;
 
 /// <summary>
 /// Stands still for a random wait, then looks for a new point. A hittable target sends a fighter
-/// to attack and anything else to run; a creature following the player catches up once the
-/// player is farther than its patrol radius.
+/// to attack and anything else to run; a creature following the player runs back to them (evade)
+/// once the player is farther than its patrol radius.
 /// </summary>
 [System.Serializable]
 public class IdleBehaviourState : FSMState<AI.SmartAI, AI.SmartAI.States> {
     public AI.SmartAI.States attackState = AI.SmartAI.States.Attack;
     public AI.SmartAI.States runState = AI.SmartAI.States.Run;
-    public AI.SmartAI.States followState = AI.SmartAI.States.TameRun;
+    public AI.SmartAI.States evadeState = AI.SmartAI.States.Evade;
     public AI.SmartAI.States findPointState = AI.SmartAI.States.FindPoint;
     public float minWaitTime = 2f;
     public float maxWaitTime = 6f;
@@ -38,7 +38,7 @@ public class IdleBehaviourState : FSMState<AI.SmartAI, AI.SmartAI.States> {
             return;
         }
         if(entity.leader.CompareTag("Player") && Vector3.Distance(entity.leader.position, entity.selfTransform.position) > entity.PatrolDistance) {
-            entity.ChangeState(followState);
+            entity.ChangeState(evadeState);
             return;
         }
         waitTime -= Time.deltaTime;

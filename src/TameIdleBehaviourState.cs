@@ -2,19 +2,15 @@ using UnityEngine;
 
 /// <summary>
 /// Stands by the player: still while being fed (taming), otherwise beside its player leader. A
-/// fighter attacks a hittable target, a leader that walks off is followed, and after a random
-/// wait the pet goes back to idle to wander near the leader. Without a player leader it idles.
+/// fighter attacks a hittable target, a leader farther than the patrol radius is run back to
+/// (evade), and after a random wait the pet goes back to idle to wander near the leader. Without a
+/// player leader it idles.
 /// </summary>
 [System.Serializable]
 public class TameIdleBehaviourState : FSMState<AI.SmartAI, AI.SmartAI.States> {
     public AI.SmartAI.States idleState = AI.SmartAI.States.Idle;
     public AI.SmartAI.States attackState = AI.SmartAI.States.Attack;
-    public AI.SmartAI.States tameRunState = AI.SmartAI.States.TameRun;
-    /// <summary>
-    /// The pet follows again once the leader is this many attack distances away; TameRun stops
-    /// at 1.5, so the gap keeps it from flickering between the two states.
-    /// </summary>
-    public float followDistanceFactor = 3f;
+    public AI.SmartAI.States evadeState = AI.SmartAI.States.Evade;
     public float minWaitTime = 3f;
     public float maxWaitTime = 8f;
 
@@ -49,8 +45,8 @@ public class TameIdleBehaviourState : FSMState<AI.SmartAI, AI.SmartAI.States> {
             entity.ChangeState(attackState);
             return;
         }
-        if(Vector3.Distance(entity.leader.position, entity.selfTransform.position) > entity.AttackDistance * followDistanceFactor) {
-            entity.ChangeState(tameRunState);
+        if(Vector3.Distance(entity.leader.position, entity.selfTransform.position) > entity.PatrolDistance) {
+            entity.ChangeState(evadeState);
             return;
         }
         waitTime -= Time.deltaTime;

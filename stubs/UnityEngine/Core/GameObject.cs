@@ -102,6 +102,7 @@ namespace UnityEngine
             try { c = (Component)Activator.CreateInstance(t, true); }
             catch (System.Reflection.TargetInvocationException e) { throw e.InnerException ?? e; }
             c.gameObjectField = this;
+            if (c is MonoBehaviour) InitSerialized(c);
             components.Add(c);
             Engine.ComponentAdded(c);
             return c;

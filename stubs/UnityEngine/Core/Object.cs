@@ -133,6 +133,25 @@ namespace UnityEngine
             return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericTypeDefinition;
         }
 
+        // Unity's serializer never leaves a script's serialized string/array/list/[Serializable] field null.
+        internal static void InitSerialized(object o, int depth = 0)
+        {
+            foreach (var f in CopyableFields(o.GetType()))
+            {
+                var t = f.FieldType;
+                if (f.DeclaringType.Assembly == engineAsm || t.IsValueType || typeof(Object).IsAssignableFrom(t) || f.GetValue(o) != null) continue;
+                object v = null;
+                if (t == typeof(string)) v = "";
+                else if (t.IsArray) v = Array.CreateInstance(t.GetElementType(), 0);
+                else if (depth < 7)
+                {
+                    try { v = Activator.CreateInstance(t, true); } catch { }
+                    if (v != null && !(v is IList)) InitSerialized(v, depth + 1);
+                }
+                if (v != null) f.SetValue(o, v);
+            }
+        }
+
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth = 0)
         {
             foreach (var f in CopyableFields(src.GetType()))

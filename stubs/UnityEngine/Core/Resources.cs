@@ -32,6 +32,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            InitSerialized(so);
             Register(so);
             SendMessage(so, "Awake");
             SendMessage(so, "OnEnable");

@@ -17,15 +17,14 @@ namespace UnityEngine
         {
             get
             {
-                // Rotation matrix entries of this quaternion (R = Ry * Rx * Rz).
-                float m12 = 2f * (y * z - w * x), m02 = 2f * (x * z + w * y), m22 = 1f - 2f * (x * x + y * y);
-                float m10 = 2f * (x * y + w * z), m11 = 1f - 2f * (x * x + z * z);
-                float m00 = 1f - 2f * (y * y + z * z), m20 = 2f * (x * z - w * y);
-                float sx = Mathf.Clamp(-m12, -1f, 1f);
-                float ex = (float)Math.Asin(sx), ey, ez;
-                if (Math.Abs(sx) < 0.99999f) { ey = (float)Math.Atan2(m02, m22); ez = (float)Math.Atan2(m10, m11); }
-                else { ey = (float)Math.Atan2(-m20, m00); ez = 0f; }
-                return new Vector3(Norm360(ex * Mathf.Rad2Deg), Norm360(ey * Mathf.Rad2Deg), Norm360(ez * Mathf.Rad2Deg));
+                // Rotation matrix entries of this quaternion (R = Ry * Rx * Rz), in double for precision near the poles.
+                double X = x, Y = y, Z = z, W = w;
+                double m12 = 2 * (Y * Z - W * X), m02 = 2 * (X * Z + W * Y), m22 = 1 - 2 * (X * X + Y * Y);
+                double m10 = 2 * (X * Y + W * Z), m11 = 1 - 2 * (X * X + Z * Z), m00 = 1 - 2 * (Y * Y + Z * Z), m20 = 2 * (X * Z - W * Y);
+                double cx = Math.Sqrt(m02 * m02 + m22 * m22), ex = Math.Atan2(-m12, cx), ey, ez;
+                if (cx > 1e-6) { ey = Math.Atan2(m02, m22); ez = Math.Atan2(m10, m11); }
+                else { ey = Math.Atan2(-m20, m00); ez = 0; }
+                return new Vector3(Norm360((float)(ex * 180 / Math.PI)), Norm360((float)(ey * 180 / Math.PI)), Norm360((float)(ez * 180 / Math.PI)));
             }
             set { this = Euler(value); }
         }

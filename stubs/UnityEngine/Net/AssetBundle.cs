@@ -1,49 +1,15 @@
-// Stand-in for UnityEngine's AssetBundle, AssetBundleManifest, Hash128 and Caching (engine not present). A bundle here
-// is a text file: one entry a line; a line ending in ".unity" is a scene path, any other an asset name. In a manifest
-// bundle an asset line "name: dep1 dep2" lists a bundle and its dependencies.
+// Stand-in for UnityEngine's AssetBundle, AssetBundleManifest and Caching (engine not present): a bundle is a text file listing its scenes and assets.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 
 namespace UnityEngine
 {
-    public struct Hash128 : IEquatable<Hash128>
-    {
-        private readonly ulong _a, _b;
-        public Hash128(uint u32_0, uint u32_1, uint u32_2, uint u32_3) { _a = ((ulong)u32_0 << 32) | u32_1; _b = ((ulong)u32_2 << 32) | u32_3; }
-        private Hash128(ulong a, ulong b) { _a = a; _b = b; }
-        public bool isValid { get { return _a != 0 || _b != 0; } }
-        public static Hash128 Parse(string hashString)
-        {
-            var h = (hashString ?? "").PadRight(32, '0');
-            ulong a, b;
-            if (!ulong.TryParse(h.Substring(0, 16), System.Globalization.NumberStyles.HexNumber, null, out a)
-                || !ulong.TryParse(h.Substring(16, 16), System.Globalization.NumberStyles.HexNumber, null, out b)) return default(Hash128);
-            return new Hash128(a, b);
-        }
-        /// <summary>A stable hash of a text (FNV-1a over its UTF-8 bytes, two seeds).</summary>
-        internal static Hash128 Of(string s)
-        {
-            ulong a = 14695981039346656037UL, b = 1099511628211UL * 31;
-            foreach (var c in Encoding.UTF8.GetBytes(s ?? "")) { a = (a ^ c) * 1099511628211UL; b = (b ^ c) * 1099511628211UL + 7; }
-            return new Hash128(a, b);
-        }
-        public override string ToString() { return _a.ToString("x16") + _b.ToString("x16"); }
-        public bool Equals(Hash128 o) { return _a == o._a && _b == o._b; }
-        public override bool Equals(object o) { return o is Hash128 h && Equals(h); }
-        public override int GetHashCode() { return _a.GetHashCode() ^ _b.GetHashCode(); }
-        public static bool operator ==(Hash128 x, Hash128 y) { return x.Equals(y); }
-        public static bool operator !=(Hash128 x, Hash128 y) { return !x.Equals(y); }
-    }
-
     public class AssetBundleManifest : Object
     {
         internal Dictionary<string, string[]> deps = new Dictionary<string, string[]>();
-        internal string source = "";
         public string[] GetAllAssetBundles() { return deps.Keys.ToArray(); }
-        public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
         public string[] GetDirectDependencies(string assetBundleName) { string[] d; return deps.TryGetValue(assetBundleName, out d) ? (string[])d.Clone() : new string[0]; }
         public string[] GetAllDependencies(string assetBundleName)
         {
@@ -51,7 +17,6 @@ namespace UnityEngine
             while (todo.Count > 0) { var d = todo.Pop(); if (all.Contains(d)) continue; all.Add(d); foreach (var x in GetDirectDependencies(d)) todo.Push(x); }
             return all.ToArray();
         }
-        public Hash128 GetAssetBundleHash(string assetBundleName) { return deps.ContainsKey(assetBundleName) ? Hash128.Of(source + "|" + assetBundleName) : default(Hash128); }
     }
 
     public class AssetBundleCreateRequest : AsyncOperation
@@ -65,10 +30,13 @@ namespace UnityEngine
         public Object[] allAssets { get; internal set; }
     }
 
+    /// <summary>
+    /// Read from a text file: one entry a line; a line ending in ".unity" is a scene path, any other an asset name.
+    /// In a manifest bundle an asset line "name: dep1 dep2" lists a bundle and its dependencies.
+    /// </summary>
     public class AssetBundle : Object
     {
         private string[] _scenes = new string[0], _assets = new string[0];
-        private string _text = "";
         private readonly Dictionary<string, Object> _made = new Dictionary<string, Object>();
         public Object mainAsset { get { return null; } }
         public bool isStreamedSceneAssetBundle { get { return _scenes.Length > 0; } }
@@ -78,7 +46,7 @@ namespace UnityEngine
             var lines = text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")).ToArray();
             return new AssetBundle
             {
-                name = name, _text = text,
+                name = name,
                 _scenes = lines.Where(l => l.EndsWith(".unity", StringComparison.OrdinalIgnoreCase)).ToArray(),
                 _assets = lines.Where(l => !l.EndsWith(".unity", StringComparison.OrdinalIgnoreCase)).ToArray(),
             };
@@ -110,7 +78,7 @@ namespace UnityEngine
         {
             if (type == typeof(AssetBundleManifest) || string.Equals(name, "assetbundlemanifest", StringComparison.OrdinalIgnoreCase))
             {
-                var m = new AssetBundleManifest { name = "AssetBundleManifest", source = _text };
+                var m = new AssetBundleManifest { name = "AssetBundleManifest" };
                 foreach (var l in _assets)
                 {
                     var e = EntryName(l);
@@ -149,20 +117,13 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Notes which URLs were fetched through LoadFromCacheOrDownload, and at which version.</summary>
     public static class Caching
     {
-        private static readonly HashSet<string> _cached = new HashSet<string>();
         public static bool enabled = true;
-        public static bool compressionEnabled = true;
         public static int expirationDelay = 150 * 24 * 3600;
-        public static long maximumAvailableDiskSpace = long.MaxValue;
         public static bool ready { get { return true; } }
-        public static long spaceOccupied { get { return 0; } }
-        internal static void Mark(string url, string version) { lock (_cached) _cached.Add(url + "#" + version); }
-        public static bool IsVersionCached(string url, int version) { lock (_cached) return _cached.Contains(url + "#" + version); }
-        public static bool IsVersionCached(string url, Hash128 hash) { lock (_cached) return _cached.Contains(url + "#" + hash); }
-        public static bool CleanCache() { lock (_cached) _cached.Clear(); return true; }
-        public static bool ClearCache() { return CleanCache(); }
+        /// <summary>Nothing is kept in a cache here, so there is nothing to clean.</summary>
+        public static bool CleanCache() { return true; }
+        public static bool ClearCache() { return true; }
     }
 }

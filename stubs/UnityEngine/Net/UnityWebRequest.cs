@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.Networking's UnityWebRequest and handlers (engine not present): a real request on a
-// background Task (see NetIO); download handler callbacks run on that task's thread.
+// Stand-in for UnityEngine.Networking's UnityWebRequest and handlers (engine not present): a real request on a background Task (see NetIO); download handler callbacks run on that task's thread.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,7 +61,7 @@ namespace UnityEngine.Networking
     /// <summary>Send/SendWebRequest start the request once; isDone turns true when it has ended.</summary>
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET", kHttpVerbHEAD = "HEAD", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT", kHttpVerbDELETE = "DELETE";
+        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST", kHttpVerbPUT = "PUT";
         private readonly Dictionary<string, string> _reqHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         private Dictionary<string, string> _resHeaders;
         private CancellationTokenSource _cts;
@@ -92,24 +91,15 @@ namespace UnityEngine.Networking
         }
 
         public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null); }
-        public static UnityWebRequest Head(string uri) { return new UnityWebRequest(uri, kHttpVerbHEAD); }
-        public static UnityWebRequest Delete(string uri) { return new UnityWebRequest(uri, kHttpVerbDELETE); }
         public static UnityWebRequest Put(string uri, byte[] bodyData) { return new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData)); }
-        public static UnityWebRequest Put(string uri, string bodyData) { return Put(uri, Encoding.UTF8.GetBytes(bodyData)); }
         public static UnityWebRequest Post(string uri, string postData)
         {
-            var r = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(WWW.EscapeURL(postData) ?? "")) { contentType = "application/x-www-form-urlencoded" });
-            return r;
-        }
-        public static UnityWebRequest Post(string uri, WWWForm formData)
-        {
-            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(formData.data) { contentType = "application/x-www-form-urlencoded" });
+            return new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), new UploadHandlerRaw(Encoding.UTF8.GetBytes(WWW.EscapeURL(postData) ?? "")) { contentType = "application/x-www-form-urlencoded" });
         }
 
         public void SetRequestHeader(string name, string value) { _reqHeaders[name] = value; }
         public string GetRequestHeader(string name) { string v; return _reqHeaders.TryGetValue(name, out v) ? v : null; }
         public string GetResponseHeader(string name) { string v; return _resHeaders != null && _resHeaders.TryGetValue(name, out v) ? v : null; }
-        public Dictionary<string, string> GetResponseHeaders() { return _resHeaders; }
 
         public bool isDone { get { return _done; } }
         public bool isNetworkError { get { return _done && _error != null; } }

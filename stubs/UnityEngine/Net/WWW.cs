@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's WWW and WWWForm (engine not present): real HTTP(S) through a shared HttpClient and real
-// file reads (file://, jar:file://...!/assets/ mapped to streamingAssetsPath, plain paths), each on a background Task.
+// Stand-in for UnityEngine's WWW and WWWForm (engine not present): real HTTP(S) through a shared HttpClient and real file reads (file://, jar:file://...!/assets/ mapped to streamingAssetsPath, plain paths), each on a background Task.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -127,8 +126,7 @@ namespace UnityEngine
         public WWW(string url) : this(url, (byte[])null, null) { }
         public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, null) { }
-        private WWW(string url, byte[] postData, Dictionary<string, string> headers, string cacheVersion)
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
             this.url = url;
             Task.Run(async () =>
@@ -139,7 +137,6 @@ namespace UnityEngine
                 responseHeaders = r.headers;
                 if (r.headers != null) responseHeaders["STATUS"] = "HTTP/1.1 " + r.code;
                 _error = r.error ?? (r.code >= 400 ? r.code + " " + r.reason : null);
-                if (_error == null && cacheVersion != null) Caching.Mark(url, cacheVersion);
                 _done = true;
             });
         }
@@ -165,9 +162,5 @@ namespace UnityEngine
 
         public static string EscapeURL(string s) { return s == null ? null : Uri.EscapeDataString(s).Replace("%20", "+"); }
         public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
-
-        /// <summary>Downloads as usual; on success Caching notes the URL as held at that version.</summary>
-        public static WWW LoadFromCacheOrDownload(string url, int version, uint crc = 0) { return new WWW(url, null, null, version.ToString()); }
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc = 0) { return new WWW(url, null, null, hash.ToString()); }
     }
 }

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's animation (engine not present): Animator stores parameters and the played state and calls
-// OnAnimatorMove/OnAnimatorIK each frame; Animation (legacy) plays clips by name. No poses are computed.
+// Stand-in for UnityEngine's animation (engine not present): Animator stores parameters and the played state and calls OnAnimatorMove/OnAnimatorIK each frame; Animation (legacy) plays clips by name. No poses are computed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,15 +57,15 @@ namespace UnityEngine
         public Vector3 deltaPosition { get { return Vector3.zero; } }
         public Quaternion deltaRotation { get { return Quaternion.identity; } }
 
-        // IK and look-at targets as last set (read by nothing here; kept so calls have an effect to inspect).
-        public readonly Dictionary<AvatarIKGoal, Vector3> ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
-        public readonly Dictionary<AvatarIKGoal, Quaternion> ikRotations = new Dictionary<AvatarIKGoal, Quaternion>();
-        public readonly Dictionary<AvatarIKGoal, float> ikPositionWeights = new Dictionary<AvatarIKGoal, float>();
-        public readonly Dictionary<AvatarIKGoal, float> ikRotationWeights = new Dictionary<AvatarIKGoal, float>();
-        public readonly Dictionary<AvatarIKHint, Vector3> ikHintPositions = new Dictionary<AvatarIKHint, Vector3>();
-        public readonly Dictionary<AvatarIKHint, float> ikHintWeights = new Dictionary<AvatarIKHint, float>();
-        public Vector3 lookAtPosition;
-        public float lookAtWeight;
+        // IK and look-at targets as last set (nothing here reads them: no pose is computed).
+        internal readonly Dictionary<AvatarIKGoal, Vector3> ikPositions = new Dictionary<AvatarIKGoal, Vector3>();
+        internal readonly Dictionary<AvatarIKGoal, Quaternion> ikRotations = new Dictionary<AvatarIKGoal, Quaternion>();
+        internal readonly Dictionary<AvatarIKGoal, float> ikPositionWeights = new Dictionary<AvatarIKGoal, float>();
+        internal readonly Dictionary<AvatarIKGoal, float> ikRotationWeights = new Dictionary<AvatarIKGoal, float>();
+        internal readonly Dictionary<AvatarIKHint, Vector3> ikHintPositions = new Dictionary<AvatarIKHint, Vector3>();
+        internal readonly Dictionary<AvatarIKHint, float> ikHintWeights = new Dictionary<AvatarIKHint, float>();
+        internal Vector3 lookAtPosition;
+        internal float lookAtWeight;
 
         public static int StringToHash(string name)
         {

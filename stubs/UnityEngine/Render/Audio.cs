@@ -62,8 +62,6 @@ namespace UnityEngine
         public void Stop() { _playing = false; _paused = false; _oneShotEnd = float.MinValue; }
         public void Pause() { if (!_paused) { _paused = true; _pausedAt = Now; } }
         public void UnPause() { if (_paused) { _paused = false; _start += Now - _pausedAt; } }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume) { }
     }
 
     public class AudioListener : Behaviour

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's rendering types (engine not present): renderers, materials, shaders, meshes, textures,
-// sprites, fonts, lights, LOD groups and render/quality settings as plain holders of their values.
+// Stand-in for UnityEngine's rendering types (engine not present): renderers, materials, shaders, meshes, textures, sprites, fonts, lights, LOD groups and render/quality settings as plain holders of their values.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -22,28 +22,11 @@ namespace UnityEngine.EventSystems
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface ICancelHandler : IEventSystemHandler { void OnCancel(BaseEventData eventData); }
 
-    public enum PointerEventDataButton { Left, Right, Middle }
-
     public class BaseEventData
     {
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = null; }
-        public object currentInputModule;
+        public BaseEventData(EventSystem eventSystem) { }
         public bool used { get; private set; }
         public void Use() { used = true; }
-        public void Reset() { used = false; }
-        public GameObject selectedObject { get { return EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null; } }
-    }
-
-    public struct RaycastResult
-    {
-        public GameObject gameObject;
-        public float distance;
-        public int depth;
-        public Vector3 worldPosition;
-        public Vector3 worldNormal;
-        public Vector2 screenPosition;
-        public bool isValid { get { return gameObject != null; } }
-        public void Clear() { this = default(RaycastResult); }
     }
 
     public class PointerEventData : BaseEventData
@@ -52,24 +35,15 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public GameObject pointerEnter;
         public GameObject pointerPress;
-        public GameObject rawPointerPress;
         public GameObject pointerDrag;
-        public RaycastResult pointerCurrentRaycast;
-        public RaycastResult pointerPressRaycast;
-        public List<GameObject> hovered = new List<GameObject>();
-        public bool eligibleForClick;
         public int pointerId;
         public Vector2 position;
         public Vector2 delta;
         public Vector2 pressPosition;
-        public float clickTime;
         public int clickCount;
         public Vector2 scrollDelta;
-        public bool useDragThreshold;
         public bool dragging;
         public InputButton button;
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
-        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
     }
 
     public class UIBehaviour : MonoBehaviour
@@ -104,7 +78,6 @@ namespace UnityEngine.EventSystems
         /// <summary>No pointer exists on this machine, so nothing is ever under it.</summary>
         public bool IsPointerOverGameObject() { return false; }
         public bool IsPointerOverGameObject(int pointerId) { return false; }
-        public void RaycastAll(PointerEventData eventDataCurrentPosition, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
     }
 
     public enum EventTriggerType

@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine's UI drawing types (engine not present): Canvas, CanvasGroup, CanvasRenderer and
-// UnityEngine.UI's Graphic, Text, Image, RawImage, CanvasScaler, VertexHelper, UIVertex, BaseMeshEffect as plain holders.
+// Stand-in for UnityEngine's UI drawing types (engine not present): Canvas, CanvasGroup, CanvasRenderer and UnityEngine.UI's Graphic, Text, Image, RawImage, CanvasScaler, VertexHelper, UIVertex, BaseMeshEffect as plain holders.
 using System;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;

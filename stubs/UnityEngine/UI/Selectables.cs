@@ -1,5 +1,4 @@
-// Stand-in for UnityEngine.UI's controls (engine not present): Selectable, Button, Toggle, ToggleGroup, Slider,
-// Dropdown, ScrollRect as plain holders that fire their events when code sets them.
+// Stand-in for UnityEngine.UI's controls (engine not present): Selectable, Button, Toggle, ToggleGroup, Slider, Dropdown, ScrollRect as plain holders that fire their events when code sets them.
 using System;
 using System.Collections.Generic;
 using System.Linq;
