@@ -9,7 +9,7 @@ namespace GameItems
     /// group level.
     /// </summary>
     [Serializable]
-    public struct CraftRecord
+    public class CraftRecord
     {
         public int item_id { get; set; }
         public int res_id { get; set; }

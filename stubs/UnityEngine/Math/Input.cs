@@ -40,7 +40,6 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; private set; }
         public static Vector3 acceleration { get; private set; }
         public static bool multiTouchEnabled { get; set; } = true;
-        public static bool touchSupported => true;
 
         // ---- host/test setters ----
         public static void SetAxis(string name, float value) => s_Axes[name] = value;
@@ -82,7 +81,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int b) => GetKeyDown(KeyCode.Mouse0 + b);
         public static bool GetMouseButtonUp(int b) => GetKeyUp(KeyCode.Mouse0 + b);
         public static bool anyKey { get { foreach (var s in s_Keys.Values) if (s.held) return true; foreach (var s in s_Buttons.Values) if (s.held) return true; return false; } }
-        public static bool anyKeyDown { get { foreach (var k in s_Keys.Keys) if (GetKeyDown(k)) return true; return false; } }
 
         public static int touchCount => s_Touches.Length;
         public static Touch[] touches => (Touch[])s_Touches.Clone();

@@ -32,7 +32,6 @@ namespace UnityEngine
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized => Normalize(this);
 
-        public void Set(float nx, float ny, float nz) { x = nx; y = ny; z = nz; }
         public void Normalize() { this = Normalize(this); }
         public void Scale(Vector3 s) { x *= s.x; y *= s.y; z *= s.z; }
 
@@ -70,10 +69,9 @@ namespace UnityEngine
 
         public static Vector3 ClampMagnitude(Vector3 v, float maxLength) => v.sqrMagnitude > maxLength * maxLength ? v.normalized * maxLength : v;
 
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t) => SlerpUnclamped(a, b, Mathf.Clamp01(t));
-
-        public static Vector3 SlerpUnclamped(Vector3 a, Vector3 b, float t)
+        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
         {
+            t = Mathf.Clamp01(t);
             float ma = a.magnitude, mb = b.magnitude;
             if (ma < kEpsilon || mb < kEpsilon) return LerpUnclamped(a, b, t);
             Vector3 na = a / ma, nb = b / mb;

@@ -4,7 +4,6 @@ using System;
 namespace UnityEngine
 {
     public enum NavMeshPathStatus { PathComplete = 0, PathPartial = 1, PathInvalid = 2 }
-    public enum ObstacleAvoidanceType { NoObstacleAvoidance = 0, LowQualityObstacleAvoidance = 1, MedQualityObstacleAvoidance = 2, GoodQualityObstacleAvoidance = 3, HighQualityObstacleAvoidance = 4 }
 
     public struct NavMeshHit
     {
@@ -48,55 +47,44 @@ namespace UnityEngine
 
         public float speed { get; set; } = 3.5f;
         public float angularSpeed { get; set; } = 120f;
-        public float acceleration { get; set; } = 8f;
         public float stoppingDistance { get; set; }
-        public bool autoBraking { get; set; } = true;
         public bool updatePosition { get; set; } = true;
         public bool updateRotation { get; set; } = true;
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
         public float baseOffset { get; set; }
-        public ObstacleAvoidanceType obstacleAvoidanceType { get; set; } = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
-        public int avoidancePriority { get; set; } = 50;
-        public int areaMask { get; set; } = NavMesh.AllAreas;
         public bool isStopped { get; set; }
         public Vector3 velocity { get; set; }
-        public Vector3 nextPosition { get; set; }
 
         public bool isOnNavMesh => enabled && gameObject.activeInHierarchy;
         public bool hasPath => m_HasPath;
         public bool pathPending => false;
-        public NavMeshPathStatus pathStatus => NavMeshPathStatus.PathComplete;
         public Vector3 destination { get => m_HasPath ? m_Destination : transform.position; set => SetDestination(value); }
         public float remainingDistance => m_HasPath ? Vector3.Distance(transform.position, m_Destination) : 0f;
-        public Vector3 desiredVelocity => m_HasPath && !isStopped ? (m_Destination - transform.position).normalized * speed : Vector3.zero;
-        public NavMeshPath path { get { var p = new NavMeshPath(); if (m_HasPath) NavMesh.CalculatePath(transform.position, m_Destination, areaMask, p); return p; } }
 
         public bool SetDestination(Vector3 target) { m_Destination = target; m_HasPath = true; return true; }
-        public bool CalculatePath(Vector3 target, NavMeshPath p) => NavMesh.CalculatePath(transform.position, target, areaMask, p);
         public void ResetPath() { m_HasPath = false; velocity = Vector3.zero; }
         public void Stop() { isStopped = true; velocity = Vector3.zero; }
         public void Resume() => isStopped = false;
-        public bool Warp(Vector3 newPosition) { transform.position = newPosition; nextPosition = newPosition; m_HasPath = false; velocity = Vector3.zero; return true; }
+        public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_HasPath = false; velocity = Vector3.zero; return true; }
 
         void IEngineUpdate.EngineUpdate()
         {
             Transform t = transform;
             Vector3 pos = t.position;
             float dt = Time.deltaTime;
-            if (!m_HasPath || isStopped || dt <= 0f) { velocity = Vector3.zero; nextPosition = pos; return; }
+            if (!m_HasPath || isStopped || dt <= 0f) { velocity = Vector3.zero; return; }
             Vector3 to = m_Destination - pos;
             float dist = to.magnitude;
             if (dist <= Math.Max(stoppingDistance, 0.01f))
             {
-                velocity = Vector3.zero; nextPosition = pos;
+                velocity = Vector3.zero;
                 if (dist <= 0.01f) m_HasPath = false;
                 return;
             }
             float step = Math.Min(speed * dt, stoppingDistance > 0f ? dist - stoppingDistance : dist);
             Vector3 next = pos + to / dist * step;
             velocity = (next - pos) / dt;
-            nextPosition = next;
             if (updatePosition) t.position = next;
             Vector3 flat = new Vector3(to.x, 0f, to.z);
             if (updateRotation && flat.sqrMagnitude > 1e-6f)
