@@ -18,6 +18,8 @@ public static class Servers
             Content = new ContentServer(Path.Combine(Application.dataPath, "ContentServer"));
             Content.Start((string)bundle["IPAdress"], (int)bundle["Port"]);
         }
+        // The content address the game starts with comes from the same settings, not from the code.
+        ContentManager.SERVER_IP = Content.Url;
         if (Tcp == null || !Tcp.IsRunning)
         {
             var rating = settings["PrimaryRatingServer"];

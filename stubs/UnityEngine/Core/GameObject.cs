@@ -101,6 +101,13 @@ namespace UnityEngine
             Component c;
             try { c = (Component)Activator.CreateInstance(t, true); }
             catch (System.Reflection.TargetInvocationException e) { throw e.InnerException ?? e; }
+            catch (MissingMethodException)
+            {
+                // A script whose only constructor takes params/optional arguments is built as `new T()` would be.
+                var ctor = t.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
+                    .First(k => k.GetParameters().All(p => p.IsOptional || p.IsDefined(typeof(ParamArrayAttribute), false)));
+                c = (Component)ctor.Invoke(ctor.GetParameters().Select(p => p.IsOptional ? p.DefaultValue : Array.CreateInstance(p.ParameterType.GetElementType(), 0)).ToArray());
+            }
             c.gameObjectField = this;
             if (c is MonoBehaviour) InitSerialized(c);
             components.Add(c);

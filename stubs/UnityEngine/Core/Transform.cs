@@ -23,7 +23,7 @@ namespace UnityEngine
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
         {
-            if (p == this || (p != null && p.IsChildOf(this))) return;
+            if (ReferenceEquals(p, parentT) || ReferenceEquals(p, this) || (p != null && p.IsChildOf(this))) return;
             Vector3 wp = position, ws = lossyScale; Quaternion wr = rotation;
             parentT?.children.Remove(this);
             parentT = p;

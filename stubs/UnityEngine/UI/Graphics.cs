@@ -7,6 +7,7 @@ namespace UnityEngine
 {
     public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 
+    [RequireComponent(typeof(RectTransform))]
     public class Canvas : Behaviour
     {
         public RenderMode renderMode;
@@ -127,6 +128,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>Base of drawn UI elements: holds colour and material; fades set the CanvasRenderer at once.</summary>
+    [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
         [SerializeField] protected Color m_Color = Color.white;

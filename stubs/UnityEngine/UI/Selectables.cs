@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
+    [RequireComponent(typeof(RectTransform))]
     public class Selectable : UIBehaviour
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
@@ -190,6 +191,7 @@ namespace UnityEngine.UI
         public void ClearOptions() { options.Clear(); m_Value = 0; RefreshShownValue(); }
     }
 
+    [RequireComponent(typeof(RectTransform))]
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
