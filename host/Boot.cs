@@ -1,7 +1,9 @@
 // Sets the engine stand-in up as the device would: paths, the game's servers (stand-ins) and the scenes.
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
@@ -26,6 +28,7 @@ public static class Boot
     public static void Start(string dataDir = null, string firstScene = "ContentManager")
     {
         Engine.Reset();
+        ResetStatics();
         string assets = Path.Combine(Root, "Assets");
         Application.dataPath = assets;
         Application.streamingAssetsPath = Path.Combine(assets, "StreamingAssets");
@@ -35,6 +38,28 @@ public static class Boot
         Servers.Start();
         SceneSetups.RegisterAll();
         if (firstScene != null) SceneManager.LoadScene(firstScene);
+    }
+
+    /// <summary>
+    /// A launch starts a new process on the device: the game's static state (and the plug-ins') begins anew,
+    /// as its type initializers leave it. The engine resets its own (Engine.Reset); the servers are kept.
+    /// </summary>
+    static void ResetStatics()
+    {
+        const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+        var types = new HashSet<Type>();
+        foreach (var assembly in new[] { typeof(ContentManager).Assembly, typeof(GameServers.ContentServer).Assembly })
+            foreach (var type in assembly.GetTypes())
+                for (var t = type; t != null && t.Assembly != typeof(object).Assembly; t = t.BaseType)
+                    if (!t.ContainsGenericParameters && (t.Namespace ?? "").Split('.')[0] is not ("UnityEngine" or "GameServers"))
+                        types.Add(t);
+        foreach (var type in types)
+        {
+            foreach (var field in type.GetFields(Statics))
+                if (!field.IsLiteral && !field.IsInitOnly)
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+            if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+        }
     }
 
     public static void Stop()
