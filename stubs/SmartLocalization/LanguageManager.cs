@@ -73,11 +73,11 @@ namespace SmartLocalization
             CurrentlyLoadedCulture = new SmartCultureInfo(languageCode);
         }
 
-        /// <summary>The value of the key in the loaded culture, or null when the key is absent.</summary>
+        /// <summary>The value of the key in the loaded culture, or an empty text when the key is absent (ErrorDialog relies on it).</summary>
         public string GetTextValue(string key)
         {
             string value;
-            return key != null && _values.TryGetValue(key, out value) ? value : null;
+            return key != null && _values.TryGetValue(key, out value) ? value : string.Empty;
         }
 
         /// <summary>Every key of the loaded culture that starts with the category, e.g. "Item." gives "Item.Axe".</summary>
