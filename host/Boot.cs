@@ -12,14 +12,12 @@ public static class Boot
 {
     public const float FrameTime = 1f / 30f;
 
-    /// <summary>The checkout's root: the folder that holds Game.sln.</summary>
+    /// <summary>The checkout's root: the folder that holds Game.sln (recorded at build time).</summary>
     public static string Root
     {
         get
         {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (dir != null && !File.Exists(Path.Combine(dir.FullName, "Game.sln"))) dir = dir.Parent;
-            return dir == null ? Directory.GetCurrentDirectory() : dir.FullName;
+            return typeof(Boot).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "Root").Value;
         }
     }
 
@@ -28,13 +26,13 @@ public static class Boot
     public static void Start(string dataDir = null, string firstScene = "ContentManager")
     {
         Engine.Reset();
-        ResetStatics();
         string assets = Path.Combine(Root, "Assets");
         Application.dataPath = assets;
         Application.streamingAssetsPath = Path.Combine(assets, "StreamingAssets");
         Application.persistentDataPath = Path.GetFullPath(dataDir ?? Path.Combine(Root, "data"));
         Application.temporaryCachePath = Path.Combine(Application.persistentDataPath, "cache");
         Directory.CreateDirectory(Application.persistentDataPath);
+        ResetStatics();
         Servers.Start();
         SceneSetups.RegisterAll();
         if (firstScene != null) SceneManager.LoadScene(firstScene);
@@ -58,8 +56,19 @@ public static class Boot
             foreach (var field in type.GetFields(Statics))
                 if (!field.IsLiteral && !field.IsInitOnly)
                     field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-            if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
+            if (type.TypeInitializer != null) RunTypeInitializer(type.TypeInitializer);
         }
+    }
+
+    /// <summary>Runs a type initializer again (ConstructorInfo.Invoke skips one that has already run).</summary>
+    static void RunTypeInitializer(ConstructorInfo initializer)
+    {
+        var method = new System.Reflection.Emit.DynamicMethod("cctor", null, Type.EmptyTypes, initializer.DeclaringType.Module, true);
+        var il = method.GetILGenerator();
+        il.Emit(System.Reflection.Emit.OpCodes.Call, initializer);
+        il.Emit(System.Reflection.Emit.OpCodes.Ret);
+        try { ((Action)method.CreateDelegate(typeof(Action)))(); }
+        catch (Exception e) { Debug.LogWarning("[host] " + initializer.DeclaringType + " initializer: " + e.Message); }
     }
 
     public static void Stop()
@@ -86,7 +95,9 @@ public static class Boot
             .FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy && b.interactable);
         if (button == null) return false;
         Debug.Log("[host] press " + name);
-        button.onClick.Invoke();
+        // As in the engine, a listener's exception is logged and the frame goes on.
+        try { button.onClick.Invoke(); }
+        catch (Exception e) { Debug.LogException(e); }
         return true;
     }
 }

@@ -59,5 +59,17 @@ public static partial class SceneSetups
         Add<ContentManager>("ContentManager").indicatior = indicator;
         Add<Verify>("Verify");
         Add<Localization>("Localization");
+        // What waits for ContentManager.OnBundlesLoaded: the hints (they stay from here on) and the promo banner.
+        Add<HelperSystem.HelperController>("HelperController");
+        Add<GALMEZA.Banners.BannerController>("BannerController");
+        // The services that live for the whole run (loaded once, kept across scenes).
+        Add<Advertise.AdvertiseService>("AdvertiseService");
+        var inApp = Go("InAppListener");
+        inApp.AddComponent<GALMEZA.Billing.Verification.BillingVerificator>();
+        inApp.AddComponent<InAppListener>();
+        Add<CloudServicesManager>("CloudServicesManager");
+        Add<NetworkController>("NetworkController");
+        Add<Rating.RatingController>("RatingController");
+        Add<Compensation.CompensationController>("CompensationController");
     }
 }

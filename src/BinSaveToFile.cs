@@ -29,6 +29,7 @@ public static class BinSaveToFile {
     }
 
     public static object Load(string fileName) {
+        if (!File.Exists(fileName)) return null; // a slot never saved: callers take null as "no data"
         FileStream stream = new FileStream(fileName, FileMode.Open);
         object data = new Hashtable();
 

@@ -227,9 +227,8 @@ public class DataService
         var temp = new Item { count = count, id = id, Source = source};
 	    var itemsForDb = new List<Item> {temp};
 
+        // AddItems reports the added item (OnItemAdded) itself.
         AddItems<InventoryDB_Record>(itemsForDb.ToArray(), source);
-
-		EventManager.Instance.OnItemAdded(id, count);
 
 		return true;
 	}

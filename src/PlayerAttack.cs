@@ -118,9 +118,11 @@ public class PlayerAttack : MonoBehaviour {
     void FinishFishing(bool success)
     {
         attack = null;
+        isFishing = false;
         anim.SetBool("Attack", false);
-        // Rod wear is applied one second after fishing ends, and the attack slot is cleared here
-        // because fishing finishes through an event rather than through the coroutine.
+        // Rod wear is applied one second after fishing ends, and the attack slot and the casting
+        // block are cleared here because fishing finishes through an event rather than through the
+        // coroutine.
         Invoke("DisdurabilityFishingRod", 1f);
     }
     private void DisdurabilityFishingRod()
@@ -472,8 +474,8 @@ public class PlayerAttack : MonoBehaviour {
         
 
 		// Reached after a successful cast and after a failed water check, so both block a new cast
-		// until FishingDelay or the next setup clears it; the empty-ray case returns earlier and
-		// does not block.
+		// until the round ends (FinishFishing) or FishingDelay clears it; the empty-ray case returns
+		// earlier and does not block.
 		isFishing = true;
 
 		yield return null;

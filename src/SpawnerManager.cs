@@ -493,9 +493,8 @@ static class SaveLoadMatrix
     {
         get
         {
-            // This relative path points into the project folder, so it depends on the working
-            // directory.
-            return "Assets/StreamingAssets/" + filename;
+            // Kept with the other save files (a path into the project folder exists only in the editor).
+            return UnityEngine.Application.persistentDataPath + "/" + filename;
         }
     }
 

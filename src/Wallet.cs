@@ -78,6 +78,7 @@ public static class Wallet
     public static void RaiseOnCurrencyChanged(string currencyCode)
     {
         OnCurrencyChanged(currencyCode);
+        if (currencyCode == GOLD_PREFS_NAME) RaiseOnGoldChanged();
     }
 	
     static void Save ()

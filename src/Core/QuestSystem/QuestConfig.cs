@@ -26,7 +26,7 @@ namespace Core.QuestSystem
             public Dictionary<string, string> AdditionalData = new Dictionary<string, string> { { "key", "value" } };
 
             //Лист ключей локализации для названия и описания квеста
-            public Dictionary<string, string> LocalizationKeys = new Dictionary<string, string> { { "TITLE", "NAME" } };
+            public Dictionary<string, string> LocalizationKeys = new Dictionary<string, string> { { "Title", "NAME" } };
 
 
         }

@@ -325,7 +325,8 @@ namespace GameUI.Comics
         /// </summary>
         private void ChangeSlide(NavigationType navigation)
         {
-            _activeTyper.CompleteImmediate(); //press 2nd  time to quit
+            if (_activeTyper != null) // none yet while the first slide fades in
+                _activeTyper.CompleteImmediate(); //press 2nd  time to quit
 
             StopCoroutine(_waitCoroutine);
             _waitCoroutine = null;

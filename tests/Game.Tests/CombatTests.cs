@@ -1,0 +1,127 @@
+using CnControls;
+using GameEvents;
+using GameItems;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Job 11: combat and tools, from a tap on the screen in aggressive mode.</summary>
+public class CombatTests : GameSceneTest
+{
+    static Animator Anim => PlayerAttack.instance.anim;
+
+    /// <summary>Stands the player at the spot and turns the view (the camera rig) to the yaw and pitch.</summary>
+    static void Stand(Vector3 position, float yaw, float pitch = 0f)
+    {
+        Player.transform.position = position;
+        var rig = CameraSetup.Instance.transform;
+        rig.rotation = Quaternion.Euler(pitch, yaw, 0f);
+        Control.ThirdPersonUserControl.instance._camV = pitch;
+        Frames(2);
+    }
+
+    /// <summary>A short tap in the middle of the screen (the "Pickup" touch area).</summary>
+    static void Tap()
+    {
+        CnInputManager.PressButton(PlayerAttack.attackButtonName, new Vector3(Screen.width / 2f, Screen.height / 2f));
+        Frames(1);
+        CnInputManager.ReleaseButton(PlayerAttack.attackButtonName);
+        Frames(2);
+    }
+
+    /// <summary>The swing's animation reaches its hit (the clip's AttackMarker curve).</summary>
+    static void SwingLands()
+    {
+        Anim.SetFloat("AttackMarker", 1f);
+        Frames(2);
+        Anim.SetFloat("AttackMarker", 0f);
+    }
+
+    static void Wield(AllItems item)
+    {
+        Give(item, 1);
+        EventManager.Instance.OnEquip((int)item);
+    }
+
+    [Fact]
+    public void ATapWithAnAxeCutsTheTreeInSightAndWearsTheAxe()
+    {
+        StartNewGame();
+        Wield(AllItems.MakeshiftStoneAxe);
+        var tree = Find<EnvironmentItemSource>("Tree_01");
+        Stand(tree.transform.position - new Vector3(1.5f, 0f, 0f), 90f);
+
+        Tap();
+        Assert.True(Anim.GetBool("Attack"));
+        SwingLands();
+
+        // Base 1 + the axe's 20, of the tree's own type: full damage; the right target wears the axe by 2.
+        Assert.Equal(100 - 21, tree.Health.CurrentValue);
+        Assert.Equal(98, EquipSystem.Instance.equipedItemDurability);
+        Assert.Equal(1, Count(AllItems.Wood));
+        Assert.True(Interface_TargetInfo.instance.Get("_panel") is GameObject panel && panel.activeSelf);
+    }
+
+    [Fact]
+    public void ABucketDippedInTheLakeTakesFreshWater()
+    {
+        StartNewGame();
+        Wield(AllItems.Bucket);
+        var lake = Find<BoxCollider>("Lake");
+        Stand(lake.transform.position + new Vector3(0f, -0.05f, -0.5f), 0f, 80f);
+
+        Tap();
+        SwingLands();
+
+        Assert.Equal(1, Count(AllItems.FreshWater));
+        Assert.Equal(0, EquipSystem.Instance.equipedItemDurability);
+    }
+
+    [Fact]
+    public void ARodCastIntoWaterStartsFishingAndAFishCanBeCaughtTwice()
+    {
+        StartNewGame();
+        Wield(AllItems.CaneFishingRod);
+        Give(AllItems.Hook, 5);
+        EventManager.Instance.OnEquip((int)AllItems.Hook);
+        var lake = Find<BoxCollider>("Lake");
+        Stand(lake.transform.position + new Vector3(0f, -0.05f, -3f), 0f, 30f);
+        bool? caught = null;
+        EventManager.Instance.onFinishFishing += ok => caught = ok;
+
+        for (int fish = 1; fish <= 2; fish++)
+        {
+            caught = null;
+            bool started = false;
+            EventManager.Instance.onStartFishing += () => started = true;
+            Tap();
+            Assert.True(RunUntil(() => started, 90), "cast " + fish);
+            // The bite comes within 6 s: hook it, then pull it out (the fishing panel's buttons).
+            Assert.True(RunUntil(() => { Find<Button>("FishTap").onClick.Invoke(); Find<Button>("FishSwipe").onClick.Invoke(); return caught != null; }, 300));
+            Assert.True(caught);
+            Assert.Equal(fish, Count(AllItems.Fish));
+            Seconds(1.5f);
+        }
+    }
+
+    [Fact]
+    public void ABowShotSpendsAnArrow()
+    {
+        StartNewGame();
+        Wield(AllItems.MakeshiftWoodenBow);
+        Give(AllItems.MakeshiftWoodenArrows, 3);
+        EventManager.Instance.OnEquip((int)AllItems.MakeshiftWoodenArrows);
+        Stand(new Vector3(50f, SceneSetups.GroundHeight, 50f), 0f);
+
+        Tap();
+        Anim.SetFloat("ArrowMarker", 1f);
+        Frames(2);
+        SwingLands();
+
+        Assert.Equal(2, Count(AllItems.MakeshiftWoodenArrows));
+        var arrow = Object.FindObjectOfType<ArrowScript>();
+        Assert.NotNull(arrow);
+        Assert.True(arrow.enabled);
+        Assert.Null(arrow.transform.parent);
+    }
+}

@@ -1,0 +1,47 @@
+using System.Linq;
+using GameItems;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Job 7: gathering and pickup.</summary>
+public class GatheringTests : GameSceneTest
+{
+    [Fact]
+    public void TheUseButtonPicksUpWhatIsNearIntoTheBag()
+    {
+        StartNewGame();
+        var banana = Find<DB_Core>("Banana");
+        Player.transform.position = banana.transform.position + Vector3.right;
+        Frames(2);
+        var use = Hud._playerControls.use;
+        Assert.True(use.activeSelf);
+
+        use.GetComponent<Button>().onClick.Invoke();
+        Seconds(1f);
+
+        Assert.Equal(1, Count(AllItems.Banana));
+        Assert.False(banana.gameObject.activeInHierarchy);
+        Assert.Contains(ItemsLogManager.instance.GetComponentsInChildren<LoggingSlot>(), s => s.items[0].id == (int)AllItems.Banana);
+    }
+
+    [Fact]
+    public void ATreeDropsWoodAsItIsCutAndAFelledTreeWaitsToRespawn()
+    {
+        StartNewGame();
+        var tree = Find<EnvironmentItemSource>("Tree_01");
+        var top = tree.GetComponent<ReCombine>().treeTopGO;
+
+        for (int hit = 1; hit <= 4; hit++)
+        {
+            tree.GetDamage(20, DamageType.Tree, Player.transform);
+            Assert.Equal(hit, Count(AllItems.Wood));
+            Assert.Equal(100 - 20 * hit, tree.Health.CurrentValue);
+        }
+        tree.GetDamage(20, DamageType.Tree, Player.transform);
+
+        Assert.Equal(5, Count(AllItems.Wood));
+        Assert.False(top.activeSelf);
+        Assert.True(LocationManager_v2.instance.CheckDeactivated(tree.UniqueId));
+    }
+}

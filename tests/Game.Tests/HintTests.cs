@@ -1,0 +1,38 @@
+using System.Linq;
+using GameUI.Helper;
+using HelperSystem;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Job 21: hints and the tutorial.</summary>
+public class HintTests : GameSceneTest
+{
+    static HelperController Hints => SingletonMonoBehaviour<HelperController>.Instance;
+
+    [Fact]
+    public void AfterTheOpeningTheFirstTutorialHintShowsOnceUntilThePlayerTouchesAndIsSaved()
+    {
+        StartNewGame();
+        Assert.False(Hints.IsShowing);
+
+        // The new-game opening reports the first tutorial step after its 5 seconds.
+        Assert.True(RunUntil(() => Hints.IsShowing, 300));
+        Assert.True(Hints.IsComplete(HelperMessageType.TutorialPhase1));
+        var message = Find<Text>("Message");
+        string text = SmartLocalization.LanguageManager.Instance.GetTextValue("Helper.TutorialPhase1");
+        Assert.True(RunUntil(() => message.text == text, 300));
+
+        Input.SetMouseButton(0, true);
+        Frames(2);
+        Input.SetMouseButton(0, false);
+
+        // The step ends a while after the touch, and the hint does not come back.
+        Assert.True(RunUntil(() => !Hints.IsShowing, 300));
+        Seconds(1f);
+        Assert.False(Hints.IsShowing);
+
+        SaveController.instance.SaveAll(0);
+        Assert.Contains(HelperMessageType.TutorialPhase1.ToString(), SaveController.GetKey<string>("helperLocalProgress", 0));
+    }
+}

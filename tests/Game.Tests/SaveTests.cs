@@ -1,0 +1,55 @@
+using System.IO;
+using System.Linq;
+using GameEvents;
+using GameItems;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Job 18: saving (the autosave, at the period the settings give) and loading a slot back.</summary>
+public class SaveTests : GameSceneTest
+{
+    [Fact]
+    public void TheAutosaveWritesTheGameAndItsSlotLoadsItBack()
+    {
+        StartNewGame();
+        Give(AllItems.Wood, 7);
+        Give(AllItems.WoodenFoundation, 1);
+        OpenSlot(AllItems.WoodenFoundation);
+        Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
+        Frames(2);
+        var placed = PlacingItemSystem.Instance.PlacingItem.transform.position;
+        Find<Button>("AcceptPlace").onClick.Invoke();
+        Give(AllItems.MakeshiftStoneAxe, 1);
+        EventManager.Instance.OnEquip((int)AllItems.MakeshiftStoneAxe);
+        Player.Eat.CurrentValue = 900;
+        Find<EnvironmentItemSource>("Tree_01").GetDamage(100, DamageType.Tree, Player.transform);
+        int wood = Count(AllItems.Wood);
+
+        // Settings: an autosave every 2 seconds (the game saves a second after its toast).
+        EventManager.Instance.ChangeAutosavePeriod(2);
+        Assert.True(RunUntil(() => File.Exists(Path.Combine(Data, "Location0")), 150));
+        Assert.True(File.Exists(Path.Combine(Data, SaveController.KEYS_FILE_NAME + "0")));
+        Assert.True(File.Exists(Path.Combine(Data, InventoryDB.INVENTORY_DB_KEY + "0")));
+        EventManager.Instance.ChangeAutosavePeriod(0);
+
+        LevelLoader.LoadLevel("MainMenu");
+        Assert.True(RunUntil(() => Boot.Press("LoadGame")));
+        Assert.True(Boot.Press("Slot0"));
+        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "GameScene" && SceneManager.GetSceneByName("island_1000").isLoaded
+            && LocationManager_v2.instance.player != null, 900));
+
+        Assert.False(MySingleton.isNewGame);
+        Assert.Equal(wood, Count(AllItems.Wood));
+        // The felled tree is still down (the environment state of island_1000).
+        Assert.False(Find<EnvironmentItemSource>("Tree_01").GetComponent<ReCombine>().treeTopGO.activeSelf);
+        Assert.Equal(0, Count(AllItems.WoodenFoundation));
+        var piece = SaveController.instance.objects.Single();
+        Assert.Equal(AllItems.WoodenFoundation.ToString(), piece.name);
+        Assert.Equal(placed, piece.transform.position);
+        Assert.Equal((int)AllItems.MakeshiftStoneAxe, EquipSystem.Instance.equipedItems[EquipReference.Weapon]);
+        Assert.Equal(WeaponType.Melee, PlayerAttack.instance.WeaponType);
+        Assert.InRange(Player.Eat.CurrentValue, 890, 900);
+    }
+}

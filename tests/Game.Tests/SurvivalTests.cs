@@ -1,0 +1,77 @@
+using GameEvents;
+using GameItems;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Jobs 3 and 4: the survival stats, eating and drinking.</summary>
+public class SurvivalTests : GameSceneTest
+{
+    [Fact]
+    public void StatsFallOnceASecondAndTheHudShowsThem()
+    {
+        StartNewGame();
+        float eat = Player.Eat.CurrentValue, water = Player.Water.CurrentValue, madness = Player.Madness.CurrentValue;
+
+        Seconds(3.5f);
+
+        // Calm and without a pet: food and water lose 1 a tick, sanity 2.
+        float ticks = eat - Player.Eat.CurrentValue;
+        Assert.InRange(ticks, 3, 4);
+        Assert.Equal(ticks, water - Player.Water.CurrentValue);
+        Assert.Equal(2 * ticks, madness - Player.Madness.CurrentValue);
+        Assert.Equal(Player.Eat.Percents, Hud.eatFill.fillAmount, 3);
+        Assert.Equal(Player.Madness.Percents, Hud.madnessFill.fillAmount, 3);
+    }
+
+    [Fact]
+    public void StarvingHurtsAndSaysSo()
+    {
+        StartNewGame();
+        Player.Eat.CurrentValue = 0;
+        float health = Player.Health.CurrentValue;
+
+        Seconds(1.2f);
+
+        Assert.True(Player.Health.CurrentValue < health);
+        Assert.Equal(Localization.GetTip("Im so hungry"), Find<Text>("TipText").text);
+    }
+
+    [Fact]
+    public void ArmourCutsDamageAndDeathShowsTheGameOverPanel()
+    {
+        StartNewGame();
+        Give(AllItems.LeatherSuit, 1);
+        EventManager.Instance.OnEquip((int)AllItems.LeatherSuit);
+        float health = Player.Health.CurrentValue;
+
+        Player.GetDamage(20);
+
+        // The suit takes 10% off: 18 of 20.
+        Assert.Equal(health - 18, Player.Health.CurrentValue, 3);
+        Assert.False(Hud.gameOverPanel.activeSelf);
+
+        Player.GetDamage(500);
+
+        Assert.True(Hud.gameOverPanel.activeSelf);
+        Assert.Equal(0f, Time.timeScale);
+    }
+
+    [Fact]
+    public void EatingFromTheItemPanelRaisesStatsAndTakesOneItem()
+    {
+        StartNewGame();
+        Give(AllItems.Banana, 2);
+        Player.Eat.CurrentValue = 500;
+        Player.Water.CurrentValue = 500;
+
+        OpenSlot(AllItems.Banana);
+        Button(ItemDescription.Instance, "_eatButton").onClick.Invoke();
+
+        // A banana: +15 food, +5 water.
+        Assert.Equal(515, Player.Eat.CurrentValue);
+        Assert.Equal(505, Player.Water.CurrentValue);
+        Assert.Equal(1, Count(AllItems.Banana));
+        Assert.Equal(((int)AllItems.Banana).ToString(), Events.GetEventValue("Eat"));
+    }
+}
