@@ -57,7 +57,7 @@ public class ServicesTests : GameTest
     }
 
     [Fact]
-    public void TheDailyBonusShowsTheWeekUntilClosed()
+    public void TheDailyBonusShowsTheWeekAndGivesTheDaysGold()
     {
         StartInMenu();
         DailyBonusData.AddDay();
@@ -73,7 +73,8 @@ public class ServicesTests : GameTest
         Assert.True(Boot.Press("DailyRecieve"));
         Assert.False(Loaded("Daily Bonus"));
         Assert.False(DailyBonusData.IsNeedToShow);
-        Assert.Equal(2, DailyBonusData.CurrentDay);
+        Assert.Equal(3, DailyBonusData.CurrentDay);
+        Assert.Equal(5, Gold);
     }
 
     [Fact]

@@ -51,8 +51,13 @@ namespace GameUI.DailyBonus
             SceneManager.UnloadScene(SCENE_NAME);
         }
 
+        /// <summary>
+        /// Gives the day's gold (the first day not yet received) and marks it received.
+        /// </summary>
         public void Btn_recieve()
         {
+            Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, DailyBonusData.GetBalance(DailyBonusData.CurrentDay));
+            DailyBonusData.AddDay();
             Btn_close();
         }
 
