@@ -237,9 +237,7 @@ namespace UnityEngine
             switch (obj)
             {
                 case GameObject go:
-                    var tree = new List<GameObject>(); Collect(go, tree);
-                    foreach (var g in tree) foreach (var c in g.components.ToArray())
-                        if (c is MonoBehaviour mb && mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
+                    var tree = DisableTree(go);
                     foreach (var g in tree)
                     {
                         foreach (var c in g.components.ToArray()) KillComponent(c);
@@ -267,6 +265,15 @@ namespace UnityEngine
                     obj.destroyed = true;
                     break;
             }
+        }
+
+        /// <summary>OnDisable for every enabled script of the tree; the tree is returned.</summary>
+        internal static List<GameObject> DisableTree(GameObject go)
+        {
+            var tree = new List<GameObject>(); Collect(go, tree);
+            foreach (var g in tree) foreach (var c in g.components.ToArray())
+                if (c is MonoBehaviour mb && mb.onEnabled) { mb.onEnabled = false; Call(mb, "OnDisable"); }
+            return tree;
         }
 
         static void Collect(GameObject go, List<GameObject> into)

@@ -138,8 +138,10 @@ namespace UnityEngine.SceneManagement
 
         static void Unload(SceneData d)
         {
-            foreach (var go in Engine.objects.Where(g => g.sceneData == d && g.transform.parentT == null).ToArray())
-                Engine.DestroyNow(go);
+            // Every script of the scene is disabled before any of them is destroyed.
+            var roots = Engine.objects.Where(g => g.sceneData == d && g.transform.parentT == null).ToArray();
+            foreach (var go in roots) Engine.DisableTree(go);
+            foreach (var go in roots) Engine.DestroyNow(go);
             d.isLoaded = false;
             loaded.Remove(d);
             sceneUnloaded?.Invoke(new Scene(d.handle));
