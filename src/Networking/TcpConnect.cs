@@ -139,6 +139,14 @@ namespace Networking
 
         private void ReceiveCallback(IAsyncResult iar)
         {
+            // A receive ends on a pool thread: a socket closed or reset under it is logged, as the engine
+            // logs a thread's error, instead of ending the app.
+            try { Receive(iar); }
+            catch (Exception ex) { UnityEngine.Debug.LogError("###### Socket receive exception : " + ex.Message); }
+        }
+
+        private void Receive(IAsyncResult iar)
+        {
             int recieved = _clientSocket.EndReceive(iar);
 
             if (recieved <= 0)
