@@ -3,8 +3,6 @@
 using System.Collections.Generic;
 using Control;
 using GameItems;
-using GameUI.Shop;
-using HelperSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using Zenject;
@@ -93,7 +91,6 @@ public static partial class SceneSetups
         follow.deltaPosition = new Vector3(0f, 1.6f, 0f);
         var fp = Add<Camera>("FPCamera", setup);
         fp.gameObject.tag = "MainCamera";
-        fp.transform.localPosition = new Vector3(0f, 0f, 0f);
         var tp = Add<Camera>("TPCamera", setup);
         tp.gameObject.AddComponent<Animator>();
         tp.enabled = false;
@@ -148,7 +145,7 @@ public static partial class SceneSetups
 
     static InterfaceController GameHud(PlayerStats player)
     {
-        var events = Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
+        Add<UnityEngine.EventSystems.EventSystem>("EventSystem");
 
         var canvas = Add<Canvas>("GameCanvas");
         canvas.gameObject.AddComponent<RectTransform>().sizeDelta = new Vector2(1920f, 1080f);
@@ -367,6 +364,9 @@ public static partial class SceneSetups
         var shopSlot = shop.resourcesPrefab.AddComponent<ShopSlot>();
         shopSlot.Name = Label("Name", shopSlot); shopSlot.CostText = Label("Cost", shopSlot); shopSlot.Count = Label("Count", shopSlot);
         shopSlot.Icon = Add<Image>("Icon", shopSlot);
+        shopSlot.Set("_discountText", Label("DiscountText", shopSlot)).Set("_discountPrice", Label("DiscountPrice", shopSlot))
+            .Set("_discountObj", Go("Discount", shopSlot)).Set("_imageRibbon", Go("Ribbon", shopSlot))
+            .Set("_oldCostLine", Add<Image>("OldCostLine", shopSlot));
         foreach (var field in new[] { "resContainer", "weaponContainer", "armorContainer", "constructionContainer", "foodContainer", "otherContainer", "saleContrainer", "container" })
             shop.Set(field, Go(field, shop).transform);
         shop.errorText = Label("ShopError", shop);

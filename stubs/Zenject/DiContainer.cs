@@ -199,6 +199,12 @@ namespace Zenject
                 go.SetActive(false);
                 if (binding.Parent != null)
                     go.transform.SetParent(binding.Parent, false);
+                else if (ContextObject != null)
+                {
+                    // Made in the context's scene, not in whatever scene is active.
+                    go.transform.SetParent(ContextObject.transform, false);
+                    go.transform.SetParent(null, false);
+                }
                 var component = go.AddComponent(binding.Concrete);
                 if (binding.IsSingle)
                     _singletons[binding.Concrete] = component;

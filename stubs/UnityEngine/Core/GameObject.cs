@@ -103,10 +103,12 @@ namespace UnityEngine
             catch (System.Reflection.TargetInvocationException e) { throw e.InnerException ?? e; }
             catch (MissingMethodException)
             {
-                // A script whose only constructor takes params/optional arguments is built as `new T()` would be.
+                // A script whose only constructor takes params/optional arguments is built as `new T()` would be;
+                // one whose constructors all need arguments is made without running any, as the engine does.
                 var ctor = t.GetConstructors(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)
-                    .First(k => k.GetParameters().All(p => p.IsOptional || p.IsDefined(typeof(ParamArrayAttribute), false)));
-                c = (Component)ctor.Invoke(ctor.GetParameters().Select(p => p.IsOptional ? p.DefaultValue : Array.CreateInstance(p.ParameterType.GetElementType(), 0)).ToArray());
+                    .FirstOrDefault(k => k.GetParameters().All(p => p.IsOptional || p.IsDefined(typeof(ParamArrayAttribute), false)));
+                c = ctor == null ? (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t)
+                    : (Component)ctor.Invoke(ctor.GetParameters().Select(p => p.IsOptional ? p.DefaultValue : Array.CreateInstance(p.ParameterType.GetElementType(), 0)).ToArray());
             }
             c.gameObjectField = this;
             if (c is MonoBehaviour) InitSerialized(c);

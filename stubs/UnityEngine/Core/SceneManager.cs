@@ -169,12 +169,17 @@ namespace UnityEngine.SceneManagement
         static void Load(string name, LoadSceneMode mode)
         {
             var setup = registered.First(r => r.name == name).setup;
+            var old = active;
             if (mode == LoadSceneMode.Single)
+            {
+                // The active scene changes once, from the old one to the new one.
+                active = null;
                 foreach (var d in loaded.ToArray()) Unload(d);
+            }
             var data = AddLoaded(NewData(name, registered.FindIndex(r => r.name == name)));
             if (mode == LoadSceneMode.Single)
             {
-                var old = active; active = data;
+                active = data;
                 Time.lastLevelLoad = Time.t;
                 activeSceneChanged?.Invoke(new Scene(old?.handle ?? 0), new Scene(data.handle));
             }
