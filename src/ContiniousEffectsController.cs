@@ -61,7 +61,7 @@ public class ContiniousEffectsController : ScriptableSingleton<ContiniousEffects
 		return _effects.Exists(eff => eff.GetInstanceID() == instanceID);
 	}
 
-	private void Update() {
+	public void Update() {
 		UpdateEffects();
 	}
 

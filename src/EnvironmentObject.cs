@@ -4,7 +4,7 @@ using UnityEngine;
 
 [ExecuteInEditMode]
 [Serializable]
-public class EnvironmentObject : MonoBehaviour, IEnviromentObject, IDamageReduce, IHealth
+public class EnvironmentObject : MonoBehaviour, IEnviromentObject, IDamageReduce, IHealth, GALMEZA.Interfaces.Survival.IHealth
 {
     #region consts
 

@@ -24,6 +24,7 @@ public static partial class SceneSetups
 
         // The managers.
         Add<SmartPool>("SmartPool");
+        Add<ContiniousEffectsRunner>("ContiniousEffects");
         Add<Core.QuestSystem.QuestPlayerStatsChecker>("QuestPlayerStatsChecker");
         // The opening of a new game: it starts the tutorial hints.
         Add<Cutscenes.NewGameCutscene>("NewGameCutscene");

@@ -5,7 +5,7 @@ namespace GALMEZA.Reusable.Scriptable.Powerups {
 		[SerializeField] private float _timer;
 		private float _executionTime;
 
-		public virtual bool IsComplete {
+		public override bool IsComplete {
 			get { return _timer <= 0; }
 		}
 
@@ -26,11 +26,11 @@ namespace GALMEZA.Reusable.Scriptable.Powerups {
 		/// Time.deltaTime is subtracted each frame, so the effect completes once the timer reaches
 		/// zero or below.
 		/// </summary>
-		public virtual void Execute() {
+		public override void Execute() {
 			_timer -= Time.deltaTime;
 		}
 
-		public virtual void Exit() {
+		public override void Exit() {
 			Debug.Log("Effect Exit: " + this);
 		}
 	}
