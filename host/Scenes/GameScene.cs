@@ -55,6 +55,7 @@ public static partial class SceneSetups
         var player = GamePlayer(cameras);
         sound.player = player.transform;
         var ui = GameHud(player);
+        CookingAndPets(ui);
         // The fishing panel: tap to hook a biting fish, swipe to pull it out.
         Btn("FishTap", ui.gameCanvas.transform, fishing.Tap);
         Btn("FishSwipe", ui.gameCanvas.transform, fishing.Swipe);
@@ -431,7 +432,7 @@ public static partial class SceneSetups
 
         void Awake()
         {
-            var call = target.GetType().GetMethod(method, System.Type.EmptyTypes);
+            var call = target.GetType().GetMethod(method, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, System.Type.EmptyTypes, null);
             GetComponent<Button>().onClick.AddListener(() => call.Invoke(target, null));
         }
     }

@@ -63,14 +63,19 @@ public static partial class SceneSetups
         if (prefab.GetComponent<AI.SmartAI>() != null) return prefab;
         var model = Go("Model", prefab.transform);
         model.AddComponent<Animator>();
-        model.AddComponent<SkinnedMeshRenderer>();
+        var skin = model.AddComponent<SkinnedMeshRenderer>();
+        prefab.AddComponent<LODGroup>().SetLODs(new[] { new LOD(0.5f, new Renderer[] { skin }) });
         var body = prefab.AddComponent<CapsuleCollider>();
         body.radius = 0.4f; body.height = 1f; body.center = new Vector3(0f, 0.5f, 0f);
         prefab.AddComponent<SphereCollider>().isTrigger = true;
         prefab.AddComponent<NavMeshAgent>().speed = 3f;
         prefab.AddComponent<AudioSource>();
+        prefab.AddComponent<PositionCorrection>().Set("_rotationChild", model.transform).Set("_сastPoint", model.transform)
+            .Set("_legs", new AnimalIK.BoneSequence[0]).Set("_neck", new AnimalIK.BoneSequence[0]).Set("_tailings", new AnimalIK.BoneSequence[0]);
         var ai = prefab.AddComponent<AI.SmartAI>();
         ai.SourceId = animalId;
+        ai.SourceName = name;
+        ai.Health = new GALMEZA.Reusable.RangedFloatValue(0f, 100f, 100f);
         ai.objectType = DamageType.Animal;
         ai.DinoCollar = Go("Collar", prefab.transform).transform;
         ai.DinoCollar.gameObject.AddComponent<MeshRenderer>();

@@ -896,7 +896,7 @@ namespace AI
         public void SetLeader(Transform newLeader)
         {
             _leader = newLeader;
-            _leaderAI = _leader.GetComponent<SmartAI>();
+            _leaderAI = _leader != null ? _leader.GetComponent<SmartAI>() : null;
         }
 
         public static float waterLevel
@@ -943,7 +943,8 @@ namespace AI
                 {
                     SetTarget(null);
                 }
-                if (leader.CompareTag(PLAYER_TAG) && InLove)
+                // A pet (tamed, or summoned without a nest) looks for enemies around the player.
+                if (leader.CompareTag(PLAYER_TAG) && (InLove || spawnSpot == null))
                 {
 
                     enemiesDirty = Physics.OverlapSphere(leader.position, reactionDistance, -1, QueryTriggerInteraction.Ignore);

@@ -74,4 +74,23 @@ public class SurvivalTests : GameSceneTest
         Assert.Equal(1, Count(AllItems.Banana));
         Assert.Equal(((int)AllItems.Banana).ToString(), Events.GetEventValue("Eat"));
     }
+
+    [Fact]
+    public void FeedingThePetFromTheItemPanelFillsItsHungerAndTakesOneItem()
+    {
+        StartNewGame();
+        // The boars of island_1000's nest come out after their spawn time (a minute); one becomes the pet.
+        Engine.RunFrame(61f);
+        Assert.True(RunUntil(() => Object.FindObjectOfType<AI.SmartAI>() != null, 30));
+        Player.ChooseTamedBeast(Object.FindObjectOfType<AI.SmartAI>());
+        Player.BeastHunger.CurrentValue = 100;
+        Give(AllItems.PetFeed, 2);
+
+        OpenSlot(AllItems.PetFeed);
+        Button(ItemDescription.Instance, "_feedButton").onClick.Invoke();
+
+        Assert.Equal(150, Player.BeastHunger.CurrentValue);
+        Assert.Equal(1, Count(AllItems.PetFeed));
+        Assert.Equal(((int)AllItems.PetFeed).ToString(), Events.GetEventValue("Feed"));
+    }
 }

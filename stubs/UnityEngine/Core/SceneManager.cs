@@ -74,6 +74,7 @@ namespace UnityEngine.SceneManagement
         {
             all.Clear(); loaded.Clear(); pending.Clear();
             active = building = ddol = null;
+            sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null;
         }
 
         public static int sceneCount => loaded.Count;

@@ -1,0 +1,84 @@
+using System.Linq;
+using FenlaZa;
+using GameEvents;
+using GameItems;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Job 9: cooking at the pot of a built cooking fire (EventManager.onCookButton -> CraftManager.CookButton).</summary>
+public class CookingTests : GameSceneTest
+{
+    /// <summary>Builds a cooking fire from the bag and stands the player by its pot.</summary>
+    static CookingPot BuildFireAndStandByThePot()
+    {
+        Give(AllItems.CookingFire, 1);
+        OpenSlot(AllItems.CookingFire);
+        Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
+        Frames(2);
+        var fire = PlacingItemSystem.Instance.PlacingItem;
+        Find<Button>("AcceptPlace").onClick.Invoke();
+        Player.transform.position = fire.transform.position + new Vector3(1.5f, 0f, 0f);
+        Frames(2);
+        return fire.GetComponentInChildren<CookingPot>();
+    }
+
+    /// <summary>The cooking panel: its dishes, the one clicked, then the cook button.</summary>
+    static void Cook(AllItems dish)
+    {
+        Find<Button>("Cooking").onClick.Invoke();
+        Object.FindObjectsOfType<CookingSlot>().First(s => s.items[0].id == (int)dish).GetComponent<Button>().onClick.Invoke();
+        Find<Button>("Cook").onClick.Invoke();
+    }
+
+    [Fact]
+    public void MeatCookedAtAWarmPotBecomesRoastedMeatAndSpendsTheWarmth()
+    {
+        StartNewGame();
+        var pot = BuildFireAndStandByThePot();
+        Assert.Same(pot, CraftManager.nearestPot);
+        Give(AllItems.Meat, 2);
+
+        Cook(AllItems.RoastedMeat);
+
+        Assert.Equal(1, Count(AllItems.Meat));
+        Assert.Equal(1, Count(AllItems.RoastedMeat));
+        Assert.Equal(290f, pot.Warm.CurrentValue, 1);
+        Assert.Equal("290", Find<Text>("Warm").text);
+    }
+
+    [Fact]
+    public void ACooledPotCooksAgainOnceItHasWarmedUp()
+    {
+        StartNewGame();
+        var pot = BuildFireAndStandByThePot();
+        Give(AllItems.Meat, 1);
+        pot.Warm.CurrentValue = 5f;
+
+        EventManager.Instance.OnCookButton((int)AllItems.RoastedMeat);
+        Assert.Equal(0, Count(AllItems.RoastedMeat));
+
+        Seconds(6f);
+        EventManager.Instance.OnCookButton((int)AllItems.RoastedMeat);
+        Assert.Equal(1, Count(AllItems.RoastedMeat));
+        Assert.Equal(0, Count(AllItems.Meat));
+    }
+
+    [Fact]
+    public void AwayFromThePotNothingCooksAndTheCraftTabIsOffered()
+    {
+        StartNewGame();
+        var pot = BuildFireAndStandByThePot();
+        Give(AllItems.Meat, 1);
+        Player.transform.position = pot.transform.position + new Vector3(10f, 0f, 0f);
+        Frames(2);
+        Assert.Null(CraftManager.nearestPot);
+
+        EventManager.Instance.OnCookButton((int)AllItems.RoastedMeat);
+
+        Assert.Equal(1, Count(AllItems.Meat));
+        Assert.Equal(0, Count(AllItems.RoastedMeat));
+        Assert.True(Boot.Press("Action"));
+        Assert.True(Hud.PlayerTabs[3].activeSelf);
+    }
+}

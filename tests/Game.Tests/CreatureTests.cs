@@ -1,0 +1,120 @@
+using AI;
+using GameItems;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+/// <summary>Job 12: the creatures' state machine (SmartAI) and their nests (SmartAIGroup).</summary>
+public class CreatureTests : GameSceneTest
+{
+    static SmartAIGroup Nest => Find<SmartAIGroup>("BoarGroup");
+
+    [Fact]
+    public void ABoarHitByThePlayerFightsBackDiesDropsAndItsNestBringsItBack()
+    {
+        StartNewGame();
+        var boar = Play.FirstBoar();
+        Assert.True(boar.CheckState(SmartAI.States.Idle));
+        Play.StandBy(boar, 4f);
+        float health = Player.Health.CurrentValue;
+
+        boar.GetDamage(20, DamageType.Animal, Player.transform);
+        Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Attack), 90));
+        Assert.Same(Player, boar.TargetObject);
+        Assert.True(RunUntil(() => Player.Health.CurrentValue < health, 300), "bitten");
+
+        boar.GetDamage(200, DamageType.Animal, Player.transform);
+        Assert.True(boar.CheckState(SmartAI.States.Die));
+        Assert.Equal(3, Count(AllItems.Meat));
+        Assert.Equal(2, Count(AllItems.Leather));
+        Frames(1);
+        Assert.Empty(Nest.Ai);
+
+        // The corpse goes back to the pool and the nest, a minute on, sends it out again.
+        Engine.RunFrame(61f);
+        Assert.True(RunUntil(() => Nest.Ai.Count == 1, 5));
+        Frames(2);
+        Assert.Same(boar, Nest.Ai[0]);
+        Assert.False(boar.isDie);
+        Assert.True(boar.IsHitable);
+    }
+
+    [Fact]
+    public void AnUntroubledBoarIdlesThenPatrolsAroundItsNest()
+    {
+        StartNewGame();
+        var boar = Play.FirstBoar();
+        var start = boar.transform.position;
+
+        Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Patrol), 300));
+        Assert.InRange(Vector3.Distance(boar.destPoint, Nest.transform.position), 0f, boar.PatrolDistance);
+        Seconds(1f);
+        Assert.NotEqual(start, boar.transform.position);
+    }
+
+    [Fact]
+    public void ABoarThatChasesTooFarFromItsNestGivesUpHealsAndGoesHome()
+    {
+        StartNewGame();
+        var boar = Play.FirstBoar();
+        Play.StandBy(boar, 4f);
+        boar.GetDamage(20, DamageType.Animal, Player.transform);
+        Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Attack), 90));
+
+        Player.transform.position = Nest.transform.position + new Vector3(0f, 0f, Nest.patrolDistance + 10f);
+        Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Evade), 90));
+        Assert.Equal(boar.Health.MaxValue, boar.Health.CurrentValue);
+        Assert.Null(boar.TargetObject);
+        Assert.True(RunUntil(() => !boar.CheckState(SmartAI.States.Evade), 900));
+        Assert.InRange(Vector3.Distance(boar.transform.position, Nest.transform.position), 0f, 10f);
+    }
+
+    [Fact]
+    public void ANestsAnimalsAreSavedAndLoadedBack()
+    {
+        StartNewGame();
+        var boar = Play.FirstBoar();
+        boar.GetDamage(20, DamageType.Animal);
+        var position = boar.transform.position;
+
+        Play.SaveAndLoad();
+
+        var loaded = Assert.Single(Nest.Ai);
+        Assert.NotSame(boar, loaded);
+        Assert.Equal(position, loaded.transform.position);
+        Assert.Equal(20f, loaded.Health.MaxValue - loaded.Health.CurrentValue);
+        Assert.Same(Nest, loaded.spawnSpot);
+    }
+}
+
+/// <summary>Steps the creature, pet and craft tests share.</summary>
+static class Play
+{
+    /// <summary>The first boar of island_1000's nest: a new game's nest sends out its flock one a minute.</summary>
+    public static SmartAI FirstBoar()
+    {
+        var nest = Object.FindObjectOfType<SmartAIGroup>();
+        Engine.RunFrame(61f);
+        Assert.True(Boot.RunUntil(() => nest.Ai.Count > 0, 5), "a boar from the nest");
+        Engine.RunFrame(Boot.FrameTime);
+        return nest.Ai[0];
+    }
+
+    /// <summary>Stands the player on the ground that far east of the animal.</summary>
+    public static void StandBy(SmartAI animal, float distance)
+    {
+        var at = animal.transform.position;
+        PlayerStats.instance.transform.position = new Vector3(at.x + distance, SceneSetups.GroundHeight, at.z);
+    }
+
+    /// <summary>Saves the game to slot 0 and loads the slot from the main menu, as a player does.</summary>
+    public static void SaveAndLoad()
+    {
+        SaveController.instance.SaveAll(0);
+        LevelLoader.LoadLevel("MainMenu");
+        Assert.True(Boot.RunUntil(() => Boot.Press("LoadGame")));
+        Assert.True(Boot.Press("Slot0"));
+        Assert.True(Boot.RunUntil(() => SceneManager.GetActiveScene().name == "GameScene" && SceneManager.GetSceneByName("island_1000").isLoaded
+            && LocationManager_v2.instance.player != null, 900), "the slot loaded");
+    }
+}
