@@ -143,11 +143,14 @@ public class InterfaceController : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the given panel and hides every other one in <see cref="panels"/>; null hides them
-    /// all. A panel that is not in the array (settings, sensitivity) is shown alone as well.
+    /// Shows the given panel and hides every other one in <see cref="panels"/>, and the panel shown
+    /// before; null hides them all. A panel that is not in the array (settings, sensitivity) is
+    /// shown alone as well.
     /// </summary>
     public void SetActivePanel(GameObject panel)
     {
+        if (_activePanel != null && _activePanel != panel)
+            _activePanel.SetActive(false);
         if (panels != null)
         {
             foreach (var p in panels)

@@ -56,6 +56,12 @@ public static partial class SceneSetups
         sound.player = player.transform;
         var ui = GameHud(player);
         CookingAndPets(ui);
+        // The first-run tutorial: it asks for the camera sensitivity before the HUD comes back.
+        var tutorial = Add<TutorialSystem>("TutorialSystem");
+        tutorial.panels = new GameObject[0];
+        tutorial.sensetivityCanvas = Go("SensitivityPanel", ui.gameCanvas.transform);
+        Btn("SensitivityOk", tutorial.sensetivityCanvas.transform, () => tutorial.SetSensetivityFlag(true));
+        tutorial.sensetivityCanvas.SetActive(false);
         // The fishing panel: tap to hook a biting fish, swipe to pull it out.
         Btn("FishTap", ui.gameCanvas.transform, fishing.Tap);
         Btn("FishSwipe", ui.gameCanvas.transform, fishing.Swipe);

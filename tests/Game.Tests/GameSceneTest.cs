@@ -27,6 +27,9 @@ public abstract class GameSceneTest : GameTest
         LevelLoader.Instance.NewGame("GameScene");
         Assert.True(RunUntil(() => LocationManager_v2.instance != null && LocationManager_v2.instance.player != null
             && SceneManager.GetSceneByName("island_1000").isLoaded, 900), "island around the player");
+        // The first-run tutorial asks for the camera sensitivity; the player confirms it.
+        Assert.True(RunUntil(() => Boot.Press("SensitivityOk"), 300), "sensitivity asked");
+        Frames(1);
     }
 
     /// <summary>Seconds of play at the host's frame rate.</summary>

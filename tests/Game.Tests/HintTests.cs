@@ -35,4 +35,25 @@ public class HintTests : GameSceneTest
         SaveController.instance.SaveAll(0);
         Assert.Contains(HelperMessageType.TutorialPhase1.ToString(), SaveController.GetKey<string>("helperLocalProgress", 0));
     }
+
+    [Fact]
+    public void TheFirstRunAsksForTheSensitivityAndKeepsTheHudAwayUntilItIsSet()
+    {
+        Start();
+        bool contentReady = false;
+        ContentManager.OnBundlesLoaded += () => contentReady = true;
+        Assert.True(RunUntil(() => contentReady && LevelLoader.Instance != null, 900));
+        LevelLoader.Instance.NewGame("GameScene");
+
+        GameObject panel = null;
+        Assert.True(RunUntil(() => (panel = GameObject.Find("SensitivityPanel")) != null, 900));
+        Assert.False(Hud.panels[1].activeSelf);
+        Frames(30);
+        Assert.False(Hud.panels[1].activeSelf);
+
+        Assert.True(Boot.Press("SensitivityOk"));
+        Frames(1);
+        Assert.True(Hud.panels[1].activeSelf);
+        Assert.False(panel.activeSelf);
+    }
 }
