@@ -164,7 +164,7 @@ public class CraftingTests : GameSceneTest
         Press("Craft");
         Seconds(2f);
 
-        Play.SaveAndLoad();
+        SaveAndLoad();
 
         Assert.True(Craft.IsCrafting);
         Assert.InRange(Craft.CraftProgress, 0.3f, 0.9f);

@@ -13,9 +13,9 @@ public class CreatureTests : GameSceneTest
     public void ABoarHitByThePlayerFightsBackDiesDropsAndItsNestBringsItBack()
     {
         StartNewGame();
-        var boar = Play.FirstBoar();
+        var boar = FirstBoar();
         Assert.True(boar.CheckState(SmartAI.States.Idle));
-        Play.StandBy(boar, 4f);
+        StandBy(boar, 4f);
         float health = Player.Health.CurrentValue;
 
         boar.GetDamage(20, DamageType.Animal, Player.transform);
@@ -43,7 +43,7 @@ public class CreatureTests : GameSceneTest
     public void AnUntroubledBoarIdlesThenPatrolsAroundItsNest()
     {
         StartNewGame();
-        var boar = Play.FirstBoar();
+        var boar = FirstBoar();
         var start = boar.transform.position;
 
         Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Patrol), 300));
@@ -56,8 +56,8 @@ public class CreatureTests : GameSceneTest
     public void ABoarThatChasesTooFarFromItsNestGivesUpHealsAndGoesHome()
     {
         StartNewGame();
-        var boar = Play.FirstBoar();
-        Play.StandBy(boar, 4f);
+        var boar = FirstBoar();
+        StandBy(boar, 4f);
         boar.GetDamage(20, DamageType.Animal, Player.transform);
         Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Attack), 90));
 
@@ -73,11 +73,11 @@ public class CreatureTests : GameSceneTest
     public void ANestsAnimalsAreSavedAndLoadedBack()
     {
         StartNewGame();
-        var boar = Play.FirstBoar();
+        var boar = FirstBoar();
         boar.GetDamage(20, DamageType.Animal);
         var position = boar.transform.position;
 
-        Play.SaveAndLoad();
+        SaveAndLoad();
 
         var loaded = Assert.Single(Nest.Ai);
         Assert.NotSame(boar, loaded);
@@ -88,33 +88,3 @@ public class CreatureTests : GameSceneTest
 }
 
 /// <summary>Steps the creature, pet and craft tests share.</summary>
-static class Play
-{
-    /// <summary>The first boar of island_1000's nest: a new game's nest sends out its flock one a minute.</summary>
-    public static SmartAI FirstBoar()
-    {
-        var nest = Object.FindObjectOfType<SmartAIGroup>();
-        Engine.RunFrame(61f);
-        Assert.True(Boot.RunUntil(() => nest.Ai.Count > 0, 5), "a boar from the nest");
-        Engine.RunFrame(Boot.FrameTime);
-        return nest.Ai[0];
-    }
-
-    /// <summary>Stands the player on the ground that far east of the animal.</summary>
-    public static void StandBy(SmartAI animal, float distance)
-    {
-        var at = animal.transform.position;
-        PlayerStats.instance.transform.position = new Vector3(at.x + distance, SceneSetups.GroundHeight, at.z);
-    }
-
-    /// <summary>Saves the game to slot 0 and loads the slot from the main menu, as a player does.</summary>
-    public static void SaveAndLoad()
-    {
-        SaveController.instance.SaveAll(0);
-        LevelLoader.LoadLevel("MainMenu");
-        Assert.True(Boot.RunUntil(() => Boot.Press("LoadGame")));
-        Assert.True(Boot.Press("Slot0"));
-        Assert.True(Boot.RunUntil(() => SceneManager.GetActiveScene().name == "GameScene" && SceneManager.GetSceneByName("island_1000").isLoaded
-            && LocationManager_v2.instance.player != null, 900), "the slot loaded");
-    }
-}

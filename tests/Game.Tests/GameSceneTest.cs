@@ -68,4 +68,38 @@ public abstract class GameSceneTest : GameTest
     {
         return Object.FindObjectsOfType<T>().First(c => c.name == name);
     }
+
+    /// <summary>The first boar of island_1000's nest: a new game's nest sends out its flock one a minute.</summary>
+    protected static AI.SmartAI FirstBoar()
+    {
+        var nest = Object.FindObjectOfType<SmartAIGroup>();
+        Engine.RunFrame(61f);
+        Assert.True(Boot.RunUntil(() => nest.Ai.Count > 0, 5), "a boar from the nest");
+        Engine.RunFrame(Boot.FrameTime);
+        return nest.Ai[0];
+    }
+
+    /// <summary>Stands the player on the ground that far east of the animal.</summary>
+    protected static void StandBy(AI.SmartAI animal, float distance)
+    {
+        var at = animal.transform.position;
+        PlayerStats.instance.transform.position = new Vector3(at.x + distance, SceneSetups.GroundHeight, at.z);
+    }
+
+    /// <summary>Saves the game to slot 0 and loads the slot from the main menu, as a player does.</summary>
+    protected static void SaveAndLoad()
+    {
+        SaveController.instance.SaveAll(0);
+        LoadSlotFromMenu();
+    }
+
+    /// <summary>Goes to the main menu and loads slot 0, until the player stands on island_1000 again.</summary>
+    protected static void LoadSlotFromMenu()
+    {
+        LevelLoader.LoadLevel("MainMenu");
+        Assert.True(Boot.RunUntil(() => Boot.Press("LoadGame")));
+        Assert.True(Boot.Press("Slot0"));
+        Assert.True(Boot.RunUntil(() => SceneManager.GetActiveScene().name == "GameScene" && SceneManager.GetSceneByName("island_1000").isLoaded
+            && LocationManager_v2.instance.player != null, 900), "the slot loaded");
+    }
 }

@@ -13,8 +13,8 @@ public class PetTests : GameSceneTest
     /// <summary>Tames the nest's first boar with two feeds of 60 (its bar is its health, 101).</summary>
     static SmartAI TameABoar()
     {
-        var boar = Play.FirstBoar();
-        Play.StandBy(boar, 3f);
+        var boar = FirstBoar();
+        StandBy(boar, 3f);
         boar.GetTame(60);
         boar.GetTame(60);
         return boar;
@@ -33,9 +33,9 @@ public class PetTests : GameSceneTest
     public void ABoarFedToTheFullBarIsTamedAndFollowsThePlayer()
     {
         StartNewGame();
-        var boar = Play.FirstBoar();
+        var boar = FirstBoar();
         var nest = boar.spawnSpot;
-        Play.StandBy(boar, 3f);
+        StandBy(boar, 3f);
 
         boar.GetTame(60);
         Assert.True(boar.IsTaming);
@@ -60,7 +60,7 @@ public class PetTests : GameSceneTest
     public void AHitWhileTamingDrainsTheBarAndAnEmptyBarEndsTheTaming()
     {
         StartNewGame();
-        var boar = Play.FirstBoar();
+        var boar = FirstBoar();
         boar.GetTame(30);
 
         boar.GetDamage(20, DamageType.Animal, Player.transform);
@@ -102,7 +102,7 @@ public class PetTests : GameSceneTest
         TameABoar();
         Player.BeastHunger.CurrentValue = 700f;
 
-        Play.SaveAndLoad();
+        SaveAndLoad();
 
         var pet = Player.TamedBeast;
         Assert.NotNull(pet);
@@ -152,8 +152,8 @@ public class PetTests : GameSceneTest
     public void ASummonedPetGoesForTheAnimalByThePlayer()
     {
         StartNewGame();
-        var boar = Play.FirstBoar();
-        Play.StandBy(boar, 8f);
+        var boar = FirstBoar();
+        StandBy(boar, 8f);
         var raptor = ((GameObject[])MinionsManager.Instance.Get("minionsPrefabs"))[(int)Creeps.Raptor];
 
         MinionPlacing.Instance.TurnOn(raptor);

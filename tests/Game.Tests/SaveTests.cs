@@ -34,11 +34,7 @@ public class SaveTests : GameSceneTest
         Assert.True(File.Exists(Path.Combine(Data, InventoryDB.INVENTORY_DB_KEY + "0")));
         EventManager.Instance.ChangeAutosavePeriod(0);
 
-        LevelLoader.LoadLevel("MainMenu");
-        Assert.True(RunUntil(() => Boot.Press("LoadGame")));
-        Assert.True(Boot.Press("Slot0"));
-        Assert.True(RunUntil(() => SceneManager.GetActiveScene().name == "GameScene" && SceneManager.GetSceneByName("island_1000").isLoaded
-            && LocationManager_v2.instance.player != null, 900));
+        LoadSlotFromMenu();
 
         Assert.False(MySingleton.isNewGame);
         Assert.Equal(wood, Count(AllItems.Wood));

@@ -79,10 +79,8 @@ public class SurvivalTests : GameSceneTest
     public void FeedingThePetFromTheItemPanelFillsItsHungerAndTakesOneItem()
     {
         StartNewGame();
-        // The boars of island_1000's nest come out after their spawn time (a minute); one becomes the pet.
-        Engine.RunFrame(61f);
-        Assert.True(RunUntil(() => Object.FindObjectOfType<AI.SmartAI>() != null, 30));
-        Player.ChooseTamedBeast(Object.FindObjectOfType<AI.SmartAI>());
+        // The first boar of island_1000's nest becomes the pet.
+        Player.ChooseTamedBeast(FirstBoar());
         Player.BeastHunger.CurrentValue = 100;
         Give(AllItems.PetFeed, 2);
 
