@@ -56,6 +56,7 @@ public static partial class SceneSetups
         sound.player = player.transform;
         var ui = GameHud(player);
         CookingAndPets(ui);
+        HudControls(ui);
         // The first-run tutorial: it asks for the camera sensitivity before the HUD comes back.
         var tutorial = Add<TutorialSystem>("TutorialSystem");
         tutorial.panels = new GameObject[0];
@@ -234,7 +235,7 @@ public static partial class SceneSetups
             toggles[i].onValueChanged.AddListener(on => { if (on) inventory.CreatingInventorySlots(filter); });
         }
         inventory.Set("_categoryTogglesGroup", categories).Set("_categoryToggles", toggles);
-        var fast = Add<FSManager>("FastSlots", hud.transform);
+        var fast = Add<FSManager>("FastSlots", canvas);
         fast.Set("_slots", new[] { SlotIn<InventorySlot>("FastSlot1", fast), SlotIn<InventorySlot>("FastSlot2", fast), SlotIn<InventorySlot>("FastSlot3", fast) });
 
         // The item panels.
@@ -246,14 +247,14 @@ public static partial class SceneSetups
             .Set("_eatButton", Btn("Eat", descPanel.transform, description.Eat).gameObject)
             .Set("_placeButton", Btn("Place", descPanel.transform, description.Place).gameObject)
             .Set("_equipButton", Btn("Equip", descPanel.transform, description.Equip).gameObject)
-            .Set("_refreshButton", Btn("Refresh", descPanel.transform).gameObject)
+            .Set("_refreshButton", Btn("Refresh", descPanel.transform, description.Refresh).gameObject)
             .Set("_feedButton", Btn("Feed", descPanel.transform, description.Feeding).gameObject)
             .Set("_fastUsageButton", Btn("FastUsage", descPanel.transform, description.SetFastUsageSlot).gameObject)
             .Set("_deleteButton", Btn("Delete", descPanel.transform, description.DeleteStack).gameObject);
         foreach (var field in new[] { "_waterScore", "_healthScore", "_eatScore", "_durabilityScore", "_damageScore", "_rangeScore",
             "_armorBonus", "_healthBonus", "_runspeedBonus", "_madnessRegen", "_refreshText" })
             description.Set(field, Label(field, descPanel.transform));
-        description.Set("_statsImages", new Sprite[0]);
+        description.Set("_statsImages", System.Array.ConvertAll(DescribedStats, s => Resources.Load<Sprite>("Stats/" + s)));
 
         var menu = Add<ContextMenu>("ContextMenu", canvas);
         menu.gameObject.AddComponent<Canvas>();
@@ -345,9 +346,9 @@ public static partial class SceneSetups
         Btn("MultiplierUp", craftTab.transform, () => craft.AddMultiplier(1));
         Btn("MultiplierDown", craftTab.transform, () => craft.AddMultiplier(-1));
         Btn("CancelCraft", craftTab.transform, craft.Cancel);
-        Btn("SkipCraft", craftTab.transform, craft.Skip);
+        AdBtn("SkipCraft", craftTab.transform, Advertise.AdvertiseService.RewardType.SKIP_CRAFT);
         Btn("SkipCraftForGold", craftTab.transform, craft.SkipForGold);
-        Btn("BuyMissing", craftTab.transform, craft.AddNessesaryItems);
+        AdBtn("BuyMissing", craftTab.transform, Advertise.AdvertiseService.RewardType.ADD_RESOURCES);
 
         // The chest controller listens from the start (a chest opens its panel); its views are in the chest panel.
         var chest = Add<ChestController>("ChestController");
@@ -378,7 +379,7 @@ public static partial class SceneSetups
         foreach (var field in new[] { "resContainer", "weaponContainer", "armorContainer", "constructionContainer", "foodContainer", "otherContainer", "saleContrainer", "container" })
             shop.Set(field, Go(field, shop).transform);
         shop.errorText = Label("ShopError", shop);
-        shop.Set("_freeCoinsBtn", Btn("FreeCoins", shop).gameObject);
+        shop.Set("_freeCoinsBtn", AdBtn("FreeCoins", shop, Advertise.AdvertiseService.RewardType.ADD_GOLD).gameObject);
 
         var map = Add<MapScr>("Map", mapTab.transform);
         map.Set("_dotTransform", Add<RectTransform>("Dot", map)).Set("_root", map.gameObject.AddComponent<RectTransform>());

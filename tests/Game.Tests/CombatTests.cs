@@ -1,4 +1,3 @@
-using CnControls;
 using GameEvents;
 using GameItems;
 using UnityEngine;
@@ -17,15 +16,6 @@ public class CombatTests : GameSceneTest
         var rig = CameraSetup.Instance.transform;
         rig.rotation = Quaternion.Euler(pitch, yaw, 0f);
         Control.ThirdPersonUserControl.instance._camV = pitch;
-        Frames(2);
-    }
-
-    /// <summary>A short tap in the middle of the screen (the "Pickup" touch area).</summary>
-    static void Tap()
-    {
-        CnInputManager.PressButton(PlayerAttack.attackButtonName, new Vector3(Screen.width / 2f, Screen.height / 2f));
-        Frames(1);
-        CnInputManager.ReleaseButton(PlayerAttack.attackButtonName);
         Frames(2);
     }
 

@@ -25,7 +25,7 @@ public class ControlsTests : GameSceneTest
         Assert.Equal(-heading * 1.6f, Object.FindObjectOfType<CompassScr>().transform.localPosition.x, 1);
 
         // The map tab shows the player as a dot, scaled from the island to the map.
-        Hud.SetActiveTab(Hud.PlayerTabs[2]);
+        Assert.True(Boot.Press("Map"));
         Frames(1);
         var dot = (RectTransform)Object.FindObjectOfType<MapScr>().Get("_dotTransform");
         Assert.Equal(-Player.transform.position.x * 530f / 1000f, dot.localPosition.x, 1);
@@ -38,6 +38,9 @@ public class ControlsTests : GameSceneTest
         StartNewGame();
         var control = ThirdPersonUserControl.instance;
         float eyes = SimpleFollow.instance.deltaPosition.y;
+        // The character starts running, and the run toggle shows it.
+        Assert.True((bool)control.Get("run"));
+        Assert.True(Hud.runToggle.isOn);
 
         Hud.crouchToggle.isOn = true;
 
@@ -46,7 +49,6 @@ public class ControlsTests : GameSceneTest
         Assert.True(SingletonMonoBehaviour<HelperSystem.HelperController>.Instance.EventListener.IsRecieved(HelperSystem.HelperEventType.Crouch));
 
         Hud.crouchToggle.isOn = false;
-        Hud.runToggle.isOn = true;
         Hud.runToggle.isOn = false;
 
         Assert.False((bool)control.Get("crouching"));

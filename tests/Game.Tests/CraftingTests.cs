@@ -9,10 +9,10 @@ public class CraftingTests : GameSceneTest
 {
     static CraftManager Craft => CraftManager.instance;
 
-    /// <summary>Opens the craft tab on all recipes and clicks the item's slot.</summary>
+    /// <summary>Opens the craft tab (the HUD's button) on all recipes and clicks the item's slot.</summary>
     static CraftSlot Pick(AllItems item)
     {
-        Hud.SetActiveTab(Hud.PlayerTabs[3]);
+        Press("Crafting");
         var all = Find<Toggle>("CraftAll");
         all.isOn = false;
         all.isOn = true;

@@ -25,7 +25,10 @@ public class EquipmentTests : GameSceneTest
         Assert.True(Equip.db_item.transform.IsChildOf(Player.transform));
         Assert.True(Events.IsEventExist("EquipItem" + (int)AllItems.MakeshiftStoneAxe));
 
-        EventManager.Instance.OnUnequip(BalanceManager.GetItemData((int)AllItems.MakeshiftStoneAxe));
+        // Taken off in the equipment tab: a click on its slot.
+        Assert.True(Boot.Press("CloseBag"));
+        Assert.True(Boot.Press("Equipment"));
+        Assert.True(Boot.Press("EquipSlot" + EquipReference.Weapon));
 
         Assert.False(Equip.equipedItems.ContainsKey(EquipReference.Weapon));
         Assert.Equal(1, Count(AllItems.MakeshiftStoneAxe));

@@ -38,6 +38,15 @@ public abstract class GameSceneTest : GameTest
         Frames(Mathf.CeilToInt(seconds / Boot.FrameTime));
     }
 
+    /// <summary>A short tap in the middle of the screen (the "Pickup" touch area).</summary>
+    protected static void Tap()
+    {
+        CnControls.CnInputManager.PressButton(PlayerAttack.attackButtonName, new Vector3(Screen.width / 2f, Screen.height / 2f));
+        Frames(1);
+        CnControls.CnInputManager.ReleaseButton(PlayerAttack.attackButtonName);
+        Frames(2);
+    }
+
     protected static int Count(AllItems item)
     {
         var record = InventoryDB.inventoryDB.GetRecord((int)item);

@@ -8,16 +8,24 @@ using Xunit;
 public class GatheringTests : GameSceneTest
 {
     [Fact]
-    public void TheUseButtonPicksUpWhatIsNearIntoTheBag()
+    public void InPeacefulModeATapPicksUpTheBananaInSight()
     {
         StartNewGame();
         var banana = Find<DB_Core>("Banana");
-        Player.transform.position = banana.transform.position + Vector3.right;
+        // East of it, looking down at it.
+        Player.transform.position = banana.transform.position + new Vector3(1.5f, 0f, 0f);
+        CameraSetup.Instance.transform.rotation = Quaternion.Euler(47f, 270f, 0f);
+        Control.ThirdPersonUserControl.instance._camV = 47f;
         Frames(2);
-        var use = Hud._playerControls.use;
-        Assert.True(use.activeSelf);
+        Assert.True(Hud._playerControls.use.activeSelf);
 
-        use.GetComponent<Button>().onClick.Invoke();
+        // The player starts aggressive: a tap swings at what is in sight.
+        Tap();
+        Seconds(1f);
+        Assert.Equal(0, Count(AllItems.Banana));
+
+        Find<Toggle>("Aggressive").isOn = false;
+        Tap();
         Seconds(1f);
 
         Assert.Equal(1, Count(AllItems.Banana));

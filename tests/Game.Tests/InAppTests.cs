@@ -1,9 +1,10 @@
 using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
-public class InAppTests : GameTest
+public class InAppTests : GameSceneTest
 {
     static int Gold { get { return Wallet.GetCurrency(Wallet.GOLD_PREFS_NAME); } }
 
@@ -17,10 +18,15 @@ public class InAppTests : GameTest
     }
 
     [Fact]
-    public void AnUnpaidPurchaseCreditsNothing()
+    public void TheShopListsTheProductsAndAnUnpaidPurchaseCreditsNothing()
     {
-        StartInMenu();
-        UM_InAppPurchaseManager.Client.Purchase("coins_100");
+        StartNewGame();
+        Assert.True(Boot.Press("Shop"));
+        Frames(2);
+        var tiles = Object.FindObjectsOfType<BillingItem>().ToDictionary(t => ((Text)t.Get("priceText")).text);
+        Assert.Equal(new[] { "$0.99", "$1.99", "$3.99" }, tiles.Keys.OrderBy(p => p));
+
+        tiles["$0.99"].GetComponent<Button>().onClick.Invoke();
         Frames(300);
         Assert.Equal(0, Gold);
         Assert.DoesNotContain(Servers.Tcp.Received, r => r.Contains("verifyPurchase"));

@@ -39,11 +39,21 @@ public class InventoryTests : GameSceneTest
     }
 
     [Fact]
-    public void DeletingAStackAsksFirstThenRemovesIt()
+    public void AStackGoesToAFastSlotAndDeletingOneAsksFirst()
     {
         StartNewGame();
         Give(AllItems.Wood, 20);
         Give(AllItems.Stone, 5);
+
+        // The quick slot button puts the wood in the first fast slot; a click there opens the context menu.
+        OpenSlot(AllItems.Wood);
+        Button(ItemDescription.Instance, "_fastUsageButton").onClick.Invoke();
+        var fast = Find<InventorySlot>("FastSlot1");
+        Assert.Equal((int)AllItems.Wood, fast.items[0].id);
+        Assert.Equal("20", fast.countText.text);
+        Assert.True(Boot.Press("CloseBag"));
+        Assert.True(Boot.Press("FastSlot1"));
+        Assert.Equal(fast.transform, GameItems.ContextMenu.Instance.transform.parent);
 
         OpenSlot(AllItems.Stone);
         Button(ItemDescription.Instance, "_deleteButton").onClick.Invoke();

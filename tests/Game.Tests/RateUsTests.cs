@@ -1,27 +1,30 @@
 using GameUI.RateUs;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class RateUsTests : GameSceneTest
 {
     [Fact]
-    public void TheAnswerIsKeptAndYesOpensTheStorePage()
+    public void AfterItsCooldownThePromptShowsOnTheReturnFromTheBagAndYesOpensTheStorePage()
     {
         StartNewGame();
-        // Within the cooldown after the game starts the prompt stays hidden.
-        RateUsUIController.Instance.Show();
-        Assert.Null(GameObject.Find("RateUsPanel"));
+        // Eight minutes into the game.
+        Engine.RunFrame(8 * 60f);
+        Frames(1);
 
-        SceneManager.LoadScene("RateUsWindow", LoadSceneMode.Additive);
-        Assert.True(RunUntil(() => Boot.Press("RateUsLater")));
-        Assert.Equal((int)RateUsState.Later, PlayerPrefs.GetInt("RateUsWindowState"));
-        Assert.NotNull(GameObject.Find("HUD"));
+        Assert.True(Boot.Press("Bag"));
+        Assert.True(Boot.Press("CloseBag"));
+        Assert.True(Hud.panels[9].activeSelf);
         Assert.Null(AndroidNativeUtility.LastOpenedUrl);
 
         Assert.True(Boot.Press("RateUsYes"));
         Assert.Equal((int)RateUsState.Yes, PlayerPrefs.GetInt("RateUsWindowState"));
         Assert.Contains("play.google.com", AndroidNativeUtility.LastOpenedUrl);
-        Assert.False(RateUsUIController.Instance.IsAvailable);
+        Assert.True(Hud.panels[1].activeSelf);
+
+        // The answer is kept: the prompt stays hidden.
+        Assert.True(Boot.Press("Bag"));
+        Assert.True(Boot.Press("CloseBag"));
+        Assert.False(Hud.panels[9].activeSelf);
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Advertise;
+using GameItems;
 using GALMEZA.Services.DailyBonus;
 using Rating;
 using UnityEngine;
@@ -8,7 +9,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class ServicesTests : GameTest
+public class ServicesTests : GameSceneTest
 {
     static bool Loaded(string scene) { return SceneManager.GetSceneByName(scene).isLoaded; }
 
@@ -104,21 +105,28 @@ public class ServicesTests : GameTest
     }
 
     [Fact]
-    public void ARewardedVideoGivesItsRewardOnlyOnceLoaded()
+    public void ARewardedVideoGivesItsRewardOnlyOnceLoadedAndWatched()
     {
-        StartInMenu();
+        StartNewGame();
         var ads = SingletonMonoBehaviour<AdvertiseService>.Instance;
-        ads.ShowRewardedVideo(AdvertiseService.RewardType.ADD_GOLD);
-        Frames(2);
-        Assert.Equal(0, Gold);
-
+        // The craft tab on the stone axe, with the wood and without the stone.
+        Give(AllItems.Wood, 2);
+        Assert.True(Boot.Press("Crafting"));
+        Find<Toggle>("CraftAll").isOn = true;
+        Object.FindObjectsOfType<CraftSlot>().First(s => s.items[0].id == (int)AllItems.MakeshiftStoneAxe).GetComponent<Button>().onClick.Invoke();
         var rewards = new List<AdvertiseService.RewardType>();
         ads.OnRewardRecieved += rewards.Add;
+
         Assert.True(RunUntil(() => ads.IsRewardVideoLoaded, 900));
-        ads.ShowRewardedVideo(AdvertiseService.RewardType.ADD_GOLD);
+        Assert.True(Boot.Press("BuyMissing"));
+        Assert.Equal(0, Count(AllItems.Stone));
+
+        // The stone comes once the video reports that it was watched to the end, and the banner shows.
         Assert.True(RunUntil(() => rewards.Count > 0));
-        Assert.Equal(5, Gold);
-        Assert.Equal(new[] { AdvertiseService.RewardType.ADD_GOLD }, rewards);
+        Assert.Equal(new[] { AdvertiseService.RewardType.ADD_RESOURCES }, rewards);
+        Assert.Equal(1, Count(AllItems.Stone));
+        Assert.Equal(0, Gold);
+        Assert.True(SimpleBanner.Instance.banner.activeSelf);
     }
 
     [Fact]

@@ -1,6 +1,7 @@
 using System.Linq;
 using GameItems;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class ShopTests : GameSceneTest
@@ -18,25 +19,42 @@ public class ShopTests : GameSceneTest
         return Object.FindObjectsOfType<ShopSlot>().First(s => s.Name.text == name);
     }
 
+    /// <summary>Clicks the shop tile.</summary>
+    static void Buy(string name)
+    {
+        Slot(name).GetComponent<Button>().onClick.Invoke();
+    }
+
     void OpenTheShop()
     {
         StartNewGame();
-        InterfaceController.Instance.SetActivePanel(4);
+        Assert.True(Boot.Press("Shop"));
         Frames(2);
     }
 
     [Fact]
-    public void GoldBuysAShopItemAfterConfirming()
+    public void GoldBuysAShopItemOrAStatRefillAfterConfirming()
     {
         OpenTheShop();
-        Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 50);
+        Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 150);
         int wood = Carried("Wood");
 
-        Slot("Wood").BuyThis();
-        Assert.Equal(50, Gold);
+        Buy("Wood");
+        Assert.Equal(150, Gold);
         Assert.True(Boot.Press("Action"));
-        Assert.Equal(30, Gold);
+        Assert.Equal(130, Gold);
+        Assert.Equal("130", Find<Text>("Gold").text);
         Assert.Equal(wood + 10, Carried("Wood"));
+
+        // A stat described in the bag is refilled for 100.
+        PlayerStats.instance.Health.CurrentValue = 40;
+        Assert.True(Boot.Press("CloseShop"));
+        Assert.True(Boot.Press("Bag"));
+        Assert.True(Boot.Press("StatHealth"));
+        Assert.True(Boot.Press("Refresh"));
+        Assert.True(Boot.Press("Action"));
+        Assert.Equal(100, PlayerStats.instance.Health.CurrentValue);
+        Assert.Equal("30", Find<Text>("Gold").text);
     }
 
     [Fact]
@@ -46,13 +64,13 @@ public class ShopTests : GameSceneTest
         Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 30);
         int bonus = PlayerStats.instance.CapacityBonus;
 
-        Slot("Bag").BuyThis();
+        Buy("Bag");
         Assert.False(Boot.Press("Action"));
         Assert.Equal(30, Gold);
         Assert.Equal(bonus, PlayerStats.instance.CapacityBonus);
 
         // Leather costs 40 less 25 %.
-        Slot("Leather").BuyThis();
+        Buy("Leather");
         Assert.True(Boot.Press("Action"));
         Assert.Equal(0, Gold);
     }
@@ -63,7 +81,7 @@ public class ShopTests : GameSceneTest
         OpenTheShop();
         Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 100);
         int bonus = PlayerStats.instance.CapacityBonus;
-        Slot("Bag").BuyThis();
+        Buy("Bag");
         Assert.True(Boot.Press("Action"));
         Assert.Equal(bonus + 5, PlayerStats.instance.CapacityBonus);
         Assert.Equal(0, Gold);

@@ -38,7 +38,7 @@ public class SurvivalTests : GameSceneTest
     }
 
     [Fact]
-    public void ArmourCutsDamageAndDeathShowsTheGameOverPanel()
+    public void ArmourCutsDamageAndDeathShowsTheGameOverPanelWhoseVideoRevives()
     {
         StartNewGame();
         Give(AllItems.LeatherSuit, 1);
@@ -51,10 +51,25 @@ public class SurvivalTests : GameSceneTest
         Assert.Equal(health - 18, Player.Health.CurrentValue, 3);
         Assert.False(Hud.gameOverPanel.activeSelf);
 
+        Player.transform.position += new Vector3(3f, 0f, 0f);
         Player.GetDamage(500);
 
         Assert.True(Hud.gameOverPanel.activeSelf);
         Assert.Equal(0f, Time.timeScale);
+
+        // A rewarded video brings the player back at the spawn with full stats.
+        Assert.True(RunUntil(() => SingletonMonoBehaviour<Advertise.AdvertiseService>.Instance.IsRewardVideoLoaded, 900));
+        Assert.True(Boot.Press("Revive"));
+        Assert.True(RunUntil(() => !Hud.gameOverPanel.activeSelf));
+        Assert.Equal(100, Player.Health.CurrentValue);
+        Assert.Equal(Player.spawnPlace, Player.transform.position);
+        Assert.Equal(1f, Time.timeScale);
+
+        // Or the game goes back to the menu.
+        Player.GetDamage(500);
+        Assert.True(Boot.Press("ToMainMenu"));
+        Assert.True(RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "MainMenu"));
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
