@@ -187,12 +187,13 @@ public class DataService
 				id = items[i].id
 			};
 		    itemsForDb[i] = temp;
-
-            EventManager.Instance.OnItemAdded(temp.id, temp.count);
         }
 
         
         AddItems<T>(itemsForDb, source);
+        // Raised after the add, so a listener (the open bag) sees the item already there.
+        foreach (var record in itemsForDb)
+            EventManager.Instance.OnItemAdded(record.id, record.count);
 	}
 	
 	public bool AddItem(InventoryDB_Record record)

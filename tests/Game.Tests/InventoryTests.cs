@@ -1,5 +1,6 @@
 using System.Linq;
 using GameItems;
+using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
@@ -21,6 +22,13 @@ public class InventoryTests : GameSceneTest
         // The rest of the grid is empty slots up to capacity (14.3 + 0.7 a level, rounded: 15 at level 1).
         Assert.Equal(15, Hud.containerInventory.transform.childCount);
         Assert.Equal("2/15", Find<Text>("Capacity").text);
+
+        // With the bag open, what the player picks up shows in it at once.
+        Player.transform.position = Find<DB_Core>("Banana").transform.position + Vector3.right;
+        Frames(2);
+        Hud._playerControls.use.GetComponent<Button>().onClick.Invoke();
+        Seconds(1f);
+        Assert.Contains(Slots, s => s.items[0].id == (int)AllItems.Banana);
     }
 
     [Fact]
