@@ -1149,11 +1149,12 @@ namespace AI
             // The scale setter writes all three axes of localScale, so a saved scale restores a
             // uniform size.
             scale = LoadedState.Scale;
-            Health.CurrentValue = LoadedState.currentHealth;
             Health.MaxValue = (int)LoadedState.maxHealth;
+            Health.CurrentValue = LoadedState.currentHealth;
             // FSM is created in SetActiveCreep, which Start calls before SetAnimalConfig, so the
-            // machine exists by the time a loaded state is applied here.
-            FSM.ChangeState(LoadedState.state);
+            // machine exists by the time a loaded state is applied here. destPoint is not saved,
+            // so a restored patrol picks its point as a new one does (FindPoint goes on to patrol).
+            FSM.ChangeState(LoadedState.state == States.Patrol ? States.FindPoint : LoadedState.state);
             tamingBar = LoadedState.tamingValue;
             TamingDamage = LoadedState.TamingDamage;
             if (PosCorrector != null)

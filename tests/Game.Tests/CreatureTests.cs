@@ -74,7 +74,10 @@ public class CreatureTests : GameSceneTest
     {
         StartNewGame();
         var boar = FirstBoar();
-        boar.GetDamage(20, DamageType.Animal);
+        // Saved grown (a point of health each half minute) at full health, and patrolling.
+        Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Patrol), 300));
+        float health = boar.Health.MaxValue;
+        Assert.Equal(health, boar.Health.CurrentValue);
         var position = boar.transform.position;
 
         SaveAndLoad();
@@ -82,8 +85,12 @@ public class CreatureTests : GameSceneTest
         var loaded = Assert.Single(Nest.Ai);
         Assert.NotSame(boar, loaded);
         Assert.Equal(position, loaded.transform.position);
-        Assert.Equal(20f, loaded.Health.MaxValue - loaded.Health.CurrentValue);
+        // It grows once as it comes back.
+        Assert.Equal(health + 1, loaded.Health.MaxValue);
+        Assert.Equal(loaded.Health.MaxValue, loaded.Health.CurrentValue);
         Assert.Same(Nest, loaded.spawnSpot);
+        Assert.True(RunUntil(() => loaded.CheckState(SmartAI.States.Patrol), 45));
+        Assert.InRange(Vector3.Distance(loaded.destPoint, Nest.transform.position), 0f, loaded.PatrolDistance);
     }
 }
 
