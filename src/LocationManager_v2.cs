@@ -82,6 +82,16 @@ public class LocationManager_v2 : MonoBehaviour
             SetKinematicPlayer(false);
         }
 
+        // A segment streamed in again brings new objects: its deactivated entries are pointed at
+        // them, and they stay hidden until the entries' timers run out.
+        foreach (var source in scene.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<EnvironmentItemSource>()))
+        {
+            var deactivated = GetTableLocal<EnvironmentItemDeactivated>().FirstOrDefault(x => x.UniqueID == source.UniqueId);
+            if (deactivated == null) continue;
+            RemoveDeactivated(source.UniqueId);
+            source.DeactivateItem(null, deactivated.SpawnTimer);
+        }
+
         if (!MySingleton.isNewGame)
         {
             // Saved world state is applied once, when this scene finishes loading; other scenes

@@ -25,8 +25,19 @@ public class WorldTests : GameSceneTest
     {
         StartNewGame();
         var tree = Find<EnvironmentItemSource>("Tree_01");
-        var top = tree.GetComponent<ReCombine>().treeTopGO;
         tree.GetDamage(100, DamageType.Tree, Player.transform);
+        var exceptions = new System.Collections.Generic.List<string>();
+        System.Action<string, string, LogType> log = (message, stack, type) => { if (type == LogType.Exception) exceptions.Add(message); };
+        Application.logMessageReceived += log;
+
+        // To the far shore and back: island_1000 is streamed in anew, its felled tree still down.
+        Player.transform.position = new Vector3(540f, SceneSetups.GroundHeight, 50f);
+        Assert.True(RunUntil(() => Loaded("island_1001") && !Loaded("island_1000"), 120));
+        Player.transform.position = new Vector3(50f, SceneSetups.GroundHeight, 50f);
+        Assert.True(RunUntil(() => Loaded("island_1000") && !Loaded("island_1001"), 120));
+        Assert.True(tree == null);
+        tree = Find<EnvironmentItemSource>("Tree_01");
+        var top = tree.GetComponent<ReCombine>().treeTopGO;
         Assert.False(top.activeSelf);
         Assert.Equal(0, tree.Health.CurrentValue);
 
@@ -37,5 +48,7 @@ public class WorldTests : GameSceneTest
         Assert.True(top.activeSelf);
         Assert.False(LocationManager_v2.instance.CheckDeactivated(tree.UniqueId));
         Assert.Equal(tree.Health.MaxValue, tree.Health.CurrentValue);
+        Application.logMessageReceived -= log;
+        Assert.Empty(exceptions);
     }
 }
