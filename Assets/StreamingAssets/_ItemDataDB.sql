@@ -72,3 +72,7 @@ INSERT INTO "AnimalData_DB" VALUES
 -- id, name, health, baseSpeed, runSpeed, addSpeed, ternSpeed, IsCanAttack, AttackRate, DamageScore, attackDistance, AttackDistanceBonus, ReactionDistance, growHpPerSec, lifeTime, flockCount, attackRadius, spawnChance, NestSize, SpawnTime
 (1, 'Boar', 100, 1.5, 4, 1.2, 120, 1, 1.5, 8, 1.5, 0.5, 12, 1, 600, 3, 1.5, 1, 5, 60),
 (2, 'Deer', 80,  1.5, 6, 1.5, 120, 2, 0,   0, 1,   0,   15, 1, 600, 2, 1,   1, 5, 60);
+
+-- Read by DataService.WriteAll (XMLCreating's "set") for the stack info it writes; empty here.
+CREATE TABLE "InventoryDB_Record" ("id" integer primary key not null, "name" varchar, "count" integer,
+  "durability" integer, "pickuped" integer, "RecoveryTime" datetime, "StackInfo" varchar, "LockCount" integer);

@@ -95,6 +95,7 @@ public class EditorToolsTests : GameSceneTest
         var spawns = new GameObject("Spawns").AddComponent<SpawnForID>();
         Frames(2);
         Assert.Equal("ReedHat", InventoryDB.itemsDB.GetTable<ItemDataDB>().Single(i => i.id == 129)._typeItem);
+        Assert.Contains(InventoryDB.itemsDB._connection.Table<ItemDataDB>(), i => i.id == 129);
         Assert.True(File.Exists(SpawnForID.fullPath));
         spawns.LoadSpawnTable();
         Assert.Single(spawns.SpawnRecords);
@@ -106,15 +107,17 @@ public class EditorToolsTests : GameSceneTest
         StartNewGame();
         var container = Object.FindObjectOfType<SceneContext>().Container;
         var tools = new GameObject("QuestTools");
-        var tester = container.InstantiateComponent<QuestTester>(tools).Set("_questID", 2);
+        var tester = container.InstantiateComponent<QuestTester>(tools).Set("_questID", 1);
         var util = container.InstantiateComponent<QUEST_UTIL>(tools);
         var quests = container.Resolve<QuestGameManager>();
 
         Menu(tester, "Put quest to active and complete it");
-        Assert.Equal(QuestState.Complete, quests.ActiveQuests.Single(q => q.ID == 2).State);
+        Assert.Equal(QuestState.Complete, quests.ActiveQuests.Single(q => q.ID == 1).State);
         int gold = Wallet.GetCurrency(Wallet.GOLD_PREFS_NAME);
+        // Quest 1's reward adds quest 2 to the active quests as they are walked.
         Menu(util, "apply rewards");
-        Assert.Equal(gold + 25, Wallet.GetCurrency(Wallet.GOLD_PREFS_NAME));
+        Assert.Equal(gold + 10, Wallet.GetCurrency(Wallet.GOLD_PREFS_NAME));
+        Assert.Equal(QuestState.New, quests.GetQuest(2).State);
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using Core.QuestSystem.QuestGivers;
 using Core.QuestSystem.Rewards;
 using Newtonsoft.Json;
 using SmartLocalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Zenject;
@@ -115,8 +116,8 @@ namespace Core.QuestSystem
         private void ApplyRewards()
         {
             // Only Complete quests get rewards; ApplyReward then sets RewardApplied, so a second
-            // run skips them.
-            foreach (var activeQuest in _qGameManager.ActiveQuests)
+            // run skips them. A reward may add the next quest, so a copy is iterated.
+            foreach (var activeQuest in _qGameManager.ActiveQuests.ToArray())
             {
                 if (activeQuest.State == QuestState.Complete)
                     _qGameManager.ApplyReward(activeQuest);

@@ -30,7 +30,7 @@ namespace Core.QuestSystem
 
             public void Load()
             {
-                // Both fields are passed by ref, so the service replaces them in place.
+                // Both fields are passed as out, so the service sets them.
                 if (_dataService != null)
                     _dataService.Load(out Configuration, out QuestGivers , RaiseOnConfigsLoaded);
             }

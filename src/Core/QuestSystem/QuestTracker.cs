@@ -75,7 +75,7 @@ namespace Core.QuestSystem
         /// </summary>
         public QuestUnit GetLockedQuest(int id)
         {
-            return _quests.Find(q => q.ID == id);
+            return GetQuest(id);
         }
 
         public IQuestGiver GetGiver(int questID)
