@@ -14,6 +14,10 @@ public static partial class SceneSetups
     static void ComicsScene_()
     {
         var camera = Add<Camera>("ComicsCamera");
+        // ComicsControlsListener reads a press's screen point as a world point through this camera: from here
+        // (centred, at the distance where a pixel spans a unit) the point maps back onto itself.
+        camera.transform.position = new Vector3(Screen.width / 2f, Screen.height / 2f,
+            -Screen.height / 2f / Mathf.Tan(camera.fieldOfView * Mathf.Deg2Rad / 2f));
         var loader = Add<LevelLoader>("LevelLoader");
         var canvas = Add<Canvas>("ComicsCanvas");
 

@@ -25,6 +25,15 @@ public class ComicsTests : GameTest
         Assert.True(Boot.Press("Previous"));
         Assert.Equal(0, View.CurrentSlideID);
 
+        // A swipe to the left turns the page.
+        Input.SetMousePosition(new Vector3(800f, 360f, 0f));
+        Input.SetMouseButton(0, true);
+        Frames(1);
+        Input.SetMousePosition(new Vector3(700f, 360f, 0f));
+        Frames(1);
+        Input.SetMouseButton(0, false);
+        Assert.Equal(1, View.CurrentSlideID);
+
         Assert.True(Boot.Press("Skip"));
         Assert.True(RunUntil(() => SceneManager.GetSceneByName("loadingScene").isLoaded));
         Assert.Equal("GameScene", LevelLoader.LevelToLoad);
