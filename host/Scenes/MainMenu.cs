@@ -40,8 +40,12 @@ public static partial class SceneSetups
         var tutorial = Btn("TutorialButton", main.transform).gameObject;
         var moreGames = Add<MoreGames>("MoreGames", canvas).Set("tutorialButton", tutorial).Set("rateUsPanel", rateUs);
         var pci = canvas.gameObject.AddComponent<PlayerCustomizationInterface>();
-        Btn("NewGame", main.transform, () => pci.SetActiveCustomInterface(true));
-        Btn("LoadGame", main.transform, () => { loadPanel.SetActive(true); main.SetActive(false); });
+        var newGame = Btn("NewGame", main.transform, () => pci.SetActiveCustomInterface(true));
+        var loadGame = Btn("LoadGame", main.transform, () => { loadPanel.SetActive(true); main.SetActive(false); });
+        // The captions Localization.SetLocale relabels (allTexts): each shows the English text of a "Menu." key.
+        var captions = new[] { Label("Text", newGame), Label("Text", loadGame) };
+        captions[0].text = "New game";
+        captions[1].text = "Continue";
         Btn("Settings", main.transform, () => settings.SetActive(true));
         Btn("Rating", main.transform, () => loader.LoadLevelAdditive("Rating"));
         Btn("MoreGames", main.transform, () => moreGames.OpenURL(MoreGamesUrl));
@@ -87,7 +91,8 @@ public static partial class SceneSetups
         var language = Add<Dropdown>("Language", settings.transform);
         foreach (var code in new[] { "en-GB", "ru" }) language.options.Add(new Dropdown.OptionData(code));
         language.Set("captionImage", Add<Image>("Flag", language.transform));
-        var localization = settings.AddComponent<Localization>().Set("dd", language).Set("allTexts", new Text[0]);
+        var localization = settings.AddComponent<Localization>().Set("dd", language).Set("allTexts", captions)
+            .Set("en", new Font("English")).Set("ru", new Font("Russian"));
         language.onValueChanged.AddListener(_ => localization.SetLocale(language));
         var soundToggle = Add<Toggle>("Sound", settings.transform);
         soundToggle.isOn = true;
@@ -111,7 +116,9 @@ public static partial class SceneSetups
         Btn("RateLater", rateUs.transform, () => rateUs.SetActive(false));
 
         var status = Label("GoogleStatus", canvas);
-        Add<TokenLoader>("TokenLoader").Set("mStatusText", status);
+        var tokenLoader = Add<TokenLoader>("TokenLoader").Set("mStatusText", status);
+        Btn("SignIn", main.transform, tokenLoader.AuthenticateClick);
+        Btn("SignOut", main.transform, tokenLoader.SignOutClick);
 
         pci.Set("_settings", settings.transform).Set("_colorPicker", picker).Set("_premiumController", premium)
             .Set("_mainMenu", main.transform).Set("_playerCustomization", customization.transform)

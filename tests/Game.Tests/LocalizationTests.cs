@@ -11,8 +11,11 @@ public class LocalizationTests : GameTest
         Start();
         Assert.True(RunUntil(() => Boot.Press("Settings")));
         Frames(1);
+        Assert.Equal("New game", Caption("NewGame"));
         GameObject.Find("Language").GetComponent<Dropdown>().value = 1;
 
+        Assert.Equal("Новая игра", Caption("NewGame"));
+        Assert.Equal("Продолжить", Caption("LoadGame"));
         Assert.Equal("ru", Localization.GetCultureCode());
         Assert.Equal("ru", LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
         Assert.Equal("Древесина", Localization.GetItemName("Wood"));
@@ -24,5 +27,15 @@ public class LocalizationTests : GameTest
         Start();
         Frames(2);
         Assert.Equal("Древесина", Localization.GetItemName("Wood"));
+
+        // English again turns the menu's captions back.
+        Assert.True(RunUntil(() => Boot.Press("Settings")));
+        Frames(1);
+        Assert.Equal("Новая игра", Caption("NewGame"));
+        GameObject.Find("Language").GetComponent<Dropdown>().value = 0;
+        Assert.Equal("New game", Caption("NewGame"));
+        Assert.Equal("Continue", Caption("LoadGame"));
     }
+
+    static string Caption(string button) => GameObject.Find(button).GetComponentInChildren<Text>().text;
 }
