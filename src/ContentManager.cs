@@ -223,6 +223,8 @@ public class ContentManager : MonoBehaviour
 		{
 			currentVersion = PlayerPrefs.GetInt(currentVersionKey);
 		}
+		// The menu's DailyBonusSceneController opens the bonus this sets on a day's first launch.
+		GALMEZA.Services.DailyBonus.DailyBonusData.CheckNewDay();
 
 		if (!UnityEngine.SceneManagement.SceneManager.GetSceneByName("MainMenu").isLoaded)
 		{

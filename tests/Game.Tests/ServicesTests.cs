@@ -57,12 +57,12 @@ public class ServicesTests : GameTest
     }
 
     [Fact]
-    public void TheDailyBonusShowsTheWeekAndGivesTheDaysGold()
+    public void TheDailyBonusShowsTheWeekAndGivesTheDaysGoldOnADaysFirstLaunch()
     {
+        Start(null);
+        DailyBonusData.AddDay();
+        DailyBonusData.AddDay();
         StartInMenu();
-        DailyBonusData.AddDay();
-        DailyBonusData.AddDay();
-        DailyBonusData.SetNeedToShowState(true);
         Assert.True(RunUntil(() => Loaded("Daily Bonus")));
         Frames(1);
         Assert.NotNull(Find("Day2/Recieved"));
@@ -75,6 +75,14 @@ public class ServicesTests : GameTest
         Assert.False(DailyBonusData.IsNeedToShow);
         Assert.Equal(3, DailyBonusData.CurrentDay);
         Assert.Equal(5, Gold);
+
+        // Not again that day; the next day it shows again.
+        StartInMenu();
+        Frames(5);
+        Assert.False(Loaded("Daily Bonus"));
+        PlayerPrefs.SetString("daily_launch_day", System.DateTime.Today.AddDays(-1).ToString("yyyy-MM-dd"));
+        StartInMenu();
+        Assert.True(RunUntil(() => Loaded("Daily Bonus")));
     }
 
     [Fact]
@@ -82,7 +90,6 @@ public class ServicesTests : GameTest
     {
         StartInMenu();
         for (int i = 0; i < 7; i++) DailyBonusData.AddDay();
-        DailyBonusData.SetNeedToShowState(true);
         Assert.True(RunUntil(() => Boot.Press("DailyClose")));
         Assert.Equal(0, DailyBonusData.CurrentDay);
     }
@@ -125,6 +132,12 @@ public class ServicesTests : GameTest
     public void CloudSnapshotsAreWrittenAndReadBack()
     {
         StartInMenu();
+        Assert.False(Social.localUser.authenticated);
+        Assert.True(Boot.Press("SignIn"));
+        Assert.True(Social.localUser.authenticated);
+        Assert.True(Boot.Press("SignOut"));
+        Assert.False(Social.localUser.authenticated);
+
         var cloud = SingletonMonoBehaviour<CloudServicesManager>.Instance;
         cloud.SaveData("pets", new byte[] { 1, 2, 3 });
         GP_SpanshotLoadResult loaded = null;

@@ -8,6 +8,7 @@ namespace GALMEZA.Services.DailyBonus
     {
         private const string CURRENT_DAY_PREFS_NAME = "drawer_yliad";
         private const string NEED_TO_SHOW = "wodniw_yliad";
+        private const string LAUNCH_DAY_PREFS_NAME = "daily_launch_day";
 
         private static List<int> _goldBalance = new List<int> {2, 3, 5, 10, 15, 25, 35};
         public static event Action OnShowStateChanged;
@@ -52,6 +53,20 @@ namespace GALMEZA.Services.DailyBonus
         public static void SetNeedToShowState(bool isNeed)
         {
             IsNeedToShow = isNeed;
+        }
+
+        /// <summary>
+        /// Called as the game starts: the first launch of a calendar day sets the bonus to show;
+        /// later launches that day leave the state as it is.
+        /// </summary>
+        public static void CheckNewDay()
+        {
+            string today = DateTime.Today.ToString("yyyy-MM-dd");
+            if (PlayerPrefs.GetString(LAUNCH_DAY_PREFS_NAME) == today)
+                return;
+
+            PlayerPrefs.SetString(LAUNCH_DAY_PREFS_NAME, today);
+            SetNeedToShowState(true);
         }
 
         public static int GetBalance(int day)
