@@ -165,8 +165,6 @@ namespace Control
                 return;
             }
 
-            var cam = Camera.main.transform.parent;
-
             if (!m_Jump) m_Jump = CnInputManager.GetButtonDown("Jump");
 
             _moveV = CnInputManager.GetAxis(verticalAxisMove);
