@@ -30,6 +30,7 @@ public static partial class SceneSetups
         Add<Cutscenes.NewGameCutscene>("NewGameCutscene");
         var save = Add<SaveController>("SaveController");
         save.activate = new GameObject[0];
+        save.isDestroyOnSave = false;
         var sunLight = Add<Light>("Sun");
         Add<SunController>("SunController").Set("_sun", sunLight.transform);
         Add<DayTime>("DayTime");

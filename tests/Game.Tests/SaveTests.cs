@@ -15,11 +15,12 @@ public class SaveTests : GameSceneTest
     {
         StartNewGame();
         Give(AllItems.Wood, 7);
-        Give(AllItems.WoodenFoundation, 1);
-        OpenSlot(AllItems.WoodenFoundation);
+        Give(AllItems.Bed, 1);
+        OpenSlot(AllItems.Bed);
         Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
         Frames(2);
-        var placed = PlacingItemSystem.Instance.PlacingItem.transform.position;
+        var bed = PlacingItemSystem.Instance.PlacingItem;
+        var placed = bed.transform.position;
         Find<Button>("AcceptPlace").onClick.Invoke();
         Give(AllItems.MakeshiftStoneAxe, 1);
         EventManager.Instance.OnEquip((int)AllItems.MakeshiftStoneAxe);
@@ -33,6 +34,9 @@ public class SaveTests : GameSceneTest
         Assert.True(File.Exists(Path.Combine(Data, SaveController.KEYS_FILE_NAME + "0")));
         Assert.True(File.Exists(Path.Combine(Data, InventoryDB.INVENTORY_DB_KEY + "0")));
         EventManager.Instance.ChangeAutosavePeriod(0);
+        // What was built still stands after the save.
+        Assert.True(bed.activeInHierarchy);
+        Assert.Contains(bed, SaveController.instance.objects);
 
         LoadSlotFromMenu();
 
@@ -40,9 +44,9 @@ public class SaveTests : GameSceneTest
         Assert.Equal(wood, Count(AllItems.Wood));
         // The felled tree is still down (the environment state of island_1000).
         Assert.False(Find<EnvironmentItemSource>("Tree_01").GetComponent<ReCombine>().treeTopGO.activeSelf);
-        Assert.Equal(0, Count(AllItems.WoodenFoundation));
+        Assert.Equal(0, Count(AllItems.Bed));
         var piece = SaveController.instance.objects.Single();
-        Assert.Equal(AllItems.WoodenFoundation.ToString(), piece.name);
+        Assert.Equal(AllItems.Bed.ToString(), piece.name);
         Assert.Equal(placed, piece.transform.position);
         Assert.Equal((int)AllItems.MakeshiftStoneAxe, EquipSystem.Instance.equipedItems[EquipReference.Weapon]);
         Assert.Equal(WeaponType.Melee, PlayerAttack.instance.WeaponType);
