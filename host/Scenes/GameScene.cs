@@ -57,12 +57,15 @@ public static partial class SceneSetups
         sound.player = player.transform;
         var ui = GameHud(player);
         CookingAndPets(ui);
-        // The first-run tutorial: it asks for the camera sensitivity before the HUD comes back.
+        // The start's tutorial: the first run asks for the camera sensitivity, then every start opens the settings
+        // dialog; the HUD comes back when it is confirmed.
         var tutorial = Add<TutorialSystem>("TutorialSystem");
         tutorial.panels = new GameObject[0];
         tutorial.sensetivityCanvas = Go("SensitivityPanel", ui.gameCanvas.transform);
         Btn("SensitivityOk", tutorial.sensetivityCanvas.transform, () => tutorial.SetSensetivityFlag(true));
         tutorial.sensetivityCanvas.SetActive(false);
+        tutorial.setSettings = true;
+        GameSettings(ui, tutorial);
         // The fishing panel: tap to hook a biting fish, swipe to pull it out.
         Btn("FishTap", ui.gameCanvas.transform, fishing.Tap);
         Btn("FishSwipe", ui.gameCanvas.transform, fishing.Swipe);

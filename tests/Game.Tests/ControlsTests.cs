@@ -13,7 +13,8 @@ public class ControlsTests : GameSceneTest
         StartNewGame();
         float yaw = Player.transform.eulerAngles.y;
 
-        CnInputManager.SetAxis("MouseTouchX", 100f);
+        // At the default sensitivity (7).
+        CnInputManager.SetAxis("MouseTouchX", 100f / 7);
         Seconds(0.5f);
         CnInputManager.SetAxis("MouseTouchX", 0f);
         Frames(2);

@@ -27,8 +27,9 @@ public abstract class GameSceneTest : GameTest
         LevelLoader.Instance.NewGame("GameScene");
         Assert.True(RunUntil(() => LocationManager_v2.instance != null && LocationManager_v2.instance.player != null
             && SceneManager.GetSceneByName("island_1000").isLoaded, 900), "island around the player");
-        // The first-run tutorial asks for the camera sensitivity; the player confirms it.
+        // The first run asks for the camera sensitivity, then the start opens the settings; the player confirms both.
         Assert.True(RunUntil(() => Boot.Press("SensitivityOk"), 300), "sensitivity asked");
+        Assert.True(RunUntil(() => Boot.Press("SettingsOk"), 30), "settings shown");
         Frames(1);
     }
 
@@ -101,5 +102,7 @@ public abstract class GameSceneTest : GameTest
         Assert.True(Boot.Press("Slot0"));
         Assert.True(Boot.RunUntil(() => SceneManager.GetActiveScene().name == "GameScene" && SceneManager.GetSceneByName("island_1000").isLoaded
             && LocationManager_v2.instance.player != null, 900), "the slot loaded");
+        // The start opens the settings (the sensitivity was asked on the first run); the player confirms them.
+        Assert.True(Boot.RunUntil(() => Boot.Press("SettingsOk"), 30), "settings shown");
     }
 }

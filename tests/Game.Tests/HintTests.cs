@@ -37,7 +37,7 @@ public class HintTests : GameSceneTest
     }
 
     [Fact]
-    public void TheFirstRunAsksForTheSensitivityAndKeepsTheHudAwayUntilItIsSet()
+    public void TheFirstRunAsksForTheSensitivityThenTheSettingsAndKeepsTheHudAwayUntilTheyAreSet()
     {
         Start();
         bool contentReady = false;
@@ -53,7 +53,12 @@ public class HintTests : GameSceneTest
 
         Assert.True(Boot.Press("SensitivityOk"));
         Frames(1);
-        Assert.True(Hud.panels[1].activeSelf);
         Assert.False(panel.activeSelf);
+        Assert.True(Hud.panels[3].activeSelf);
+        Assert.False(Hud.panels[1].activeSelf);
+        Assert.True(Boot.Press("SettingsOk"));
+        Frames(1);
+        Assert.True(Hud.panels[1].activeSelf);
+        Assert.False(Hud.panels[3].activeSelf);
     }
 }

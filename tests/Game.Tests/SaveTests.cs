@@ -40,6 +40,10 @@ public class SaveTests : GameSceneTest
 
         LoadSlotFromMenu();
 
+        // The sensitivity was asked once: the loaded game is back on the HUD (its settings confirmed), cameras on.
+        Assert.Null(GameObject.Find("SensitivityPanel"));
+        Assert.True(Hud.panels[1].activeSelf);
+        Assert.True(SettingsController.Instance.FPCamera.enabled);
         Assert.False(MySingleton.isNewGame);
         Assert.Equal(wood, Count(AllItems.Wood));
         // The felled tree is still down (the environment state of island_1000).

@@ -2,7 +2,7 @@ using GameEvents;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 35: water: diving, air, drowning and surfacing.</summary>
+/// <summary>Job 35: water: diving (the character swims), air, drowning and surfacing.</summary>
 public class WaterTests : GameSceneTest
 {
     [Fact]
@@ -10,6 +10,7 @@ public class WaterTests : GameSceneTest
     {
         StartNewGame();
         var sea = GameWater.instance;
+        var swimming = Player.GetComponent<Animator>();
         int dried = 0;
         EventManager.Instance.dryLense += () => dried++;
 
@@ -22,6 +23,7 @@ public class WaterTests : GameSceneTest
         Assert.True(sea.oxygenPanel.activeSelf);
         float health = Player.Health.CurrentValue;
         Seconds(20f);
+        Assert.True(swimming.GetBool("Swim"));
         Assert.Equal(health, Player.Health.CurrentValue);
         Assert.True(sea.oxygenFill.fillAmount < 0.3f);
 
@@ -35,6 +37,7 @@ public class WaterTests : GameSceneTest
         Frames(10);
 
         Assert.False(GameWater.IsUnderWater);
+        Assert.False(swimming.GetBool("Swim"));
         Assert.False(sea.oxygenPanel.activeSelf);
         Assert.False(sea.underwater.activeSelf);
         Assert.Equal(1, dried);
