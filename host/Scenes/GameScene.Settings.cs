@@ -1,9 +1,11 @@
 // GameScene's settings dialog (InterfaceController panels[3], SettingsController's settingsCanvas) with the controls
 // SettingsView shows and SettingsController applies, the HUD button that opens it and the confirm that keeps them;
-// the character's listeners of the controls' sensitivity and swimming.
+// the hint reporters of the tutorial's steps; the character's listeners of the controls' sensitivity and swimming.
 using Control;
 using GameUI.Helper;
+using HelperSystem;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using static Inspector;
 
@@ -37,6 +39,12 @@ public static partial class SceneSetups
         Add<SettingsView>("SettingsView", panel.transform).Set("soundToggle", sound).Set("fogToggle", fog)
             .Set("colorCorrectionToggle", colorCorrection).Set("sensitivitySlider", sensitivity).Set("cameraFarSlider", cameraFar)
             .Set("graphicsQualitySlider", quality).Set("_autosaveToggles", autosave);
+
+        // The tutorial's steps (each waits for the one before to close): the element a step's hint points to reports
+        // the next as the player touches it, the stick the look step, the touch pad the use and the equip steps. The
+        // use button, pressed all through play, reports none: the equip step does not wait for the use step.
+        Reporter(Go("Joystick", hud), HelperEventType.TutorialPhase2);
+        Reporter(Go("TouchPad", hud), HelperEventType.TutorialPhase3, HelperEventType.TutorialPhase4);
 
         // The character hears the sensitivity chosen and the swimming state.
         var control = Object.FindObjectOfType<ThirdPersonUserControl>();
@@ -74,5 +82,18 @@ public static partial class SceneSetups
         view = SettingsToggle("Autosave" + period, group.gameObject, _ => settings.SetAutoSavePeriod(view), false, period);
         view.ToggleComponent.group = group;
         return view;
+    }
+
+    /// <summary>A HUD element whose touch reports the hint events.</summary>
+    static void Reporter(GameObject element, params HelperEventType[] reports)
+    {
+        var reporter = element.AddComponent<HelperUIReporter>();
+        var trigger = element.AddComponent<EventTrigger>();
+        foreach (var report in reports)
+        {
+            var touch = new EventTrigger.Entry { eventID = EventTriggerType.PointerDown };
+            touch.callback.AddListener(_ => reporter.ReportEvent((int)report));
+            trigger.triggers.Add(touch);
+        }
     }
 }

@@ -1,7 +1,10 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
-using GameUI.Helper;
 using HelperSystem;
+using SmartLocalization;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -10,30 +13,110 @@ public class HintTests : GameSceneTest
 {
     static HelperController Hints => SingletonMonoBehaviour<HelperController>.Instance;
 
-    [Fact]
-    public void AfterTheOpeningTheFirstTutorialHintShowsOnceUntilThePlayerTouchesAndIsSaved()
+    /// <summary>The hints shown, in turn (recorded from the start of the game).</summary>
+    readonly List<HelperMessageType> shown = new List<HelperMessageType>();
+
+    void StartRecordedGame()
     {
         StartNewGame();
-        Assert.False(Hints.IsShowing);
+        Hints.OnCompleteCondition += shown.Add;
+    }
 
-        // The new-game opening reports the first tutorial step after its 5 seconds.
-        Assert.True(RunUntil(() => Hints.IsShowing, 300));
-        Assert.True(Hints.IsComplete(HelperMessageType.TutorialPhase1));
-        var message = Find<Text>("Message");
-        string text = SmartLocalization.LanguageManager.Instance.GetTextValue("Helper.TutorialPhase1");
-        Assert.True(RunUntil(() => message.text == text, 300));
-
+    /// <summary>A touch on the HUD element (the stick, the touch pad): the finger down on it, then up.</summary>
+    static void Touch(string element)
+    {
         Input.SetMouseButton(0, true);
+        Find<EventTrigger>(element).OnPointerDown(new PointerEventData(EventSystem.current));
         Frames(2);
         Input.SetMouseButton(0, false);
+    }
 
-        // The step ends a while after the touch, and the hint does not come back.
-        Assert.True(RunUntil(() => !Hints.IsShowing, 300));
-        Seconds(1f);
+    /// <summary>Waits for the hint's message, typed out in full, on screen.</summary>
+    static void Shows(HelperMessageType message, int frames = 600)
+    {
+        string text = LanguageManager.Instance.GetTextValue("Helper." + message);
+        Assert.True(RunUntil(() => Object.FindObjectsOfType<Text>().Any(t => t.name == "Message" && t.text == text), frames), message + " shown");
+        Assert.True(Hints.IsShowing);
+    }
+
+    /// <summary>Each hint that comes shows its message, the game standing still under it until its Close.</summary>
+    void CloseHints()
+    {
+        while (RunUntil(() => Hints.IsShowing, 60))
+        {
+            Shows(shown.Last());
+            Assert.Equal(0f, Time.timeScale);
+            Assert.True(Boot.Press("Close"));
+            Assert.Equal(1f, Time.timeScale);
+            Frames(1);
+        }
+    }
+
+    [Fact]
+    public void TheTutorialStepsFollowOneAnotherThenEachHintShowsOnceAndNoneWhenTurnedOff()
+    {
+        StartRecordedGame();
         Assert.False(Hints.IsShowing);
 
+        // After the opening: walk with the stick, look with the touch pad, use what is near, then equip.
+        Shows(HelperMessageType.TutorialPhase1, 300);
+        Touch("Joystick");
+        Shows(HelperMessageType.TutorialPhase2);
+        Touch("TouchPad");
+        Shows(HelperMessageType.TutorialPhase3);
+        Player.transform.position = Find<GameItems.DB_Core>("Banana").transform.position + Vector3.right;
+        Frames(2);
+        Assert.True(Boot.Press("Use"));
+        Shows(HelperMessageType.TutorialPhase4);
+
+        // The last step and the hint the banana raised (held back until the tutorial completes) close in turn.
+        CloseHints();
+        Assert.True(Hints.IsTutorialComplete());
+        Seconds(1f);
+        Assert.False(Hints.IsShowing);
+        Assert.Equal(new[] { HelperMessageType.TutorialPhase1, HelperMessageType.TutorialPhase2, HelperMessageType.TutorialPhase3,
+            HelperMessageType.TutorialPhase4, HelperMessageType.DetectResource }, shown);
         SaveController.instance.SaveAll(0);
-        Assert.Contains(HelperMessageType.TutorialPhase1.ToString(), SaveController.GetKey<string>("helperLocalProgress", 0));
+        Assert.Contains(HelperMessageType.TutorialPhase4.ToString(), SaveController.GetKey<string>("helperLocalProgress", 0));
+
+        // Hints turned off in the settings: low sanity raises none.
+        Assert.True(Boot.Press("Settings"));
+        Find<Toggle>("Hints").isOn = false;
+        Assert.True(Boot.Press("SettingsOk"));
+        Player.Madness.CurrentValue = Player.Madness.MaxValue * 0.2f;
+        Seconds(2f);
+        Assert.False(Hints.IsShowing);
+    }
+
+    [Fact]
+    public void AfterALoadWithAPetThePetAndLowSanityHintsShowAndClose()
+    {
+        StartRecordedGame();
+        var boar = FirstBoar();
+        StandBy(boar, 3f);
+        boar.GetTame(60);
+        boar.GetTame(60);
+        SaveAndLoad();
+
+        CloseHints();
+        Assert.Contains(HelperMessageType.PetFirstTame, shown);
+        Player.Madness.CurrentValue = Player.Madness.MaxValue * 0.2f;
+        CloseHints();
+        Assert.Equal(HelperMessageType.StatsLowMadness, shown.Last());
+    }
+
+    [Fact]
+    public void EveryHintTheControllerCanShowHasItsMessageInEachLanguage()
+    {
+        Start();
+        Assert.True(RunUntil(() => SingletonMonoBehaviour<HelperController>.HasInstance && Hints.EventListener != null, 900));
+        foreach (var action in (List<AbstractHelperAction>)Hints.Get("_actions"))
+        {
+            var data = Hints.GetConfiguration(action.GetHelperMessageID());
+            Assert.True(data != null, action.GetHelperMessageID() + " configured");
+            foreach (var culture in new[] { "en-GB", "ru" })
+                Assert.Contains("\n" + data.LocalizationKey + "=", File.ReadAllText(Path.Combine(Boot.Root, "Assets", "Resources", "Localization", culture + ".txt")));
+        }
     }
 
     [Fact]
