@@ -30,6 +30,7 @@ public static partial class SceneSetups
         Add<Cutscenes.NewGameCutscene>("NewGameCutscene");
         var save = Add<SaveController>("SaveController");
         save.activate = new GameObject[0];
+        save.isDestroyOnSave = false;
         var sunLight = Add<Light>("Sun");
         Add<SunController>("SunController").Set("_sun", sunLight.transform);
         Add<DayTime>("DayTime");
@@ -57,12 +58,15 @@ public static partial class SceneSetups
         var ui = GameHud(player);
         CookingAndPets(ui);
         HudControls(ui);
-        // The first-run tutorial: it asks for the camera sensitivity before the HUD comes back.
+        // The start's tutorial: the first run asks for the camera sensitivity, then every start opens the settings
+        // dialog; the HUD comes back when it is confirmed.
         var tutorial = Add<TutorialSystem>("TutorialSystem");
         tutorial.panels = new GameObject[0];
         tutorial.sensetivityCanvas = Go("SensitivityPanel", ui.gameCanvas.transform);
         Btn("SensitivityOk", tutorial.sensetivityCanvas.transform, () => tutorial.SetSensetivityFlag(true));
         tutorial.sensetivityCanvas.SetActive(false);
+        tutorial.setSettings = true;
+        GameSettings(ui, tutorial);
         // The fishing panel: tap to hook a biting fish, swipe to pull it out.
         Btn("FishTap", ui.gameCanvas.transform, fishing.Tap);
         Btn("FishSwipe", ui.gameCanvas.transform, fishing.Swipe);
