@@ -88,15 +88,15 @@ public static class Boot
         return condition();
     }
 
-    /// <summary>Clicks the active Button whose GameObject has the name; false when none is on screen.</summary>
+    /// <summary>Clicks the active Button (or turns the Toggle) whose GameObject has the name; false when none is on screen.</summary>
     public static bool Press(string name)
     {
-        var button = UnityEngine.Object.FindObjectsOfType<Button>()
-            .FirstOrDefault(b => b.name == name && b.gameObject.activeInHierarchy && b.interactable);
+        var button = UnityEngine.Object.FindObjectsOfType<Selectable>()
+            .FirstOrDefault(b => b is Button or Toggle && b.name == name && b.gameObject.activeInHierarchy && b.interactable);
         if (button == null) return false;
         Debug.Log("[host] press " + name);
         // As in the engine, a listener's exception is logged and the frame goes on.
-        try { button.onClick.Invoke(); }
+        try { ((UnityEngine.EventSystems.IPointerClickHandler)button).OnPointerClick(null); }
         catch (Exception e) { Debug.LogException(e); }
         return true;
     }

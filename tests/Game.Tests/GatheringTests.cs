@@ -24,7 +24,7 @@ public class GatheringTests : GameSceneTest
         Seconds(1f);
         Assert.Equal(0, Count(AllItems.Banana));
 
-        Find<Toggle>("Aggressive").isOn = false;
+        Assert.True(Boot.Press("Aggressive"));
         Tap();
         Seconds(1f);
 
