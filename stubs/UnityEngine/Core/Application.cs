@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Application, SystemInfo and Debug (engine not present): settable paths, console logging.
+// Stand-in for UnityEngine.Application, SystemInfo and Debug (engine not present): settable paths, console logging, screenshots as blank PNGs.
 using System;
 using System.IO;
 using System.Linq;
@@ -35,7 +35,13 @@ namespace UnityEngine
 
         public static void Quit() => Engine.QuitRequested = true;
         public static void OpenURL(string url) => Debug.Log("Application.OpenURL: " + url);
-        public static void CaptureScreenshot(string filename, int superSize) => Debug.Log("Application.CaptureScreenshot: " + filename);
+        /// <summary>Writes the screen's image to the file: no screen exists here, so a blank PNG of its size, as ReadPixels gives.</summary>
+        public static void CaptureScreenshot(string filename, int superSize)
+        {
+            var shot = new Texture2D(Screen.width, Screen.height);
+            shot.ReadPixels(new Rect(0f, 0f, Screen.width, Screen.height), 0, 0);
+            File.WriteAllBytes(filename, shot.EncodeToPNG());
+        }
         public static void CaptureScreenshot(string filename) => CaptureScreenshot(filename, 0);
 
         public static string loadedLevelName => SceneManager.GetActiveScene().name;

@@ -109,6 +109,13 @@ namespace UnityEngine
                     .FirstOrDefault(k => k.GetParameters().All(p => p.IsOptional || p.IsDefined(typeof(ParamArrayAttribute), false)));
                 c = ctor == null ? (Component)System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t)
                     : (Component)ctor.Invoke(ctor.GetParameters().Select(p => p.IsOptional ? p.DefaultValue : Array.CreateInstance(p.ParameterType.GetElementType(), 0)).ToArray());
+                // The engine's own part (instance id, enabled) is made all the same.
+                if (ctor == null)
+                {
+                    var engine = t;
+                    while (engine.Assembly != typeof(Object).Assembly) engine = engine.BaseType;
+                    engine.GetConstructor(Type.EmptyTypes).Invoke(c, null);
+                }
             }
             c.gameObjectField = this;
             if (c is MonoBehaviour) InitSerialized(c);

@@ -1,4 +1,5 @@
-// Stand-in for UnityEngine's NavMeshAgent, NavMesh, NavMeshHit and NavMeshPath (engine not present): every point is walkable; an agent walks straight to its destination.
+// Stand-in for UnityEngine's NavMeshAgent, NavMesh, NavMeshHit and NavMeshPath (engine not present): the navmesh is the ground (the tops of
+// colliders tagged "Terrain", where the editor bakes it); an agent stands on it and walks straight to its destination.
 using System;
 
 namespace UnityEngine
@@ -25,11 +26,20 @@ namespace UnityEngine
     {
         public const int AllAreas = -1;
 
-        /// <summary>The nearest navmesh point is the source itself (the whole world is walkable).</summary>
+        /// <summary>The nearest point on the ground within maxDistance; false when there is none.</summary>
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
-            hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = 1, hit = true };
-            return true;
+            hit = default(NavMeshHit);
+            foreach (var ground in Physics.Candidates(Physics.AllLayers, QueryTriggerInteraction.Ignore))
+            {
+                if (!ground.CompareTag("Terrain")) continue;
+                Bounds b = ground.bounds;
+                var top = new Vector3(Math.Clamp(sourcePosition.x, b.min.x, b.max.x), b.max.y, Math.Clamp(sourcePosition.z, b.min.z, b.max.z));
+                float distance = Vector3.Distance(sourcePosition, top);
+                if (distance <= maxDistance && (!hit.hit || distance < hit.distance))
+                    hit = new NavMeshHit { position = top, normal = Vector3.up, distance = distance, mask = 1, hit = true };
+            }
+            return hit.hit;
         }
 
         public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
@@ -68,7 +78,15 @@ namespace UnityEngine
         public void Resume() => isStopped = false;
         public bool Warp(Vector3 newPosition) { transform.position = newPosition; m_HasPath = false; velocity = Vector3.zero; return true; }
 
+        /// <summary>A step toward the destination; the agent then stands on the navmesh's nearest point.</summary>
         void IEngineUpdate.EngineUpdate()
+        {
+            Walk();
+            if (updatePosition && NavMesh.SamplePosition(transform.position, out var ground, float.PositiveInfinity, NavMesh.AllAreas))
+                transform.position = ground.position;
+        }
+
+        void Walk()
         {
             Transform t = transform;
             Vector3 pos = t.position;

@@ -34,6 +34,8 @@ namespace UnityEngine
         const float Inf = float.PositiveInfinity;
         const int Def = DefaultRaycastLayers;
         const QTI UG = QTI.UseGlobal;
+        /// <summary>A sweep that starts this close to a collider (float error) starts in contact with it.</summary>
+        const float Touching = 1e-4f;
 
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static bool queriesHitTriggers { get; set; } = true;
@@ -154,7 +156,8 @@ namespace UnityEngine
         }
 
         /// <summary>Sweeps a box of half size 'half' (zero for a ray) from origin along direction; hits sorted by distance.
-        /// Colliders overlapping the start are skipped, or reported at distance 0 when 'starting' is set (as Unity's *All casts).</summary>
+        /// Colliders overlapping the start (for a sweep, also those it starts touching) are skipped, or reported at distance 0
+        /// when 'starting' is set (as Unity's *All casts).</summary>
         internal static List<RaycastHit> Cast(Vector3 origin, Vector3 direction, float maxDistance, Vector3 half, int mask, QueryTriggerInteraction q, bool starting, Transform exclude = null)
         {
             var hits = new List<RaycastHit>();
@@ -165,7 +168,7 @@ namespace UnityEngine
                 Bounds cb = c.bounds, b = cb;
                 b.extents += half;
                 if (!RayBox(origin, dir, b, out float t, out Vector3 n)) continue;
-                if (t < 0f || dir == Vector3.zero)
+                if (t < (half == Vector3.zero ? 0f : Touching) || dir == Vector3.zero)
                 {
                     if (starting) hits.Add(new RaycastHit { collider = c, distance = 0f, point = Vector3.zero, normal = -dir });
                     continue;
