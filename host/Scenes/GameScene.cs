@@ -103,6 +103,7 @@ public static partial class SceneSetups
         tp.gameObject.AddComponent<Animator>();
         tp.enabled = false;
         var np = Add<Camera>("NPCamera", fp);
+        FirstPersonLens(fp);
         setup.FPCamera = fp;
         setup.TPCamera = tp;
         setup.NPCamera = np;
@@ -114,14 +115,16 @@ public static partial class SceneSetups
         var go = Go("Player");
         go.tag = "Player";
         // The spawn on island_1000's shore; the character controller is the body (LocationManager_v2 holds it
-        // still while the island loads), so the rigidbody the third-person character needs is kinematic.
+        // still while the island loads, PlayerAttack's aim skips it), so the rigidbody the third-person character
+        // needs is kinematic and the capsule it sizes for crouching is off.
         go.transform.position = new Vector3(50f, GroundHeight, 50f);
         var body = go.AddComponent<Rigidbody>();
         body.isKinematic = true;
-        var capsule = go.AddComponent<CapsuleCollider>();
-        capsule.height = 1.8f; capsule.radius = 0.3f; capsule.center = new Vector3(0f, 0.9f, 0f);
         var controller = go.AddComponent<CharacterController>();
         controller.height = 1.8f; controller.radius = 0.3f; controller.center = new Vector3(0f, 0.9f, 0f);
+        var capsule = go.AddComponent<CapsuleCollider>();
+        capsule.height = 1.8f; capsule.radius = 0.3f; capsule.center = new Vector3(0f, 0.9f, 0f);
+        capsule.enabled = false;
         var anim = go.AddComponent<Animator>();
         go.AddComponent<AudioSource>();
         go.AddComponent<ThirdPersonCharacter>();
@@ -483,8 +486,10 @@ public static partial class SceneSetups
         WorkbenchPrefab(AllItems.CookingFire, GameItems.Workbench.CookingFire);
         WorkbenchPrefab(AllItems.StoneCutter, GameItems.Workbench.StoneCutter);
         WorkbenchPrefab(AllItems.Smithy, GameItems.Workbench.Smithy);
-        var fire = Prefab("Items/" + AllItems.CookingFire).Ensure<SimpleGameFire>();
-        fire.Set("light", Child(fire, "Light")).Set("fireObject", Child(fire, "Fire"));
+        CookingFirePrefab();
+        MatrixPart(AllItems.WoodenFoundation, CombinedPoints.FoundationPoint, Vector2.right, Vector2.left, Vector2.up, Vector2.down);
+        MatrixPart(AllItems.WoodenWall, CombinedPoints.FoundationWall, Vector2.right, Vector2.left);
+        SerifPrefab();
 
         var chest = ItemPrefab<DB_Chest>(AllItems.CaneChest);
         chest.capacity = 10;

@@ -1,13 +1,16 @@
 // The world's segment scenes that LocationManager_v2 streams in (Assets/StreamingAssets/_globalMap.xml):
-// island_1000 (ground, trees, rocks, a banana, the lake, a nest) and island_1001 (a further shore).
+// island_1000 (ground, trees, rocks, a banana, the lake, a boar and a deer nest) and island_1001 (a further shore).
 using GameItems;
 using UnityEngine;
 using static Inspector;
 
 public static partial class SceneSetups
 {
-    /// <summary>Height of the islands' ground; the sea (GameWater.WaterLevel) lies at 8.</summary>
-    public const float GroundHeight = 10f;
+    /// <summary>
+    /// Height of the islands' ground: above the 10 m at or below which the game takes a navmesh point for the shore
+    /// (MinionPlacing, CreepController); the sea (GameWater.WaterLevel) lies at 8.
+    /// </summary>
+    public const float GroundHeight = 12f;
 
     [Scene("island_1000")]
     static void Island1000()
@@ -34,16 +37,17 @@ public static partial class SceneSetups
         water.items = new[] { new Item { id = (int)AllItems.FreshWater, name = "FreshWater", count = 1, rate = 1 } };
         lake.gameObject.AddComponent<Island_1000_Lake>();
 
-        BoarNest(new Vector3(80f, GroundHeight, 30f), 1000001);
+        Nest("Boar", 1, new Vector3(80f, GroundHeight, 30f), 1000001);
+        Nest("Deer", 2, new Vector3(20f, GroundHeight, 80f), 1000002);
     }
 
-    /// <summary>A boar nest: the group (SmartAIGroup) spawns its boars around the nest (tag "Nest").</summary>
-    static SmartAIGroup BoarNest(Vector3 position, int spawnSpot)
+    /// <summary>A nest: the group (SmartAIGroup) spawns its animals around the nest (tag "Nest").</summary>
+    static SmartAIGroup Nest(string animal, int animalId, Vector3 position, int spawnSpot)
     {
-        var group = Add<SmartAIGroup>("BoarGroup", null);
+        var group = Add<SmartAIGroup>(animal + "Group", null);
         group.transform.position = position;
         group.SpawnSpotInstID = spawnSpot;
-        group.CreepToSpawn = AnimalPrefab("Boar", 1);
+        group.CreepToSpawn = AnimalPrefab(animal, animalId);
         group.possibleCreeps = new[] { group.CreepToSpawn };
         var nest = Add<EnvironmentItemSource>("Nest_01", group);
         nest.gameObject.tag = "Nest";

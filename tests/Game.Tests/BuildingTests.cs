@@ -1,3 +1,4 @@
+using System.Linq;
 using GameItems;
 using UnityEngine;
 using UnityEngine.UI;
@@ -17,30 +18,46 @@ public class BuildingTests : GameSceneTest
     }
 
     [Fact]
-    public void APiecePlacedFromTheBagStandsSpendsOneItemAndIsSaved()
+    public void APiecePlacedFromTheBagStandsSpendsOneItemAndTheNextPlacedBesideItJoinsIt()
     {
         StartNewGame();
-        Give(AllItems.WoodenFoundation, 2);
+        Give(AllItems.WoodenWall, 3);
         int experience = PlayerStats.experience;
 
-        var piece = StartPlacing(AllItems.WoodenFoundation);
+        var wall = StartPlacing(AllItems.WoodenWall);
         // The preview lies on the ground ahead of the player while the attack button is hidden.
-        Assert.Equal(SceneSetups.GroundHeight, piece.transform.position.y, 3);
+        Assert.Equal(SceneSetups.GroundHeight, wall.transform.position.y, 3);
         Assert.False(Hud._playerControls.hit.activeSelf);
         Find<Button>("AcceptPlace").onClick.Invoke();
 
-        Assert.Equal(1, Count(AllItems.WoodenFoundation));
-        Assert.Contains(piece, SaveController.instance.objects);
-        Assert.False(piece.GetComponent<BoxCollider>().isTrigger);
+        Assert.Equal(2, Count(AllItems.WoodenWall));
+        Assert.False(wall.GetComponent<BoxCollider>().isTrigger);
         Assert.Equal(experience + 5, PlayerStats.experience);
         Assert.True(Events.IsEventExist("PlaceItem"));
 
-        // One more is left, so a new preview follows; cancelling drops it.
+        // One more is left, so a new preview follows: aimed at the wall's end, it snaps there and, placed, joins the
+        // wall's grid, the faces between the two hidden.
+        var end = wall.GetComponentsInChildren<PlaceItem>().Single(p => p.pointDelta == Vector2.right).transform.position;
+        var away = (end - wall.transform.position).normalized;
+        Stand(end + away * 3f, Quaternion.LookRotation(-away).eulerAngles.y, Mathf.Atan2(1.6f, 3f) * Mathf.Rad2Deg);
+        var next = Placing.PlacingItem;
+        Assert.Equal(end, next.transform.position);
+        Find<Button>("AcceptPlace").onClick.Invoke();
+
+        var grid = Assert.Single(MatrixManager.instance.matrixList).placeItemMatrix;
+        Assert.Equal(new[] { wall, next }, grid.Single().Select(p => p.gameObject));
+        var faces = wall.GetComponent<PlaceItem>().activate;
+        var nextFaces = next.GetComponent<PlaceItem>().activate;
+        Assert.False(faces[2].activeSelf);
+        Assert.False(nextFaces[3].activeSelf);
+        Assert.True(faces[3].activeSelf && nextFaces[2].activeSelf);
+
+        // The last one's preview: cancelling drops it.
         Assert.NotNull(Placing.PlacingItem);
         Find<Button>("CancelPlace").onClick.Invoke();
         Assert.Null(Placing.PlacingItem);
         Assert.True(Hud._playerControls.hit.activeSelf);
-        Assert.Equal(1, Count(AllItems.WoodenFoundation));
+        Assert.Equal(1, Count(AllItems.WoodenWall));
     }
 
     [Fact]
@@ -68,7 +85,7 @@ public class BuildingTests : GameSceneTest
         Find<Button>("AcceptPlace").onClick.Invoke();
 
         Assert.Contains(CraftManager.instance.EnabledWorkbenches, w => w.Type == Workbench.CookingFire);
-        Assert.True(fire.GetComponent<SimpleGameFire>().IsFire);
+        Assert.True(fire.GetComponent<GameFire>().IsFire);
         Assert.Contains(fire.transform, DayTime.Instance.SimplGameFires);
         Assert.Null(Placing.PlacingItem);
     }

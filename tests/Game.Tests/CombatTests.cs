@@ -8,46 +8,15 @@ using Xunit;
 /// <summary>Job 11: combat and tools, from a tap on the screen in aggressive mode.</summary>
 public class CombatTests : GameSceneTest
 {
-    static Animator Anim => PlayerAttack.instance.anim;
-
-    /// <summary>Stands the player at the spot and turns the view (the camera rig) to the yaw and pitch.</summary>
-    static void Stand(Vector3 position, float yaw, float pitch = 0f)
-    {
-        Player.transform.position = position;
-        var rig = CameraSetup.Instance.transform;
-        rig.rotation = Quaternion.Euler(pitch, yaw, 0f);
-        Control.ThirdPersonUserControl.instance._camV = pitch;
-        Frames(2);
-    }
-
-    /// <summary>A short tap in the middle of the screen (the "Pickup" touch area).</summary>
-    static void Tap()
-    {
-        CnInputManager.PressButton(PlayerAttack.attackButtonName, new Vector3(Screen.width / 2f, Screen.height / 2f));
-        Frames(1);
-        CnInputManager.ReleaseButton(PlayerAttack.attackButtonName);
-        Frames(2);
-    }
-
-    /// <summary>The swing's animation reaches its hit (the clip's AttackMarker curve).</summary>
-    static void SwingLands()
-    {
-        Anim.SetFloat("AttackMarker", 1f);
-        Frames(2);
-        Anim.SetFloat("AttackMarker", 0f);
-    }
-
-    static void Wield(AllItems item)
-    {
-        Give(item, 1);
-        EventManager.Instance.OnEquip((int)item);
-    }
-
     [Fact]
-    public void ATapWithAnAxeCutsTheTreeInSightAndWearsTheAxe()
+    public void ATapCutsTheTreeInSightAndWearsTheToolWhileTheCrosshairLocksOnlyOnACreature()
     {
         StartNewGame();
         Wield(AllItems.MakeshiftStoneAxe);
+        var crosshair = CrossHairIndicator.Instance;
+        var marker = (Transform)crosshair.Get("root");
+        Stand(Player.transform.position, 180f, -45f);
+        Assert.Equal(CrossHairIndicator.CrossHairStates.Empty, crosshair.state);
         var tree = Find<EnvironmentItemSource>("Tree_01");
         Stand(tree.transform.position - new Vector3(1.5f, 0f, 0f), 90f);
 
@@ -60,6 +29,25 @@ public class CombatTests : GameSceneTest
         Assert.Equal(98, EquipSystem.Instance.equipedItemDurability);
         Assert.Equal(1, Count(AllItems.Wood));
         Assert.True(Interface_TargetInfo.instance.Get("_panel") is GameObject panel && panel.activeSelf);
+        Assert.Equal(CrossHairIndicator.CrossHairStates.CanAttack, crosshair.state);
+        Assert.Equal(Vector3.zero, marker.localPosition);
+
+        // A torch scorches the tree, wears by the hit, and the next tap swings again.
+        Wield(AllItems.Torch);
+        Tap();
+        SwingLands();
+        Assert.Equal(100 - 21 - 3, tree.Health.CurrentValue);
+        Assert.True(EquipSystem.Instance.equipedItemDurability <= 50 - 4);
+        Tap();
+        Assert.True(Anim.GetBool("Attack"));
+        SwingLands();
+
+        // A creature in sight: the crosshair's marker follows it.
+        Wield(AllItems.MakeshiftStoneAxe);
+        var boar = FirstBoar();
+        Stand(boar.transform.position + new Vector3(1.5f, 0f, 0f), 270f, 40f);
+        Assert.Equal(CrossHairIndicator.CrossHairStates.CanAttack, crosshair.state);
+        Assert.NotEqual(Vector3.zero, marker.localPosition);
     }
 
     [Fact]

@@ -48,11 +48,11 @@ public class CookingTests : GameSceneTest
     }
 
     [Fact]
-    public void ACooledPotCooksAgainOnceItHasWarmedUp()
+    public void ACooledPotCooksAgainOnceItsFireHasWarmedItAndOnlyWhileItsWarmthLastsWhenTheFireIsOut()
     {
         StartNewGame();
         var pot = BuildFireAndStandByThePot();
-        Give(AllItems.Meat, 1);
+        Give(AllItems.Meat, 3);
         pot.Warm.CurrentValue = 5f;
 
         EventManager.Instance.OnCookButton((int)AllItems.RoastedMeat);
@@ -61,7 +61,20 @@ public class CookingTests : GameSceneTest
         Seconds(6f);
         EventManager.Instance.OnCookButton((int)AllItems.RoastedMeat);
         Assert.Equal(1, Count(AllItems.RoastedMeat));
-        Assert.Equal(0, Count(AllItems.Meat));
+        Assert.Equal(2, Count(AllItems.Meat));
+
+        // The player puts the fire out (the use button by it): the pot's warmth cooks one more dish, then it stays cold.
+        var fire = pot.GetComponentInParent<GameFire>();
+        Hud._playerControls.use.GetComponent<Button>().onClick.Invoke();
+        Seconds(1.5f);
+        Assert.False(fire.IsFire);
+        pot.Warm.CurrentValue = 15f;
+        EventManager.Instance.OnCookButton((int)AllItems.RoastedMeat);
+        Assert.Equal(2, Count(AllItems.RoastedMeat));
+        Seconds(6f);
+        EventManager.Instance.OnCookButton((int)AllItems.RoastedMeat);
+        Assert.Equal(2, Count(AllItems.RoastedMeat));
+        Assert.Equal(5f, pot.Warm.CurrentValue, 1);
     }
 
     [Fact]

@@ -72,7 +72,7 @@ public abstract class GameSceneTest : GameTest
     /// <summary>The first boar of island_1000's nest: a new game's nest sends out its flock one a minute.</summary>
     protected static AI.SmartAI FirstBoar()
     {
-        var nest = Object.FindObjectOfType<SmartAIGroup>();
+        var nest = Find<SmartAIGroup>("BoarGroup");
         Engine.RunFrame(61f);
         Assert.True(Boot.RunUntil(() => nest.Ai.Count > 0, 5), "a boar from the nest");
         Engine.RunFrame(Boot.FrameTime);
@@ -84,6 +84,41 @@ public abstract class GameSceneTest : GameTest
     {
         var at = animal.transform.position;
         PlayerStats.instance.transform.position = new Vector3(at.x + distance, SceneSetups.GroundHeight, at.z);
+    }
+
+    protected static Animator Anim => PlayerAttack.instance.anim;
+
+    /// <summary>Stands the player at the spot and turns the view (the camera rig) to the yaw and pitch.</summary>
+    protected static void Stand(Vector3 position, float yaw, float pitch = 0f)
+    {
+        Player.transform.position = position;
+        var rig = CameraSetup.Instance.transform;
+        rig.rotation = Quaternion.Euler(pitch, yaw, 0f);
+        Control.ThirdPersonUserControl.instance._camV = pitch;
+        Frames(2);
+    }
+
+    /// <summary>A short tap in the middle of the screen (the "Pickup" touch area).</summary>
+    protected static void Tap()
+    {
+        CnControls.CnInputManager.PressButton(PlayerAttack.attackButtonName, new Vector3(Screen.width / 2f, Screen.height / 2f));
+        Frames(1);
+        CnControls.CnInputManager.ReleaseButton(PlayerAttack.attackButtonName);
+        Frames(2);
+    }
+
+    /// <summary>The swing's animation reaches its hit (the clip's AttackMarker curve).</summary>
+    protected static void SwingLands()
+    {
+        Anim.SetFloat("AttackMarker", 1f);
+        Frames(2);
+        Anim.SetFloat("AttackMarker", 0f);
+    }
+
+    protected static void Wield(AllItems item)
+    {
+        Give(item, 1);
+        GameEvents.EventManager.Instance.OnEquip((int)item);
     }
 
     /// <summary>Saves the game to slot 0 and loads the slot from the main menu, as a player does.</summary>

@@ -15,8 +15,8 @@ public class SaveTests : GameSceneTest
     {
         StartNewGame();
         Give(AllItems.Wood, 7);
-        Give(AllItems.WoodenFoundation, 1);
-        OpenSlot(AllItems.WoodenFoundation);
+        Give(AllItems.WoodenFloor, 1);
+        OpenSlot(AllItems.WoodenFloor);
         Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
         Frames(2);
         var placed = PlacingItemSystem.Instance.PlacingItem.transform.position;
@@ -40,9 +40,9 @@ public class SaveTests : GameSceneTest
         Assert.Equal(wood, Count(AllItems.Wood));
         // The felled tree is still down (the environment state of island_1000).
         Assert.False(Find<EnvironmentItemSource>("Tree_01").GetComponent<ReCombine>().treeTopGO.activeSelf);
-        Assert.Equal(0, Count(AllItems.WoodenFoundation));
+        Assert.Equal(0, Count(AllItems.WoodenFloor));
         var piece = SaveController.instance.objects.Single();
-        Assert.Equal(AllItems.WoodenFoundation.ToString(), piece.name);
+        Assert.Equal(AllItems.WoodenFloor.ToString(), piece.name);
         Assert.Equal(placed, piece.transform.position);
         Assert.Equal((int)AllItems.MakeshiftStoneAxe, EquipSystem.Instance.equipedItems[EquipReference.Weapon]);
         Assert.Equal(WeaponType.Melee, PlayerAttack.instance.WeaponType);

@@ -39,5 +39,11 @@ public class WaterTests : GameSceneTest
         Assert.False(sea.underwater.activeSelf);
         Assert.Equal(1, dried);
         Assert.Equal(surfaced, Player.Health.CurrentValue);
+
+        // The spray on the first-person lens runs down, then the lens dries.
+        var lens = (Renderer)CameraSetup.Instance.FPCamera.GetComponent<AquaLens>().Get("_render");
+        Assert.True(lens.enabled);
+        Seconds(3f);
+        Assert.False(lens.enabled);
     }
 }
