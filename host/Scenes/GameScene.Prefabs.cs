@@ -20,7 +20,7 @@ public static partial class SceneSetups
     /// A piece that joins the grid of its kind (MatrixManager): the faces a neighbour covers, in the order WallDelete
     /// reads them (the next row, the previous row, the next column, the previous column), then the build points a new
     /// piece snaps to, 2 m off: each a PlaceItem naming the point, with the neighbour's cell (column, row) as its delta.
-    /// The points are among the objects a placed piece shows, so a piece's own points are hidden while it is placed.
+    /// The points are among the objects a placed piece shows, so a preview's own points are hidden.
     /// </summary>
     static void MatrixPart(AllItems item, CombinedPoints point, params Vector2[] cells)
     {

@@ -1,4 +1,3 @@
-using CnControls;
 using GameEvents;
 using GameItems;
 using UnityEngine;

@@ -38,14 +38,21 @@ public class ControlsTests : GameSceneTest
         StartNewGame();
         var control = ThirdPersonUserControl.instance;
         float eyes = SimpleFollow.instance.deltaPosition.y;
+        // Standing, the character's capsule has its full height (1.8 m, less the step the ground check fills).
+        var capsule = Player.GetComponent<CapsuleCollider>();
+        Assert.Equal(1.6f, capsule.height, 3);
 
         Hud.crouchToggle.isOn = true;
+        Frames(2);
+        Assert.Equal(0.8f, capsule.height, 3);
 
         Assert.True((bool)control.Get("crouching"));
         Assert.Equal(eyes / 2f, SimpleFollow.instance.deltaPosition.y, 3);
         Assert.True(SingletonMonoBehaviour<HelperSystem.HelperController>.Instance.EventListener.IsRecieved(HelperSystem.HelperEventType.Crouch));
 
         Hud.crouchToggle.isOn = false;
+        Frames(2);
+        Assert.Equal(1.6f, capsule.height, 3);
         Hud.runToggle.isOn = true;
         Hud.runToggle.isOn = false;
 

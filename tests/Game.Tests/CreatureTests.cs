@@ -40,7 +40,7 @@ public class CreatureTests : GameSceneTest
     }
 
     [Fact]
-    public void AnUntroubledBoarIdlesThenPatrolsAroundItsNest()
+    public void AnUntroubledBoarPatrolsAroundItsNestOnTheGroundAndADeerHitByThePlayerRunsAway()
     {
         StartNewGame();
         var boar = FirstBoar();
@@ -48,8 +48,22 @@ public class CreatureTests : GameSceneTest
 
         Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Patrol), 300));
         Assert.InRange(Vector3.Distance(boar.destPoint, Nest.transform.position), 0f, boar.PatrolDistance);
+        Assert.Equal(SceneSetups.GroundHeight, boar.destPoint.y);
         Seconds(1f);
         Assert.NotEqual(start, boar.transform.position);
+        Assert.Equal(SceneSetups.GroundHeight, boar.transform.position.y);
+
+        // The deer never fights: hit, it runs from the player.
+        var deer = Find<SmartAIGroup>("DeerGroup").Ai[0];
+        Wield(AllItems.MakeshiftStoneAxe);
+        Stand(deer.transform.position + new Vector3(1.5f, 0f, 0f), 270f, 40f);
+        Tap();
+        SwingLands();
+        Assert.True(deer.Health.CurrentValue < deer.Health.MaxValue);
+        Assert.True(RunUntil(() => deer.CheckState(SmartAI.States.Run), 90));
+        Seconds(3f);
+        Assert.True(Vector3.Distance(deer.transform.position, Player.transform.position) > 6f);
+        Assert.Equal(SceneSetups.GroundHeight, deer.transform.position.y);
     }
 
     [Fact]

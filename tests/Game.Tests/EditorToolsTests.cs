@@ -61,7 +61,7 @@ public class EditorToolsTests : GameSceneTest
     }
 
     [Fact]
-    public void TheScreenShoterShowsEachObjectAloneForItsShots()
+    public void TheScreenShoterShowsEachObjectAloneForItsShotsAndWritesThem()
     {
         Start(null);
         var shooter = new GameObject("Shooter").AddComponent<ScreenShoter>();
@@ -71,7 +71,7 @@ public class EditorToolsTests : GameSceneTest
         var bow = new GameObject("Bow");
         axe.transform.position = bow.transform.position = new Vector3(5f, 5f, 5f);
         shooter.objts = new[] { axe, bow };
-        shooter.Set("frontCamera", front).Set("sideCamera", side).Set("Capture", true);
+        shooter.Set("frontCamera", front).Set("sideCamera", side).Set("Capture", true).Set("ShotThis", true);
 
         Frames(75);
         Assert.True(axe.activeSelf && !bow.activeSelf);
@@ -80,6 +80,13 @@ public class EditorToolsTests : GameSceneTest
         Assert.True(bow.activeSelf && !axe.activeSelf);
         Assert.Equal(Vector3.zero, bow.transform.position);
         Assert.True(side.enabled && !front.enabled);
+        // Each shot is a PNG of the screen's size.
+        foreach (var shot in new[] { "ShotThis0", "Axefront", "Axeside", "Bowfront", "Bowside" })
+        {
+            var png = File.ReadAllBytes(Path.Combine(Application.persistentDataPath, shot + ".PNG"));
+            Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, png.Take(4));
+            Assert.Equal(Screen.width, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
+        }
     }
 
     [Fact]
