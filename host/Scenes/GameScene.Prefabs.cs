@@ -43,10 +43,14 @@ public static partial class SceneSetups
         piece.activate = faces.Concat(points).ToArray();
     }
 
-    /// <summary>The cooking fire's GameFire: placed, it lights (its light, sound and flame) and can be put out by the player.</summary>
+    /// <summary>
+    /// The cooking fire's GameFire: placed, it lights (its light, sound and flame) and the player puts it out and lights
+    /// it again; the piece stays when used, so it keeps its icon.
+    /// </summary>
     static void CookingFirePrefab()
     {
         var fire = Prefab("Items/" + AllItems.CookingFire).Ensure<GameFire>();
+        fire.GetComponent<PlaceItem>().dontDestroy = true;
         var light = Child(fire, "Light").Ensure<Light>();
         light.enabled = false;
         var trigger = Child(fire, "FireTrigger").Ensure<SphereCollider>();

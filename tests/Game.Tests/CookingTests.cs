@@ -48,7 +48,7 @@ public class CookingTests : GameSceneTest
     }
 
     [Fact]
-    public void ACooledPotCooksAgainOnceItsFireHasWarmedItAndOnlyWhileItsWarmthLastsWhenTheFireIsOut()
+    public void APotCooksWhileItsFireBurnsAndWhileItsWarmthLastsOnceTheFireIsOut()
     {
         StartNewGame();
         var pot = BuildFireAndStandByThePot();
@@ -75,6 +75,14 @@ public class CookingTests : GameSceneTest
         EventManager.Instance.OnCookButton((int)AllItems.RoastedMeat);
         Assert.Equal(2, Count(AllItems.RoastedMeat));
         Assert.Equal(5f, pot.Warm.CurrentValue, 1);
+
+        // Lit again, the fire warms the pot.
+        Hud._playerControls.use.GetComponent<Button>().onClick.Invoke();
+        Seconds(1.5f);
+        Assert.True(fire.IsFire);
+        Seconds(6f);
+        EventManager.Instance.OnCookButton((int)AllItems.RoastedMeat);
+        Assert.Equal(3, Count(AllItems.RoastedMeat));
     }
 
     [Fact]
