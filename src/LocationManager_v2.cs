@@ -36,6 +36,7 @@ public class LocationManager_v2 : MonoBehaviour
     public int newCubes = 0;
     protected bool setKinematic;
     bool reciveMarker = false;
+    bool worldLoaded = false;
 
     public static LocationManager_v2 instance;
     private void OnEnable()
@@ -94,11 +95,14 @@ public class LocationManager_v2 : MonoBehaviour
 
         if (!MySingleton.isNewGame)
         {
-            // Saved world state is applied once, when this scene finishes loading; other scenes
-            // never trigger the restore.
+            // Saved world state is applied once, when this scene first finishes loading; other
+            // scenes never trigger the restore. A nest streamed in again is new and reads its
+            // group each time.
             if (scene.name.Equals("island_1000"))
             {
                 LoadSmartAiGroups();
+                if (worldLoaded) return;
+                worldLoaded = true;
                 LoadEnvironment();
                 LoadTamedAnimal();
             }

@@ -4,6 +4,7 @@ using GameEvents;
 using GameItems;
 using Survival.Minions;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -111,6 +112,15 @@ public class PetTests : GameSceneTest
         Assert.Same(Player.transform, pet.leader);
         Assert.True(pet.DinoCollar.gameObject.activeSelf);
         Assert.InRange(Player.BeastHunger.CurrentValue, 680f, 700f);
+
+        // To the far shore and back: island_1000 streamed in again brings no second pet; its new nest reads its group.
+        Player.transform.position = new Vector3(540f, SceneSetups.GroundHeight, 50f);
+        Assert.True(RunUntil(() => !SceneManager.GetSceneByName("island_1000").isLoaded, 120));
+        Player.transform.position = new Vector3(50f, SceneSetups.GroundHeight, 50f);
+        Assert.True(RunUntil(() => SceneManager.GetSceneByName("island_1000").isLoaded, 120));
+        Assert.Same(pet, Player.TamedBeast);
+        Assert.Single(Object.FindObjectsOfType<SmartAI>(), a => a.leader == Player.transform);
+        Assert.True(Object.FindObjectOfType<SmartAIGroup>().SpawnCount > 0);
     }
 
     [Fact]
