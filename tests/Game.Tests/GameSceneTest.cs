@@ -18,12 +18,18 @@ public abstract class GameSceneTest : GameTest
     protected static EventAggregator Events =>
         Object.FindObjectsOfType<SceneContext>().First(c => c.gameObject.scene.name == "GameScene").Container.Resolve<EventAggregator>();
 
-    protected void StartNewGame()
+    /// <summary>A launch, until the content check has ended and the menu stands.</summary>
+    protected void StartToMenu()
     {
         Start();
         bool contentReady = false;
         ContentManager.OnBundlesLoaded += () => contentReady = true;
         Assert.True(RunUntil(() => contentReady && LevelLoader.Instance != null, 900), "content check and menu");
+    }
+
+    protected void StartNewGame()
+    {
+        StartToMenu();
         LevelLoader.Instance.NewGame("GameScene");
         Assert.True(RunUntil(() => LocationManager_v2.instance != null && LocationManager_v2.instance.player != null
             && SceneManager.GetSceneByName("island_1000").isLoaded, 900), "island around the player");
@@ -78,6 +84,16 @@ public abstract class GameSceneTest : GameTest
         Assert.True(Boot.RunUntil(() => nest.Ai.Count > 0, 5), "a boar from the nest");
         Engine.RunFrame(Boot.FrameTime);
         return nest.Ai[0];
+    }
+
+    /// <summary>Tames the nest's first boar with two feeds of 60 (its bar is its health, 101).</summary>
+    protected static AI.SmartAI TameABoar()
+    {
+        var boar = FirstBoar();
+        StandBy(boar, 3f);
+        boar.GetTame(60);
+        boar.GetTame(60);
+        return boar;
     }
 
     /// <summary>Stands the player on the ground that far east of the animal.</summary>

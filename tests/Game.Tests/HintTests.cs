@@ -92,10 +92,7 @@ public class HintTests : GameSceneTest
     public void AfterALoadWithAPetThePetAndLowSanityHintsShowAndClose()
     {
         StartRecordedGame();
-        var boar = FirstBoar();
-        StandBy(boar, 3f);
-        boar.GetTame(60);
-        boar.GetTame(60);
+        TameABoar();
         SaveAndLoad();
 
         CloseHints();
@@ -122,10 +119,7 @@ public class HintTests : GameSceneTest
     [Fact]
     public void TheFirstRunAsksForTheSensitivityThenTheSettingsAndKeepsTheHudAwayUntilTheyAreSet()
     {
-        Start();
-        bool contentReady = false;
-        ContentManager.OnBundlesLoaded += () => contentReady = true;
-        Assert.True(RunUntil(() => contentReady && LevelLoader.Instance != null, 900));
+        StartToMenu();
         LevelLoader.Instance.NewGame("GameScene");
 
         GameObject panel = null;

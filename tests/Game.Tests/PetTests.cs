@@ -11,16 +11,6 @@ using Xunit;
 /// <summary>Jobs 13 and 14: taming a pet (SmartAI.GetTame) and the pets panel (MinionsManager, CreepSlot, MinionPlacing).</summary>
 public class PetTests : GameSceneTest
 {
-    /// <summary>Tames the nest's first boar with two feeds of 60 (its bar is its health, 101).</summary>
-    static SmartAI TameABoar()
-    {
-        var boar = FirstBoar();
-        StandBy(boar, 3f);
-        boar.GetTame(60);
-        boar.GetTame(60);
-        return boar;
-    }
-
     /// <summary>Opens the pets panel (it reads the owned pets from the cloud save): one slot a pet; gives the pet's.</summary>
     static CreepSlot OpenPets(Creeps pet)
     {

@@ -33,10 +33,8 @@ public class SettingsTests : GameSceneTest
         SaveController.instance.SaveAll(0);
 
         // A relaunch: the menu and the game loaded from the slot read them back from settings.xml.
-        Start();
-        bool contentReady = false;
-        ContentManager.OnBundlesLoaded += () => contentReady = true;
-        Assert.True(RunUntil(() => contentReady && GameObject.Find("MenuMusic") != null, 900));
+        StartToMenu();
+        Assert.True(RunUntil(() => GameObject.Find("MenuMusic") != null, 900));
         Frames(2);
         Assert.Equal(0f, GameObject.Find("MenuMusic").GetComponent<AudioSource>().volume);
         LoadSlotFromMenu();
