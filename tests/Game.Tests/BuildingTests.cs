@@ -9,14 +9,6 @@ public class BuildingTests : GameSceneTest
 {
     static PlacingItemSystem Placing => PlacingItemSystem.Instance;
 
-    static GameObject StartPlacing(AllItems item)
-    {
-        OpenSlot(item);
-        Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
-        Frames(2);
-        return Placing.PlacingItem;
-    }
-
     [Fact]
     public void APiecePlacedFromTheBagStandsSpendsOneItemAndTheNextPlacedBesideItJoinsIt()
     {

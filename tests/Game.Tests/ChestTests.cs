@@ -15,10 +15,7 @@ public class ChestTests : GameSceneTest
     DB_Chest BuildAndOpenChest()
     {
         Give(AllItems.CaneChest, 1);
-        OpenSlot(AllItems.CaneChest);
-        Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
-        Frames(2);
-        var chest = PlacingItemSystem.Instance.PlacingItem.GetComponent<DB_Chest>();
+        var chest = StartPlacing(AllItems.CaneChest).GetComponent<DB_Chest>();
         Find<Button>("AcceptPlace").onClick.Invoke();
         Player.transform.position = chest.transform.position - new Vector3(1f, 0f, 0f);
         Frames(2);

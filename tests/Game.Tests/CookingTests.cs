@@ -13,10 +13,7 @@ public class CookingTests : GameSceneTest
     static CookingPot BuildFireAndStandByThePot()
     {
         Give(AllItems.CookingFire, 1);
-        OpenSlot(AllItems.CookingFire);
-        Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
-        Frames(2);
-        var fire = PlacingItemSystem.Instance.PlacingItem;
+        var fire = StartPlacing(AllItems.CookingFire);
         Find<Button>("AcceptPlace").onClick.Invoke();
         Player.transform.position = fire.transform.position + new Vector3(1.5f, 0f, 0f);
         Frames(2);

@@ -143,9 +143,7 @@ public class CraftingTests : GameSceneTest
         Press("CloseBag");
 
         Give(AllItems.WorkTable, 1);
-        OpenSlot(AllItems.WorkTable);
-        Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
-        Frames(2);
+        StartPlacing(AllItems.WorkTable);
         Find<Button>("AcceptPlace").onClick.Invoke();
 
         Assert.True(Pick(AllItems.LeatherHat).GetComponent<Button>().interactable);

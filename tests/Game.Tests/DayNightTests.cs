@@ -32,10 +32,7 @@ public class DayNightTests : GameSceneTest
     {
         StartNewGame();
         Give(AllItems.Bed, 1);
-        OpenSlot(AllItems.Bed);
-        Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
-        Frames(2);
-        var bed = PlacingItemSystem.Instance.PlacingItem;
+        var bed = StartPlacing(AllItems.Bed);
         Find<Button>("AcceptPlace").onClick.Invoke();
         Player.transform.position = bed.transform.position - Vector3.right;
         Player.GetDamage(30);

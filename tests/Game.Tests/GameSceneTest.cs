@@ -65,6 +65,15 @@ public abstract class GameSceneTest : GameTest
         return slot;
     }
 
+    /// <summary>Opens the item's slot in the bag and presses Place: the piece to place, following the view.</summary>
+    protected static GameObject StartPlacing(AllItems item)
+    {
+        OpenSlot(item);
+        Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
+        Frames(2);
+        return PlacingItemSystem.Instance.PlacingItem;
+    }
+
     /// <summary>The Button behind a panel's Inspector field (a GameObject with the button).</summary>
     protected static UnityEngine.UI.Button Button(Component panel, string field)
     {

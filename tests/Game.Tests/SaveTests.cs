@@ -16,10 +16,7 @@ public class SaveTests : GameSceneTest
         StartNewGame();
         Give(AllItems.Wood, 7);
         Give(AllItems.Bed, 1);
-        OpenSlot(AllItems.Bed);
-        Button(ItemDescription.Instance, "_placeButton").onClick.Invoke();
-        Frames(2);
-        var bed = PlacingItemSystem.Instance.PlacingItem;
+        var bed = StartPlacing(AllItems.Bed);
         var placed = bed.transform.position;
         Find<Button>("AcceptPlace").onClick.Invoke();
         Give(AllItems.MakeshiftStoneAxe, 1);
