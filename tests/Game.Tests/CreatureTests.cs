@@ -61,8 +61,7 @@ public class CreatureTests : GameSceneTest
         SwingLands();
         Assert.True(deer.Health.CurrentValue < deer.Health.MaxValue);
         Assert.True(RunUntil(() => deer.CheckState(SmartAI.States.Run), 90));
-        Seconds(3f);
-        Assert.True(Vector3.Distance(deer.transform.position, Player.transform.position) > 6f);
+        Assert.True(RunUntil(() => Vector3.Distance(deer.transform.position, Player.transform.position) > 6f, 300));
         Assert.Equal(SceneSetups.GroundHeight, deer.transform.position.y);
     }
 
