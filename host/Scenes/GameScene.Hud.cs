@@ -1,8 +1,13 @@
-// GameScene's HUD controls: the buttons that open the player tabs, the coin shop with its tiles and the gold view,
+// GameScene's HUD controls: the buttons that open the player tabs, the coin shop with its tabs, tiles and the gold view,
 // the rewarded-video buttons with the banner, the peaceful-mode toggle, the fast slots' tag, the stats' descriptions,
-// the game-over buttons and the rate-us panel.
+// the game-over buttons, the rate-us panel and the low-stat hints' way to the shop.
+using System.Collections.Generic;
 using Advertise;
+using GameUI.Helper;
+using GameUI.Misc;
 using GameUI.RateUs;
+using GameUI.Shop;
+using HelperSystem;
 using UnityEngine;
 using UnityEngine.UI;
 using static Inspector;
@@ -23,8 +28,11 @@ public static partial class SceneSetups
             Btn(name, hud, () => ui.SetActiveTab(ui.PlayerTabs[tab]));
 
         // The coin shop: its tiles buy for gold, the product tiles (BillingItem) buy through billing; the gold view.
+        // The HUD's Shop reports the shop's hint; the bag's "Button Gold" opens it too (the "not enough money"
+        // dialog's store button and the stat hints press it).
         var shopPanel = ui.panels[4];
-        Btn("Shop", hud, () => ui.SetActivePanel(shopPanel));
+        Reporter(Btn("Shop", hud, () => ui.SetActivePanel(shopPanel)).gameObject, HelperEventType.OpenStore);
+        var storeButton = Btn("Button Gold", ui.PlayerCanvas.transform, () => ui.SetActivePanel(shopPanel));
         Btn("CloseShop", shopPanel.transform, () => ui.SetActivePanel(1));
         var shop = shopPanel.GetComponentInChildren<ShopManager>(true);
         shop.resourcesPrefab.AddComponent<Button>();
@@ -37,6 +45,36 @@ public static partial class SceneSetups
         shop.shopPrefab.AddComponent<PersistentCall>().Set(product, "Purcase");
         var gold = Label("Gold", canvas);
         gold.gameObject.AddComponent<WalletUIController>().Set("_currencyText", gold);
+        var shopGold = Label("ShopGold", shopPanel.transform);
+        shopGold.gameObject.AddComponent<GoldUIView>().Set("_label", shopGold);
+
+        // The shop's tabs (GameShopUIController on the panel): a toggle each in one group, showing one of the shop's
+        // containers (the others hidden) in its scroll view; it opens on the resources.
+        var shopUI = shopPanel.AddComponent<GameShopUIController>();
+        var shopTabs = Add<ToggleGroup>("ShopTabs", shopPanel.transform);
+        var tabs = new List<GameShopUIController.GameShopTab>();
+        foreach (var (type, content, show) in new (GameShopUIController.ShopTabType, Transform, System.Action<Toggle>)[] {
+            (GameShopUIController.ShopTabType.Resources, shop.resContainer, shopUI.Tgl_showResourceTab),
+            (GameShopUIController.ShopTabType.Coins, shop.container, shopUI.Tgl_showCoinsTab),
+            (GameShopUIController.ShopTabType.Armor, shop.armorContainer, shopUI.Tgl_showArmorTab),
+            (GameShopUIController.ShopTabType.Weapon, shop.weaponContainer, shopUI.Tgl_showWeaponTab),
+            (GameShopUIController.ShopTabType.Construction, shop.constructionContainer, shopUI.Tgl_showConstructionTab),
+            (GameShopUIController.ShopTabType.Food, shop.foodContainer, shopUI.Tgl_showFoodTab),
+            (GameShopUIController.ShopTabType.Others, shop.otherContainer, shopUI.Tgl_showOthersTab),
+            (GameShopUIController.ShopTabType.Sale, shop.saleContrainer, shopUI.Tgl_showSaleTab) })
+        {
+            var toggle = Add<Toggle>("Shop" + type, shopTabs).Set("m_IsOn", type == GameShopUIController.ShopTabType.Resources);
+            toggle.group = shopTabs;
+            toggle.onValueChanged.AddListener(_ => show(toggle));
+            content.gameObject.SetActive(false);
+            tabs.Add(new GameShopUIController.GameShopTab { TabType = type, ToggleView = toggle,
+                ActiveObjects = new List<GameObject> { content.gameObject }, Scroll = content.parent.parent.GetComponent<ScrollRectExtended>() });
+        }
+        shopUI.Set("_shopTabs", tabs).Set("_defaultTab", GameShopUIController.ShopTabType.Resources).Set("_coinsContentView", shop.container);
+
+        // A low-stat hint, closed, opens the shop (the bag, then its shop button) on the food.
+        Add<HelperUIStatsObserver>("HelperUIStatsObserver", canvas).Set("_backpackButton", Find(ui.gameCanvas, "Bag").GetComponent<Button>())
+            .Set("_storeButton", storeButton).Set("_shopController", shopUI);
 
         // The banner that a rewarded skip or purchase of ingredients shows.
         var banner = Add<SimpleBanner>("SimpleBanner", canvas);

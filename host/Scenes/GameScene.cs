@@ -275,7 +275,7 @@ public static partial class SceneSetups
         error.Set("panel", errorPanel).Set("errorText", Label("ErrorText", errorPanel.transform))
             .Set("ActionButton", Btn("Action", errorPanel.transform).gameObject)
             .Set("CloseButton", Btn("Close", errorPanel.transform).gameObject)
-            .Set("StoreButton", Btn("Store", errorPanel.transform).gameObject);
+            .Set("StoreButton", Btn("Store", errorPanel.transform, error.Btn_visitStore).gameObject);
 
         var tips = Add<TipsController>("Tips", canvas);
         tips.Set("tipText", Label("TipText", tips)).Set("background", Add<Image>("TipBackground", tips)).Set("border", Add<Image>("TipBorder", tips));
@@ -383,8 +383,14 @@ public static partial class SceneSetups
         shopSlot.Set("_discountText", Label("DiscountText", shopSlot)).Set("_discountPrice", Label("DiscountPrice", shopSlot))
             .Set("_discountObj", Go("Discount", shopSlot)).Set("_imageRibbon", Go("Ribbon", shopSlot))
             .Set("_oldCostLine", Add<Image>("OldCostLine", shopSlot));
+        // Each container is the content of its scroll view (Viewport inside), the view of one shop tab.
         foreach (var field in new[] { "resContainer", "weaponContainer", "armorContainer", "constructionContainer", "foodContainer", "otherContainer", "saleContrainer", "container" })
-            shop.Set(field, Go(field, shop).transform);
+        {
+            var scroll = Add<GameUI.Misc.ScrollRectExtended>(field + "Scroll", shop).Set("OnCompleteMoving", new GameUI.Misc.ScrollRectExtendedEvent());
+            scroll.viewport = Add<RectTransform>("Viewport", scroll);
+            scroll.content = Add<RectTransform>(field, scroll.viewport);
+            shop.Set(field, scroll.content.transform);
+        }
         shop.errorText = Label("ShopError", shop);
         shop.Set("_freeCoinsBtn", AdBtn("FreeCoins", shop, Advertise.AdvertiseService.RewardType.ADD_GOLD).gameObject);
 

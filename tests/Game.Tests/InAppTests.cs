@@ -22,6 +22,7 @@ public class InAppTests : GameSceneTest
     {
         StartNewGame();
         Assert.True(Boot.Press("Shop"));
+        Assert.True(Boot.Press("ShopCoins"));
         Frames(2);
         var tiles = Object.FindObjectsOfType<BillingItem>().ToDictionary(t => ((Text)t.Get("priceText")).text);
         Assert.Equal(new[] { "$0.99", "$1.99", "$3.99" }, tiles.Keys.OrderBy(p => p));

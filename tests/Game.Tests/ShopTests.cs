@@ -25,6 +25,12 @@ public class ShopTests : GameSceneTest
         Slot(name).GetComponent<Button>().onClick.Invoke();
     }
 
+    /// <summary>The names of the shop tiles on screen (the shown tab's), in order.</summary>
+    static string Tiles()
+    {
+        return string.Join(",", Object.FindObjectsOfType<ShopSlot>().Select(s => s.Name.text).OrderBy(n => n));
+    }
+
     void OpenTheShop()
     {
         StartNewGame();
@@ -64,12 +70,14 @@ public class ShopTests : GameSceneTest
         Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 30);
         int bonus = PlayerStats.instance.CapacityBonus;
 
+        Assert.True(Boot.Press("ShopOthers"));
         Buy("Bag");
         Assert.False(Boot.Press("Action"));
         Assert.Equal(30, Gold);
         Assert.Equal(bonus, PlayerStats.instance.CapacityBonus);
 
-        // Leather costs 40 less 25 %.
+        // Leather costs 40 less 25 % (on the sale tab too).
+        Assert.True(Boot.Press("ShopSale"));
         Buy("Leather");
         Assert.True(Boot.Press("Action"));
         Assert.Equal(0, Gold);
@@ -81,9 +89,33 @@ public class ShopTests : GameSceneTest
         OpenTheShop();
         Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 100);
         int bonus = PlayerStats.instance.CapacityBonus;
+        Assert.True(Boot.Press("ShopOthers"));
         Buy("Bag");
         Assert.True(Boot.Press("Action"));
         Assert.Equal(bonus + 5, PlayerStats.instance.CapacityBonus);
         Assert.Equal(0, Gold);
+    }
+
+    [Fact]
+    public void TheShopShowsOneTabAtATimeAndTheNotEnoughMoneyStoreButtonOpensItsCoins()
+    {
+        OpenTheShop();
+        Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 10);
+        Assert.Equal("10", Find<Text>("ShopGold").text);
+        Assert.Equal("Leather,Stone,Wood", Tiles());
+        foreach (var (tab, tiles) in new[] { ("ShopArmor", ""), ("ShopWeapon", "Explorer's set"), ("ShopFood", "Relagzin"),
+            ("ShopOthers", "Bag"), ("ShopSale", "Leather"), ("ShopResources", "Leather,Stone,Wood") })
+        {
+            Assert.True(Boot.Press(tab));
+            Assert.Equal(tiles, Tiles());
+        }
+
+        // Wood costs 20: the dialog offers the store, whose button opens the shop on the coins (the store's products).
+        Buy("Wood");
+        Assert.True(Boot.Press("Store"));
+        Assert.True(Hud.IsMarketActive());
+        Assert.True(Find<Toggle>("ShopCoins").isOn);
+        Assert.Equal("", Tiles());
+        Assert.Equal(3, Object.FindObjectsOfType<BillingItem>().Length);
     }
 }
