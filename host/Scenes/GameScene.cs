@@ -377,6 +377,7 @@ public static partial class SceneSetups
 
         var shop = Add<ShopManager>("ShopManager", ui.panels[4].transform);
         shop.resourcesPrefab = GameObject.CreatePrefab("ShopSlot");
+        shop.resourcesPrefab.AddComponent<RectTransform>();
         var shopSlot = shop.resourcesPrefab.AddComponent<ShopSlot>();
         shopSlot.Name = Label("Name", shopSlot); shopSlot.CostText = Label("Cost", shopSlot); shopSlot.Count = Label("Count", shopSlot);
         shopSlot.Icon = Add<Image>("Icon", shopSlot);

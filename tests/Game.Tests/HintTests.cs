@@ -47,7 +47,8 @@ public class HintTests : GameSceneTest
             Shows(shown.Last());
             Assert.Equal(0f, Time.timeScale);
             Assert.True(Boot.Press("Close"));
-            Assert.Equal(1f, Time.timeScale);
+            // The game goes on, unless a low-stat hint opened the shop (which keeps it still).
+            Assert.Equal(Hud.IsMarketActive() ? 0f : 1f, Time.timeScale);
             Frames(1);
         }
     }
@@ -100,6 +101,28 @@ public class HintTests : GameSceneTest
         Player.Madness.CurrentValue = Player.Madness.MaxValue * 0.2f;
         CloseHints();
         Assert.Equal(HelperMessageType.StatsLowMadness, shown.Last());
+    }
+
+    [Fact]
+    public void TheFirstShopPressBringsItsHintAndAClosedLowHealthHintOpensTheShopOnTheFood()
+    {
+        StartRecordedGame();
+        SaveAndLoad();
+        CloseHints();
+
+        Touch("Shop");
+        Assert.True(Boot.Press("Shop"));
+        Shows(HelperMessageType.OpenStore);
+        Assert.True(Boot.Press("Close"));
+        Assert.True(Boot.Press("CloseShop"));
+
+        // Low health: its hint, closed, opens the bag, then the shop from it, on the food tab.
+        Player.Health.CurrentValue = Player.Health.MaxValue * 0.2f;
+        CloseHints();
+        Assert.Equal(HelperMessageType.StatsLowHealth, shown.Last());
+        Assert.True(Hud.IsMarketActive());
+        Assert.True(Find<Toggle>("ShopFood").isOn);
+        Assert.Equal("Relagzin", Object.FindObjectsOfType<ShopSlot>().Single().Name.text);
     }
 
     [Fact]
