@@ -109,6 +109,7 @@ public class EquipSlot : BaseSlot
         if (isEmpty || items == null || items.Length == 0 || items[0].id == 0)
             return;
         GameEvents.EventManager.Instance.OnUnequip(BalanceManager.GetItemData(items[0].id));
+        Interface_Equip.Instance.Refresh();
     }
 
     public void SetDurabilityFill(float fill)
