@@ -283,13 +283,32 @@ public static partial class SceneSetups
         // The equipment panel's script sits on the canvas (PlayerStats asks for it at start, before any tab opens);
         // its slots are in the equipment tab.
         var equipPanel = canvas.gameObject.AddComponent<Interface_Equip>();
-        foreach (var reference in new[] { EquipReference.Weapon, EquipReference.Head, EquipReference.Shoes, EquipReference.Chest, EquipReference.Supply })
+        var references = new[] { EquipReference.Weapon, EquipReference.Head, EquipReference.Shoes, EquipReference.Chest, EquipReference.Supply };
+        foreach (var reference in references)
         {
             var slot = SlotIn<EquipSlot>("EquipSlot" + reference, equipTab.transform);
             slot.Equip = reference;
-            slot.Set("_wearImage", Add<Image>("Wear", slot));
             equipPanel.slots.Add(slot);
         }
+        // The paper dolls (the player's gender shows its own): a part for each slot's item, hidden until it is worn, and
+        // the tattoo the player's colour tints.
+        var dolls = new List<GALMEZA.CharacterDoll.CharacterDoll>();
+        var tattoos = new List<Image>();
+        foreach (var name in new[] { "ManDoll", "WomanDoll" })
+        {
+            var doll = Add<GALMEZA.CharacterDoll.CharacterDoll>(name, equipTab.transform);
+            var parts = new List<GALMEZA.CharacterDoll.DollPart>();
+            foreach (var reference in references)
+            {
+                var part = Add<Image>("Wear" + reference, doll);
+                part.enabled = false;
+                parts.Add(new GALMEZA.CharacterDoll.DollPart { WearImage = part, WearReference = reference });
+            }
+            doll.Set("_dollWearImages", parts).Set("_dollDecorationImages", new List<GALMEZA.CharacterDoll.DollDecoration>());
+            tattoos.Add(Add<Image>("Tattoo", doll));
+            dolls.Add(doll);
+        }
+        equipPanel.Set("_manDoll", dolls[0]).Set("_womanDoll", dolls[1]).Set("_tattooImages", tattoos.ToArray());
 
         var attackButton = Add<Interface_AttackButton>("AttackButton", hud.transform);
         attackButton.Set("_icon", Add<Image>("Icon", attackButton)).Set("_durabilityFill", Add<Image>("Durability", attackButton));

@@ -36,6 +36,29 @@ public class EquipmentTests : GameSceneTest
     }
 
     [Fact]
+    public void AWomansDollWearsTheHatOnItsHeadUntilItIsTakenOff()
+    {
+        // The menu's gender toggle turned: a woman's game.
+        StartNewGame("Gender");
+        Give(AllItems.LeatherHat, 1);
+        OpenSlot(AllItems.LeatherHat);
+        Button(ItemDescription.Instance, "_equipButton").onClick.Invoke();
+        Assert.True(Boot.Press("CloseBag"));
+        Assert.True(Boot.Press("Equipment"));
+
+        var doll = Find<GALMEZA.CharacterDoll.CharacterDoll>("WomanDoll");
+        Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<GALMEZA.CharacterDoll.CharacterDoll>(), d => d.name == "ManDoll");
+        var head = doll.GetWearImage(EquipReference.Head);
+        Assert.True(head.enabled);
+        Assert.Equal("LeatherHat", head.sprite.name);
+
+        Assert.True(Boot.Press("EquipSlot" + EquipReference.Head));
+
+        Assert.False(head.enabled);
+        Assert.Equal(1, Count(AllItems.LeatherHat));
+    }
+
+    [Fact]
     public void ArmourAddsItsBonusesAndTakesThemOff()
     {
         StartNewGame();

@@ -31,6 +31,23 @@ public abstract class GameSceneTest : GameTest
     {
         StartToMenu();
         LevelLoader.Instance.NewGame("GameScene");
+        EnterGame();
+    }
+
+    /// <summary>A new game as the menu offers it: New game, the look's presses, Play, the comics skipped.</summary>
+    protected void StartNewGame(params string[] look)
+    {
+        StartToMenu();
+        Assert.True(Boot.Press("NewGame"));
+        foreach (var press in look)
+            Assert.True(Boot.Press(press));
+        Assert.True(Boot.Press("Play"));
+        Assert.True(RunUntil(() => Boot.Press("Skip"), 300), "comics");
+        EnterGame();
+    }
+
+    void EnterGame()
+    {
         Assert.True(RunUntil(() => LocationManager_v2.instance != null && LocationManager_v2.instance.player != null
             && SceneManager.GetSceneByName("island_1000").isLoaded, 900), "island around the player");
         // The first run asks for the camera sensitivity, then the start opens the settings; the player confirms both.
