@@ -230,7 +230,11 @@ public static partial class SceneSetups
         inventory.Set("_inventoryCapacityCountText", Label("Capacity", inventoryTab.transform));
         Add<BelongingsStackManager>("BelongingsStackManager");
         // The bag button opens the inventory tab on all categories; the category toggles (index = filter) rebuild it.
-        Btn("Bag", hud.transform, () => { ui.SetActiveTab(inventoryTab); inventory.CreatingInventorySlots(0); });
+        var bag = Btn("Bag", hud.transform, () => { ui.SetActiveTab(inventoryTab); inventory.CreatingInventorySlots(0); });
+        // The bag's new-item mark: shown by a pickup, hidden when the bag is opened.
+        var mark = Go("Mark", bag);
+        mark.SetActive(false);
+        bag.gameObject.AddComponent<BagView>().Set("mark", mark);
         Btn("CloseBag", playerCanvas.transform, () => ui.SetActivePanel(1));
         var categories = Add<ToggleGroup>("Categories", inventoryTab.transform);
         var toggles = new Toggle[(int)ItemTypes.Supply + 1];
