@@ -95,9 +95,13 @@ public static class Boot
             .FirstOrDefault(b => b is Button or Toggle && b.name == name && b.gameObject.activeInHierarchy && b.interactable);
         if (button == null) return false;
         Debug.Log("[host] press " + name);
-        // As in the engine, a listener's exception is logged and the frame goes on.
-        try { ((UnityEngine.EventSystems.IPointerClickHandler)button).OnPointerClick(null); }
-        catch (Exception e) { Debug.LogException(e); }
+        // As in the engine, the click reaches each click handler of the object (the button and, say, an event trigger);
+        // a listener's exception is logged and the frame goes on.
+        foreach (var handler in button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+        {
+            try { handler.OnPointerClick(null); }
+            catch (Exception e) { Debug.LogException(e); }
+        }
         return true;
     }
 }

@@ -67,6 +67,7 @@ public static partial class SceneSetups
         tutorial.sensetivityCanvas.SetActive(false);
         tutorial.setSettings = true;
         GameSettings(ui, tutorial);
+        GameHints(ui);
         // The fishing panel: tap to hook a biting fish, swipe to pull it out.
         Btn("FishTap", ui.gameCanvas.transform, fishing.Tap);
         Btn("FishSwipe", ui.gameCanvas.transform, fishing.Swipe);

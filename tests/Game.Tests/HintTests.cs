@@ -138,4 +138,91 @@ public class HintTests : GameSceneTest
         Assert.True(Hud.panels[1].activeSelf);
         Assert.False(Hud.panels[3].activeSelf);
     }
+
+    // ---- Issue 28: the tutorials of the broken axe and of the hungry pet, the bag's hint, the controls lifted above hints.
+
+    static Transform LiftedUI => Hints.UIController.ParentForExternalUI;
+
+    [Fact]
+    public void ABrokenAxeBringsItsCraftingStepsInTurnTheCraftingButtonAndTheAxeSlotLiftedAboveThem()
+    {
+        StartRecordedGame();
+        SaveAndLoad();
+        CloseHints();
+
+        Wield(GameItems.AllItems.MakeshiftStoneAxe);
+        EquipSystem.Instance.DisDurability(100, GameItems.WeaponType.Melee);
+        Shows(HelperMessageType.AxeBreak0);
+        Assert.True(Boot.Press("Close"));
+
+        // Open crafting: the HUD's button stands above the hint; its tap opens the tab, closes the hint and goes back.
+        Shows(HelperMessageType.AxeBreak1);
+        var crafting = Find<Button>("Crafting").transform;
+        Assert.Same(LiftedUI, crafting.parent);
+        Assert.True(Boot.Press("Crafting"));
+        Assert.False(Hints.IsShowing);
+        Assert.Same(Hud.panels[1].transform, crafting.parent);
+
+        // Pick the stone axe: its slot stands above the hint; its tap picks it and closes the hint.
+        Shows(HelperMessageType.AxeBreak2);
+        CraftSlot slot = null;
+        Assert.True(RunUntil(() => (slot = LiftedUI.GetComponentInChildren<CraftSlot>()) != null, 30));
+        Assert.Equal((int)GameItems.AllItems.MakeshiftStoneAxe, slot.items[0].id);
+        foreach (var handler in slot.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(null);
+        Assert.False(Hints.IsShowing);
+        Assert.NotSame(LiftedUI, slot.transform.parent);
+
+        Shows(HelperMessageType.AxeBreak3);
+        Assert.True(Boot.Press("Close"));
+        Seconds(1f);
+        Assert.False(Hints.IsShowing);
+        Assert.Equal(new[] { HelperMessageType.AxeBreak0, HelperMessageType.AxeBreak1, HelperMessageType.AxeBreak2, HelperMessageType.AxeBreak3 },
+            shown.SkipWhile(m => m != HelperMessageType.AxeBreak0));
+    }
+
+    [Fact]
+    public void TheFirstBagPressBringsItsHintAndAHungryPetTheFeedingSteps()
+    {
+        StartRecordedGame();
+        TameABoar();
+        SaveAndLoad();
+        CloseHints();
+
+        Assert.True(Boot.Press("Bag"));
+        Shows(HelperMessageType.OpenInventory);
+        Assert.True(Boot.Press("Close"));
+        Assert.True(Boot.Press("CloseBag"));
+        CloseHints();
+
+        // The pet at 60 % hunger: its hint with the bag opened, then picking a food, then Feed.
+        Give(GameItems.AllItems.Banana, 1);
+        Player.BeastHunger.CurrentValue = Player.BeastHunger.MaxValue * 0.6f;
+        Shows(HelperMessageType.PetHungerLess70part0);
+        Assert.True(Hud.InventroyTab.activeInHierarchy);
+        Assert.True(Boot.Press("Close"));
+        Shows(HelperMessageType.PetHungerLess70part1);
+        Assert.True(Boot.Press("Close"));
+        Seconds(1f);
+        Assert.False(Hints.IsShowing);
+        Hud.containerInventory.GetComponentsInChildren<InventorySlot>().First(s => s.items[0].id == (int)GameItems.AllItems.Banana)
+            .GetComponent<Button>().onClick.Invoke();
+        Shows(HelperMessageType.PetHungerLess70part2);
+        Assert.True(Boot.Press("Close"));
+        Assert.Equal(new[] { HelperMessageType.OpenInventory, HelperMessageType.RupertLookAtStats, HelperMessageType.PetHungerLess70part0,
+            HelperMessageType.PetHungerLess70part1, HelperMessageType.PetHungerLess70part2 }, shown.SkipWhile(m => m != HelperMessageType.OpenInventory));
+    }
+
+    [Fact]
+    public void TheTutorialsStickStandsAboveItsHintUntilItClosesThenTheTouchPad()
+    {
+        StartRecordedGame();
+        Shows(HelperMessageType.TutorialPhase1, 300);
+        var stick = Find<EventTrigger>("Joystick").transform;
+        Assert.Same(LiftedUI, stick.parent);
+
+        Touch("Joystick");
+        Shows(HelperMessageType.TutorialPhase2);
+        Assert.Same(Hud.panels[1].transform, stick.parent);
+        Assert.Same(LiftedUI, Find<EventTrigger>("TouchPad").transform.parent);
+    }
 }
