@@ -22,17 +22,20 @@ public static partial class SceneSetups
         // The broken stone axe: craft a new one (open crafting, pick the stone axe, tap Craft). The hungry pet: the bag
         // opens, a food's description is the last step.
         var tutorials = Go("HelperTutorials");
-        var axeSteps = new[] { HelperMessageType.AxeBreak0, HelperMessageType.AxeBreak1, HelperMessageType.AxeBreak2, HelperMessageType.AxeBreak3 };
         tutorials.AddComponent<BrokenItemTutorial>().Set("_trackedItems", new List<AllItems> { AllItems.MakeshiftStoneAxe })
-            .Set("_messageTypes", new List<HelperMessageType>(axeSteps))
-            .Set("_eventTypes", new List<HelperEventType> { HelperEventType.AxeBreak0, HelperEventType.AxeBreak1, HelperEventType.AxeBreak2, HelperEventType.AxeBreak3 });
+            .Set("_messageTypes", new List<HelperMessageType> { HelperMessageType.AxeBreak0, HelperMessageType.AxeBreak1,
+                HelperMessageType.AxeBreak2, HelperMessageType.AxeBreak3 })
+            .Set("_eventTypes", new List<HelperEventType> { HelperEventType.AxeBreak0, HelperEventType.AxeBreak1,
+                HelperEventType.AxeBreak2, HelperEventType.AxeBreak3 });
         tutorials.AddComponent<BeastFeedTutorial>().Set("_inventoryButton", bag)
-            .Set("_messageTypes", new List<HelperMessageType> { HelperMessageType.PetHungerLess70part0, HelperMessageType.PetHungerLess70part1, HelperMessageType.PetHungerLess70part2 })
-            .Set("_eventTypes", new List<HelperEventType> { HelperEventType.PetHungerLess70part0, HelperEventType.PetHungerLess70part1, HelperEventType.PetHungerLess70part2 });
+            .Set("_messageTypes", new List<HelperMessageType> { HelperMessageType.PetHungerLess70part0,
+                HelperMessageType.PetHungerLess70part1, HelperMessageType.PetHungerLess70part2 })
+            .Set("_eventTypes", new List<HelperEventType> { HelperEventType.PetHungerLess70part0,
+                HelperEventType.PetHungerLess70part1, HelperEventType.PetHungerLess70part2 });
 
         // The HUD control a hint asks for stands above it while the hint shows. The tutorial's steps close their hints
         // themselves (the walk, the look, the Use press); the crafting button closes its own (the next step's slot is
-        // found in the crafting tab it opens).
+        // found in the crafting tab it opens). The stick and the touch pad are UI objects (RectTransforms) as the others.
         var stick = Find(hud, "Joystick").gameObject;
         var touchPad = Find(hud, "TouchPad").gameObject;
         stick.AddComponent<RectTransform>();

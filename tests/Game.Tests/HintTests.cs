@@ -150,6 +150,7 @@ public class HintTests : GameSceneTest
         SaveAndLoad();
         CloseHints();
 
+        // The stone axe in hand wears out (its hundred points) and breaks.
         Wield(GameItems.AllItems.MakeshiftStoneAxe);
         EquipSystem.Instance.DisDurability(100, GameItems.WeaponType.Melee);
         Shows(HelperMessageType.AxeBreak0);
@@ -188,13 +189,14 @@ public class HintTests : GameSceneTest
         SaveAndLoad();
         CloseHints();
 
+        // The first press of the bag brings its hint; the bag closed, the stats' one.
         Assert.True(Boot.Press("Bag"));
         Shows(HelperMessageType.OpenInventory);
         Assert.True(Boot.Press("Close"));
         Assert.True(Boot.Press("CloseBag"));
         CloseHints();
 
-        // The pet at 60 % hunger: its hint with the bag opened, then picking a food, then Feed.
+        // The pet at 60 % hunger: its hint with the bag opened, the next step, then a food picked brings the last (tap Feed).
         Give(GameItems.AllItems.Banana, 1);
         Player.BeastHunger.CurrentValue = Player.BeastHunger.MaxValue * 0.6f;
         Shows(HelperMessageType.PetHungerLess70part0);
