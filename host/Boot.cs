@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
@@ -95,13 +96,21 @@ public static class Boot
             .FirstOrDefault(b => b is Button or Toggle && b.name == name && b.gameObject.activeInHierarchy && b.interactable);
         if (button == null) return false;
         Debug.Log("[host] press " + name);
-        // As in the engine, the click reaches each click handler of the object (the button and, say, an event trigger);
-        // a listener's exception is logged and the frame goes on.
-        foreach (var handler in button.GetComponents<UnityEngine.EventSystems.IPointerClickHandler>())
+        // As in the engine, the tap (down, up, then the click) reaches each handler of the object (the button and, say,
+        // an event trigger); a listener's exception is logged and the frame goes on.
+        var tap = new PointerEventData(EventSystem.current);
+        Send<IPointerDownHandler>(button, h => h.OnPointerDown(tap));
+        Send<IPointerUpHandler>(button, h => h.OnPointerUp(tap));
+        Send<IPointerClickHandler>(button, h => h.OnPointerClick(tap));
+        return true;
+    }
+
+    static void Send<T>(Component target, Action<T> call)
+    {
+        foreach (var handler in target.GetComponents<T>())
         {
-            try { handler.OnPointerClick(null); }
+            try { call(handler); }
             catch (Exception e) { Debug.LogException(e); }
         }
-        return true;
     }
 }

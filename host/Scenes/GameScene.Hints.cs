@@ -16,8 +16,7 @@ public static partial class SceneSetups
     {
         var hud = ui.panels[1];
         var bag = Find(hud, "Bag").GetComponent<Button>();
-        var bagReporter = bag.gameObject.AddComponent<HelperUIReporter>();
-        bag.onClick.AddListener(() => bagReporter.ReportEvent((int)HelperEventType.OpenInventory));
+        Reporter(bag.gameObject, HelperEventType.OpenInventory);
 
         // The broken stone axe: craft a new one (open crafting, pick the stone axe, tap Craft). The hungry pet: the bag
         // opens, a food's description is the last step.

@@ -110,7 +110,6 @@ public class HintTests : GameSceneTest
         SaveAndLoad();
         CloseHints();
 
-        Touch("Shop");
         Assert.True(Boot.Press("Shop"));
         Shows(HelperMessageType.OpenStore);
         Assert.True(Boot.Press("Close"));
