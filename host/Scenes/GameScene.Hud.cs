@@ -1,6 +1,6 @@
 // GameScene's HUD controls: the buttons that open the player tabs, the coin shop with its tiles and the gold view,
 // the rewarded-video buttons with the banner, the peaceful-mode toggle, the fast slots' tag, the stats' descriptions,
-// the game-over buttons and the rate-us panel.
+// the game-over buttons, the game menu (save slots, exit) and the rate-us panel.
 using Advertise;
 using GameUI.RateUs;
 using UnityEngine;
@@ -63,6 +63,18 @@ public static partial class SceneSetups
         AdBtn("Revive", ui.gameOverPanel.transform, AdvertiseService.RewardType.PLAYER_RESPAWN);
         var loader = Add<LevelLoader>("LevelLoader");
         Btn("ToMainMenu", ui.gameOverPanel.transform, () => loader.LoadLevelUnstatic("MainMenu"));
+
+        // The game menu (panels[0]): a save slot for each slot the main menu lists (its picture the slot's
+        // screenshot), and the exit to the main menu.
+        var menu = ui.panels[0];
+        Btn("Menu", hud, () => ui.SetActivePanel(menu));
+        Btn("CloseMenu", menu.transform, () => ui.SetActivePanel(1));
+        for (int i = 0; i < SaveSlots; i++)
+        {
+            int slot = i;
+            Btn("Save" + i, menu.transform, () => SaveController.instance.SaveAll(slot)).gameObject.AddComponent<SaveSlot>().Set("_saveID", i);
+        }
+        Btn("ExitToMainMenu", menu.transform, () => loader.LoadLevelUnstatic("MainMenu"));
 
         // The rate-us panel (RateUsUIController's panel 9); the return from the bag to the game asks it to show.
         var rateUs = ui.panels[9];

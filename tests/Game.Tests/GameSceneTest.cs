@@ -159,7 +159,13 @@ public abstract class GameSceneTest : GameTest
     {
         LevelLoader.LoadLevel("MainMenu");
         Assert.True(Boot.RunUntil(() => Boot.Press("LoadGame")));
-        Assert.True(Boot.Press("Slot0"));
+        LoadSlot(0);
+    }
+
+    /// <summary>Presses the main menu's Load panel's slot, until the player stands on island_1000 again.</summary>
+    protected static void LoadSlot(int slot)
+    {
+        Assert.True(Boot.Press("Slot" + slot));
         Assert.True(Boot.RunUntil(() => SceneManager.GetActiveScene().name == "GameScene" && SceneManager.GetSceneByName("island_1000").isLoaded
             && LocationManager_v2.instance.player != null, 900), "the slot loaded");
         // The start opens the settings (the sensitivity was asked on the first run); the player confirms them.

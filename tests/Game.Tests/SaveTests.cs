@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 18: saving (the autosave, at the period the settings give) and loading a slot back.</summary>
+/// <summary>Job 18: saving (the autosave, at the period the settings give; the game menu to a slot) and loading a slot back.</summary>
 public class SaveTests : GameSceneTest
 {
     [Fact]
@@ -35,7 +35,14 @@ public class SaveTests : GameSceneTest
         Assert.True(bed.activeInHierarchy);
         Assert.Contains(bed, SaveController.instance.objects);
 
-        LoadSlotFromMenu();
+        // The game menu saves to slot 2 (its screenshot shown when the menu opens again) and exits to the main menu.
+        Assert.True(Boot.Press("Menu") && Boot.Press("Save2"));
+        Assert.True(File.Exists(Path.Combine(Data, InventoryDB.INVENTORY_DB_KEY + "2")) && File.Exists(Path.Combine(Data, "Location2")));
+        Assert.True(Boot.Press("CloseMenu") && Boot.Press("Menu"));
+        Assert.Equal(Screen.width, Find<SaveSlot>("Save2").GetComponent<Image>().sprite.texture.width);
+        Assert.True(Boot.Press("ExitToMainMenu") && RunUntil(() => Boot.Press("LoadGame")));
+        Assert.NotEmpty(Find<LoadSlot>("Slot2").Get("dataText").Get("text").ToString());
+        LoadSlot(2);
 
         // The sensitivity was asked once: the loaded game is back on the HUD (its settings confirmed), cameras on.
         Assert.Null(GameObject.Find("SensitivityPanel"));
