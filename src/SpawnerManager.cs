@@ -52,7 +52,7 @@ public class Matrix : Object
                 pi.matrixId = sm.matrixID;
                 // matrixId is set before Place so the piece already knows its group when it is
                 // placed.
-                pi.Place(false);
+                pi.Place(true);
             }
         }
     }

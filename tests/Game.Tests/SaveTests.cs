@@ -19,11 +19,18 @@ public class SaveTests : GameSceneTest
         var bed = StartPlacing(AllItems.Bed);
         var placed = bed.transform.position;
         Find<Button>("AcceptPlace").onClick.Invoke();
+        // A foundation beside it starts a grid of its own (matrix.xml).
+        Give(AllItems.WoodenFoundation, 1);
+        Stand(Player.transform.position + new Vector3(6f, 0f, 0f), 90f);
+        StartPlacing(AllItems.WoodenFoundation);
+        Find<Button>("AcceptPlace").onClick.Invoke();
+        Assert.Single(MatrixManager.instance.matrixList);
         Give(AllItems.MakeshiftStoneAxe, 1);
         EventManager.Instance.OnEquip((int)AllItems.MakeshiftStoneAxe);
         Player.Eat.CurrentValue = 900;
         Find<EnvironmentItemSource>("Tree_01").GetDamage(100, DamageType.Tree, Player.transform);
         int wood = Count(AllItems.Wood);
+        int experience = PlayerStats.experience;
 
         // Settings: an autosave every 2 seconds (the game saves a second after its toast).
         EventManager.Instance.ChangeAutosavePeriod(2);
@@ -43,6 +50,9 @@ public class SaveTests : GameSceneTest
         Assert.True(SettingsController.Instance.FPCamera.enabled);
         Assert.False(MySingleton.isNewGame);
         Assert.Equal(wood, Count(AllItems.Wood));
+        // The grid's pieces come back as they were saved, giving no experience for their placing again.
+        Assert.Single(MatrixManager.instance.matrixList);
+        Assert.Equal(experience, PlayerStats.experience);
         // The felled tree is still down (the environment state of island_1000).
         Assert.False(Find<EnvironmentItemSource>("Tree_01").GetComponent<ReCombine>().treeTopGO.activeSelf);
         Assert.Equal(0, Count(AllItems.Bed));
