@@ -1153,8 +1153,9 @@ namespace AI
             Health.CurrentValue = LoadedState.currentHealth;
             // FSM is created in SetActiveCreep, which Start calls before SetAnimalConfig, so the
             // machine exists by the time a loaded state is applied here. destPoint is not saved,
-            // so a restored patrol picks its point as a new one does (FindPoint goes on to patrol).
-            FSM.ChangeState(LoadedState.state == States.Patrol ? States.FindPoint : LoadedState.state);
+            // so a restored patrol or turn picks its point as a new one does (FindPoint goes on to
+            // turn or patrol).
+            FSM.ChangeState(LoadedState.state == States.Patrol || LoadedState.state == States.Rotation ? States.FindPoint : LoadedState.state);
             tamingBar = LoadedState.tamingValue;
             TamingDamage = LoadedState.TamingDamage;
             if (PosCorrector != null)

@@ -87,8 +87,8 @@ public class CreatureTests : GameSceneTest
     {
         StartNewGame();
         var boar = FirstBoar();
-        // Saved grown (a point of health each half minute) at full health, and patrolling.
-        Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Patrol), 300));
+        // Saved grown (a point of health each half minute) at full health, and turning toward its next point.
+        Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Rotation), 3600));
         float health = boar.Health.MaxValue;
         Assert.Equal(health, boar.Health.CurrentValue);
         var position = boar.transform.position;
@@ -102,7 +102,8 @@ public class CreatureTests : GameSceneTest
         Assert.Equal(health + 1, loaded.Health.MaxValue);
         Assert.Equal(loaded.Health.MaxValue, loaded.Health.CurrentValue);
         Assert.Same(Nest, loaded.spawnSpot);
-        Assert.True(RunUntil(() => loaded.CheckState(SmartAI.States.Patrol), 45));
+        // Its point was not saved: it finds a new one of its patrol.
+        Assert.True(RunUntil(() => loaded.CheckState(SmartAI.States.Patrol), 150));
         Assert.InRange(Vector3.Distance(loaded.destPoint, Nest.transform.position), 0f, loaded.PatrolDistance);
     }
 }
