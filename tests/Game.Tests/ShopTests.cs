@@ -55,6 +55,24 @@ public class ShopTests : GameSceneTest
         Assert.True(Boot.Press("Action"));
         Assert.Equal(100, PlayerStats.instance.Health.CurrentValue);
         Assert.Equal("30", Find<Text>("Gold").text);
+
+        // The explorer's set, bought once, is in the bag once after a load; a new game gets it back.
+        Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 270);
+        Assert.True(Boot.Press("CloseBag"));
+        Assert.True(Boot.Press("Shop"));
+        int bows = Carried("MakeshiftWoodenBow");
+        Buy("Explorer's set");
+        Assert.True(Boot.Press("Action"));
+        Assert.Equal(bows + 1, Carried("MakeshiftWoodenBow"));
+        SaveAndLoad();
+        Assert.Equal(bows + 1, Carried("MakeshiftWoodenBow"));
+        LevelLoader.LoadLevel("MainMenu");
+        Assert.True(RunUntil(() => Boot.Press("NewGame")));
+        Assert.True(Boot.Press("Play"));
+        Assert.True(RunUntil(() => Boot.Press("Skip")));
+        Assert.True(RunUntil(() => Boot.Press("SettingsOk"), 900));
+        Assert.Equal(1, Carried("MakeshiftWoodenBow"));
+        Assert.Equal(20, Carried("MakeshiftWoodenArrows"));
     }
 
     [Fact]
