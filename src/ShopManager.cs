@@ -23,7 +23,7 @@ public class ShopManager : MonoBehaviour
 
     private Dictionary<int, string> _idToPurchase = new Dictionary<int, string>
     {
-        { 2, "Explorer's set" },
+        { 3001, "Explorer's set" },
         { 5004, "Cane hut" },
         { 4100, "Relagzin" },
         { 7102, "Hanging Bag" }
