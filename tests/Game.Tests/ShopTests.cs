@@ -66,6 +66,7 @@ public class ShopTests : GameSceneTest
         Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 270);
         Assert.True(Boot.Press("CloseBag"));
         Assert.True(Boot.Press("Shop"));
+        Assert.True(Boot.Press("ShopWeapon"));
         int bows = Carried("MakeshiftWoodenBow");
         Buy("Explorer's set");
         Assert.True(Boot.Press("Action"));
