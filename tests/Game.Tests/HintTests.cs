@@ -161,7 +161,7 @@ public class HintTests : GameSceneTest
         Assert.False(Hud.panels[3].activeSelf);
     }
 
-    // ---- Issue 28: the tutorials of the broken axe and of the hungry pet, the bag's hint, the controls lifted above hints.
+    // The tutorials of the broken axe and of the hungry pet, the bag's hint, the controls lifted above hints.
 
     static Transform LiftedUI => Hints.UIController.ParentForExternalUI;
 
