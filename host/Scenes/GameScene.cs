@@ -53,6 +53,9 @@ public static partial class SceneSetups
         sound.jungleDay = Clip("jungleDay"); sound.jungleNight = Clip("jungleNight");
 
         var cameras = GameCameras();
+        // The script execution order puts InventoryDB before PlayerStats: its Awake marks a new game's bag to be made
+        // before the player's stats hand out quests that read the bag (the scene's scripts awake in creation order).
+        Add<InventoryDB>("InventoryDB");
         var player = GamePlayer(cameras);
         sound.player = player.transform;
         var ui = GameHud(player);
@@ -67,6 +70,9 @@ public static partial class SceneSetups
         tutorial.sensetivityCanvas.SetActive(false);
         tutorial.setSettings = true;
         GameSettings(ui, tutorial);
+        // The HUD's buttons that open a menu report it to the quests.
+        foreach (var menu in new[] { "Bag", "Equipment", "Map", "Crafting", "Shop", "Pets", "Settings" })
+            ReportsMenu(Find(ui.panels[1], menu).GetComponent<Button>());
         // The fishing panel: tap to hook a biting fish, swipe to pull it out.
         Btn("FishTap", ui.gameCanvas.transform, fishing.Tap);
         Btn("FishSwipe", ui.gameCanvas.transform, fishing.Swipe);
@@ -215,7 +221,7 @@ public static partial class SceneSetups
         controls.use.GetComponent<Button>().onClick.AddListener(userControl.Use);
 
         // The inventory.
-        var inventory = Add<InventoryDB>("InventoryDB");
+        var inventory = Object.FindObjectOfType<InventoryDB>();
         inventory.prefabSlotInventory = SlotPrefab<InventorySlot>("InventorySlot");
         inventory.prefabChestInventory = SlotPrefab<ChestSlot>("ChestSlot");
         inventory.prefabChestInventory.AddComponent<PersistentCall>().Set(inventory.prefabChestInventory.GetComponent<ChestSlot>(), "Use");

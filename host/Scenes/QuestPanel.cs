@@ -35,7 +35,8 @@ public static partial class SceneSetups
         var view = GameObject.CreatePrefab("QuestView");
         var questView = view.AddComponent<QuestUIView>();
         questView.Set("_headerLabel", Label("Header", questView)).Set("_progressBars", new[] { Add<Slider>("Progress", questView) });
-        view.AddComponent<Button>().onClick.AddListener(questView.BtnShowInfo);
+        view.AddComponent<Button>();
+        view.AddComponent<PersistentCall>().Set(questView, "BtnShowInfo");
 
         var context = Add<SceneContext>("QuestUIContext");
         var installer = context.gameObject.AddComponent<QuestUIInstaller>().Set("_questViewPrototype", view);
@@ -50,7 +51,15 @@ public static partial class SceneSetups
         var notification = button.gameObject.AddComponent<QuestUINotification>().Set("_newInfoImage", Add<Image>("NewInfo", button));
         button.onClick.AddListener(questButton.BtnShowUI);
         button.onClick.AddListener(notification.HideBtn);
+        ReportsMenu(button);
         root.SetActive(false);
+    }
+
+    /// <summary>A button that opens a menu tells the quests so (QuestUIReporter: "OpenMenu" with the button's name).</summary>
+    static void ReportsMenu(Button button)
+    {
+        var reporter = button.gameObject.AddComponent<QuestUIReporter>();
+        button.onClick.AddListener(() => reporter.ReportUIEvent(button.name));
     }
 
     static QuestInfoSlot InfoSlot(string name, GameObject parent)

@@ -15,10 +15,21 @@ public class QuestTests : GameSceneTest
     public void AQuestIsGivenProgressesCompletesAndPaysItsRewardsInTheQuestWindow()
     {
         StartNewGame();
-        // Quest 1 (gather 5 wood) is given while the player is alive (its giver's stats trigger).
+        // Quests 1 (gather 5 wood), 3 (a banana in the bag) and 4 (open the map) are given while the player is
+        // alive (their givers' stats trigger), before anything else has read the bag.
         Assert.True(RunUntil(() => Quests.GetQuest(1) != null, 60));
-        var quest = Quests.GetQuest(1);
+        QuestUnit quest = Quests.GetQuest(1), banana = Quests.GetQuest(3), map = Quests.GetQuest(4);
         Assert.Equal(QuestState.New, quest.State);
+        Assert.NotEqual(QuestState.Complete, banana.State);
+
+        // The HUD's map button completes quest 4.
+        Assert.Equal(QuestState.New, map.State);
+        Assert.True(Boot.Press("Map"));
+        Assert.Equal(QuestState.Complete, map.State);
+        // The bag works: the banana enters it and completes quest 3.
+        Give(AllItems.Banana, 1);
+        Assert.Equal(1, Count(AllItems.Banana));
+        Assert.Equal(QuestState.Complete, banana.State);
 
         Give(AllItems.Wood, 3);
         Assert.Equal(0.6f, quest.GetProgress(), 2);
@@ -27,6 +38,12 @@ public class QuestTests : GameSceneTest
 
         Find<Button>("QuestButton").onClick.Invoke();
         var info = Object.FindObjectOfType<QuestUIInfo>();
+        Assert.Same(quest, info.Quest);
+        // A tap on a quest in the list shows it in the info panel.
+        var views = Object.FindObjectsOfType<QuestUIView>();
+        views.Single(v => v.TrackedQuest == banana).GetComponent<Button>().onClick.Invoke();
+        Assert.Same(banana, info.Quest);
+        views.Single(v => v.TrackedQuest == quest).GetComponent<Button>().onClick.Invoke();
         Assert.Same(quest, info.Quest);
         var reward = Find<Button>("ApplyReward");
         Assert.True(reward.interactable);
