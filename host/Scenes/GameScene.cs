@@ -53,9 +53,11 @@ public static partial class SceneSetups
         sound.jungleDay = Clip("jungleDay"); sound.jungleNight = Clip("jungleNight");
 
         var cameras = GameCameras();
-        // The script execution order puts InventoryDB before PlayerStats: its Awake marks a new game's bag to be made
-        // before the player's stats hand out quests that read the bag (the scene's scripts awake in creation order).
+        // The script execution order puts the bag's scripts before PlayerStats, whose givers hand out quests that read
+        // the bag: InventoryDB's Awake marks a new game's bag to be made, BelongingsStackManager's OnEnable waits to
+        // stack it when it opens (the scene's scripts awake in creation order).
         Add<InventoryDB>("InventoryDB");
+        Add<BelongingsStackManager>("BelongingsStackManager");
         var player = GamePlayer(cameras);
         sound.player = player.transform;
         var ui = GameHud(player);
@@ -234,7 +236,6 @@ public static partial class SceneSetups
         inventory.prefabEmptySlotInventory = GameObject.CreatePrefab("EmptySlot");
         inventory.prefabEmptySlotInventory.AddComponent<Image>();
         inventory.Set("_inventoryCapacityCountText", Label("Capacity", inventoryTab.transform));
-        Add<BelongingsStackManager>("BelongingsStackManager");
         // The bag button opens the inventory tab on all categories; the category toggles (index = filter) rebuild it.
         Btn("Bag", hud.transform, () => { ui.SetActiveTab(inventoryTab); inventory.CreatingInventorySlots(0); });
         Btn("CloseBag", playerCanvas.transform, () => ui.SetActivePanel(1));
