@@ -54,8 +54,8 @@ public static partial class SceneSetups
 
         var cameras = GameCameras();
         // The script execution order puts the bag's scripts before PlayerStats, whose givers hand out quests that read
-        // the bag: InventoryDB's Awake marks a new game's bag to be made, BelongingsStackManager's OnEnable waits to
-        // stack it when it opens (the scene's scripts awake in creation order).
+        // the bag: InventoryDB's Awake marks a new game's bag to be made, BelongingsStackManager's OnEnable listens for
+        // the bag's database to connect to stack it (the scene's scripts awake in creation order).
         Add<InventoryDB>("InventoryDB");
         Add<BelongingsStackManager>("BelongingsStackManager");
         var player = GamePlayer(cameras);
