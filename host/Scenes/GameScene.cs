@@ -53,6 +53,11 @@ public static partial class SceneSetups
         sound.jungleDay = Clip("jungleDay"); sound.jungleNight = Clip("jungleNight");
 
         var cameras = GameCameras();
+        // The script execution order puts the bag's scripts before PlayerStats, whose givers hand out quests that read
+        // the bag: InventoryDB's Awake marks a new game's bag to be made, BelongingsStackManager's OnEnable listens for
+        // the bag's database to connect to stack it (the scene's scripts awake in creation order).
+        Add<InventoryDB>("InventoryDB");
+        Add<BelongingsStackManager>("BelongingsStackManager");
         var player = GamePlayer(cameras);
         sound.player = player.transform;
         var ui = GameHud(player);
@@ -68,6 +73,9 @@ public static partial class SceneSetups
         tutorial.setSettings = true;
         GameSettings(ui, tutorial);
         GameHints(ui);
+        // The HUD's buttons that open a menu report it to the quests.
+        foreach (var menu in new[] { "Bag", "Equipment", "Map", "Crafting", "Shop", "Pets", "Settings" })
+            ReportsMenu(Find(ui.panels[1], menu).GetComponent<Button>());
         // The fishing panel: tap to hook a biting fish, swipe to pull it out.
         Btn("FishTap", ui.gameCanvas.transform, fishing.Tap);
         Btn("FishSwipe", ui.gameCanvas.transform, fishing.Swipe);
@@ -216,7 +224,7 @@ public static partial class SceneSetups
         controls.use.GetComponent<Button>().onClick.AddListener(userControl.Use);
 
         // The inventory.
-        var inventory = Add<InventoryDB>("InventoryDB");
+        var inventory = Object.FindObjectOfType<InventoryDB>();
         inventory.prefabSlotInventory = SlotPrefab<InventorySlot>("InventorySlot");
         inventory.prefabChestInventory = SlotPrefab<ChestSlot>("ChestSlot");
         inventory.prefabChestInventory.AddComponent<PersistentCall>().Set(inventory.prefabChestInventory.GetComponent<ChestSlot>(), "Use");
@@ -229,7 +237,6 @@ public static partial class SceneSetups
         inventory.prefabEmptySlotInventory = GameObject.CreatePrefab("EmptySlot");
         inventory.prefabEmptySlotInventory.AddComponent<Image>();
         inventory.Set("_inventoryCapacityCountText", Label("Capacity", inventoryTab.transform));
-        Add<BelongingsStackManager>("BelongingsStackManager");
         // The bag button opens the inventory tab on all categories; the category toggles (index = filter) rebuild it.
         var bag = Btn("Bag", hud.transform, () => { ui.SetActiveTab(inventoryTab); inventory.CreatingInventorySlots(0); });
         // The bag's new-item mark: shown by a pickup, hidden when the bag is opened.
