@@ -16,7 +16,7 @@ public class QuestTests : GameSceneTest
     {
         StartNewGame();
         // Quests 1 (gather 5 wood), 3 (a banana in the bag) and 4 (open the map) are given while the player is
-        // alive (their givers' stats trigger), before anything else has read the bag.
+        // alive, fed and watered (their givers' stats triggers), before anything else has read the bag.
         Assert.True(RunUntil(() => Quests.GetQuest(1) != null, 60));
         QuestUnit quest = Quests.GetQuest(1), banana = Quests.GetQuest(3), map = Quests.GetQuest(4);
         Assert.Equal(QuestState.New, quest.State);
