@@ -87,6 +87,8 @@ public class CreatureTests : GameSceneTest
     {
         StartNewGame();
         var boar = FirstBoar();
+        // The player stands across the island, out of the boar's way (it would fight the player instead of patrolling).
+        Player.transform.position = new Vector3(10f, SceneSetups.GroundHeight, 10f);
         // Saved grown (a point of health each half minute) at full health, and turning toward its next point.
         Assert.True(RunUntil(() => boar.CheckState(SmartAI.States.Rotation), 3600));
         float health = boar.Health.MaxValue;
