@@ -34,11 +34,9 @@ public static partial class SceneSetups
 
         // The HUD control a hint asks for stands above it while the hint shows. The tutorial's steps close their hints
         // themselves (the walk, the look, the Use press); the crafting button closes its own (the next step's slot is
-        // found in the crafting tab it opens). The stick and the touch pad are UI objects (RectTransforms) as the others.
+        // found in the crafting tab it opens).
         var stick = Find(hud, "Joystick").gameObject;
         var touchPad = Find(hud, "TouchPad").gameObject;
-        stick.AddComponent<RectTransform>();
-        touchPad.AddComponent<RectTransform>();
         Add<HelperUIBinder>("HelperUIBinder").Set("_bindedData", new List<BinderData> {
             Binding(HelperMessageType.TutorialPhase1, false, stick),
             Binding(HelperMessageType.TutorialPhase2, false, touchPad),

@@ -43,8 +43,8 @@ public static partial class SceneSetups
         // The tutorial's steps (each waits for the one before to close): the element a step's hint points to reports
         // the next as the player touches it, the stick the look step, the touch pad the use and the equip steps. The
         // use button, pressed all through play, reports none: the equip step does not wait for the use step.
-        Reporter(Go("Joystick", hud), HelperEventType.TutorialPhase2);
-        Reporter(Go("TouchPad", hud), HelperEventType.TutorialPhase3, HelperEventType.TutorialPhase4);
+        Reporter(Add<RectTransform>("Joystick", hud).gameObject, HelperEventType.TutorialPhase2);
+        Reporter(Add<RectTransform>("TouchPad", hud).gameObject, HelperEventType.TutorialPhase3, HelperEventType.TutorialPhase4);
 
         // The character hears the sensitivity chosen and the swimming state.
         var control = Object.FindObjectOfType<ThirdPersonUserControl>();
