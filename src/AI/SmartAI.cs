@@ -810,7 +810,9 @@ namespace AI
                 if (Random.Range(0.0f, 1f) < 0.3f)
                 {
                     Destroy();
+                    yield break;
                 }
+                yield return null;
             }
         }
 
