@@ -107,8 +107,9 @@ namespace AnimalIK{
                 // Only the last part moves here, and an empty array makes this index -1 and
                 // throws.
                 int transferIndex = PartsLenght - 1;
-                rest =Mathf.Clamp(offsetVectHeight, 0, _sequenceParts[transferIndex]._transferLimit * scale);
-                _sequenceParts[transferIndex].UpdatePosition(rest, upVect, transfSpeed);
+                float limitedOffset = Mathf.Clamp(offsetVectHeight, 0, _sequenceParts[transferIndex]._transferLimit * scale);
+                rest = offsetVectHeight - limitedOffset;
+                _sequenceParts[transferIndex].UpdatePosition(limitedOffset, upVect, transfSpeed);
             }
 
             //Setting Offset delta vector by the rest value
