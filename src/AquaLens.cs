@@ -43,11 +43,14 @@ public class AquaLens : MonoBehaviour
     private void OnDisable()
     {
         EventManager.Instance.dryLense -= StartDrying;
+        // Deactivation stops running coroutines, so drying can be requested again afterwards.
+        dryEnum = null;
     }
 
     private void StartDrying()
     {
-        // A new request is ignored while drying runs; dryEnum is cleared only when Dry finishes.
+        // A new request is ignored while drying runs; dryEnum is cleared when Dry finishes or
+        // the lens is disabled.
         if(dryEnum != null) {
             return;
         }          
