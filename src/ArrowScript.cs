@@ -112,7 +112,7 @@ public class ArrowScript : MonoBehaviour
             // gravForce; the drift is added to the speed rather than built up over time.
             newPos = selfTrans.position + (selfTrans.up * launchForce + Vector3.down * gravForce) * Time.deltaTime;
             speed = Vector3.Distance(newPos, selfTrans.position);
-            ray = new Ray(selfTrans.position, selfTrans.forward);
+            ray = new Ray(selfTrans.position, newPos - selfTrans.position);
             // The ray is only as long as this frame's step, so a hit is found just before the
             // arrow would pass through it; triggers are ignored.
             if (Physics.Raycast(ray, out hit, speed, -1, QueryTriggerInteraction.Ignore))

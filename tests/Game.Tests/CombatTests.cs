@@ -111,4 +111,27 @@ public class CombatTests : GameSceneTest
         Assert.True(arrow.enabled);
         Assert.Null(arrow.transform.parent);
     }
+
+    [Fact]
+    public void AnArrowStopsAtWhatIsInItsWay()
+    {
+        StartNewGame();
+        Wield(AllItems.MakeshiftWoodenBow);
+        Give(AllItems.MakeshiftWoodenArrows, 3);
+        EventManager.Instance.OnEquip((int)AllItems.MakeshiftWoodenArrows);
+        Stand(new Vector3(50f, SceneSetups.GroundHeight, 50f), 0f);
+        // The arrow leaves the hand upward: a roof above the player is in its way.
+        var roof = new GameObject("Roof").AddComponent<BoxCollider>();
+        roof.size = new Vector3(10f, 1f, 10f);
+        roof.transform.position = new Vector3(50f, SceneSetups.GroundHeight + 8f, 50f);
+
+        Tap();
+        Anim.SetFloat("ArrowMarker", 1f);
+        Frames(2);
+        SwingLands();
+
+        var arrow = Object.FindObjectOfType<ArrowScript>();
+        Assert.True(RunUntil(() => !arrow.enabled, 60), "the arrow stops at the roof");
+        Assert.True(arrow.transform.position.y < roof.transform.position.y);
+    }
 }
