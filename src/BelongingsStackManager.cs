@@ -77,7 +77,8 @@ public class BelongingsStackManager : Singleton<BelongingsStackManager>
         // Records with null or a count of zero or less get no stacks.
         List<InventoryDB_Record> records = InventoryDB.inventoryDB.GetTableData().Where(x => x != null && x.count > 0).ToList();
 
-        foreach (var record in records)
+        // Records with a saved layout load first so their stored keys are placed before count-based keys.
+        foreach (var record in records.OrderBy(x => string.IsNullOrEmpty(x.StackInfo)))
         {
             InventoryStackToDic(record.id, record.StackInfo, record.count);
         }
@@ -291,7 +292,7 @@ public class BelongingsStackManager : Singleton<BelongingsStackManager>
     public int TryAddToStacks(int itemID, int count, int sourceStackID, Dictionary<int, InventoryStack> repository)
     {
         // Only stacks with smaller keys are filled, so items flow toward the front slots.
-        List<KeyValuePair<int, InventoryStack>> targetStacks = repository.Where(x => x.Value != null && x.Value.ItemID == itemID && x.Key < sourceStackID).ToList();
+        List<KeyValuePair<int, InventoryStack>> targetStacks = repository.Where(x => x.Value != null && x.Value.ItemID == itemID && x.Key < sourceStackID && x.Value.StackCount > 0).ToList();
 
         if (targetStacks.Count > 0)
         {

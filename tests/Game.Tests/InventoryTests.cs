@@ -47,6 +47,22 @@ public class InventoryTests : GameSceneTest
     }
 
     [Fact]
+    public void StacksMergedAfterATakeKeepAllTheirItems()
+    {
+        StartNewGame();
+        Give(AllItems.Wood, 21);
+        InventoryDB.inventoryDB.AddItem((int)AllItems.Wood, 5, ItemSource.Shop);
+        Find<Button>("Bag").onClick.Invoke();
+        Assert.Equal(new[] { 20, 1, 5 }, Slots.Select(s => s.items[0].count));
+
+        // One taken from the first stack (as a move into a chest takes it): the 1 fills it up again, the 5 stay.
+        InventoryDB.inventoryDB.RemoveItemFromStack(Slots[0], 1);
+
+        Assert.Equal(25, Count(AllItems.Wood));
+        Assert.Equal(new[] { 20, 5 }, Slots.Select(s => s.items[0].count));
+    }
+
+    [Fact]
     public void AStackGoesToAFastSlotAndDeletingOneAsksFirst()
     {
         StartNewGame();
