@@ -11,7 +11,7 @@ public class Billboard : MonoBehaviour {
 
 	private void CreateBillBoardInChindren(){
 		GameObject billBoard = new GameObject (gameObject.name);
-		billBoard.transform.SetParent (transform);
+		billBoard.transform.SetParent (transform, false);
 
 		MeshFilter mf = billBoard.AddComponent<MeshFilter> ();
 		Mesh billBoardMesh = new Mesh ();
