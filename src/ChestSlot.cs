@@ -59,7 +59,7 @@ public class ChestSlot : BaseSlot//override UseFunction, works same as standart,
             items[0].handlerId = handlerId;
             SetActiveCountText(true);
             countText.text = count.ToString();
-            image.sprite = DB_Core.GetItemSprite(items[0].id);
+            image.sprite = DB_Core.GetItemSprite(id);
             // When the id is unchanged, returning early keeps the sprite that was just set.
             if (items[0].id == id) return;
             items[0].id = id;
