@@ -63,15 +63,19 @@ public class CloudServicesManager : SingletonMonoBehaviour<CloudServicesManager>
 	}
 	
 	/// <summary>
-	/// The callback stays subscribed after it runs, so each call adds one more listener to every
-	/// later load.
+	/// The callback is subscribed for this load only and removed once the result arrives.
 	/// </summary>
 	public void LoadData (string name, System.Action<GP_SpanshotLoadResult> callback) {
 		//Loading  data, data is stored in a snapshot container, we use the snapshot name to retrieve the data and pass it to callback
 		//Позволяет загружать данные. Данные в Google play API хранятся в файлах, эти файлы упаковываются в контейнеры, которые называют snapahot(снимок). Чтобы получить данные из файла,  нам нужно взять контейнер snapshot(снимок) по имение, распаковать его, и отдать данные в callback, Callback все обработает потом
 
 		Debug.Log ("Load Saved Games... ");
-		GooglePlaySavedGamesManager.ActionGameSaveLoaded += callback;
+		System.Action<GP_SpanshotLoadResult> handler = null;
+		handler = (GP_SpanshotLoadResult result) => {
+			GooglePlaySavedGamesManager.ActionGameSaveLoaded -= handler;
+			callback(result);
+		};
+		GooglePlaySavedGamesManager.ActionGameSaveLoaded += handler;
 		GooglePlaySavedGamesManager.Instance.LoadSpanshotByName (name);
 	}
 	

@@ -152,6 +152,9 @@ public class ServicesTests : GameSceneTest
         cloud.LoadData("pets", result => loaded = result);
         Assert.True(loaded.IsSucceeded);
         Assert.Equal(new byte[] { 1, 2, 3 }, loaded.Snapshot.bytes);
+        // A later load answers its own caller only.
+        cloud.LoadData("coins", result => { });
+        Assert.Equal(new byte[] { 1, 2, 3 }, loaded.Snapshot.bytes);
     }
 
     [Fact]
