@@ -506,6 +506,7 @@ public class ContentManager : MonoBehaviour
 		if (_downloadingErrors.Count > 0)
 		{
 			yield return AskForRetryDownloadManifest(bundle, sceneName, mode, cancelAction);
+			yield break;
 		}
 
 		Debug.LogWarning ("OK == AssetBundleManager.AssetBundleManifestObject " + (AssetBundleManager.AssetBundleManifestObject == null));
