@@ -157,22 +157,22 @@ namespace Control
 
         private void FixedUpdate()
         {
-            // Skipping the whole tick also skips Move, so injected movement values are stored but
-            // not sent to the character.
-            if (!canControl)
-            {
-                canControl = true;
-                return;
-            }
+            // An injected tick skips reading input only, so the injected values are still sent to
+            // the character.
+            bool readInput = canControl;
+            canControl = true;
 
             if (!m_Jump) m_Jump = CnInputManager.GetButtonDown("Jump");
 
-            _moveV = CnInputManager.GetAxis(verticalAxisMove);
-            _moveH = CnInputManager.GetAxis(horizontalAxisMove);
-            // Pitch accumulates and is clamped to cameraMinMaxAngle; yaw is a per-tick delta added
-            // to the current camera yaw.
-            _camV -= CnInputManager.GetAxis(verticalAxisCamera) * Sensetivity * Time.deltaTime;
-            _camH = CnInputManager.GetAxis(horizontalAxisCamera) * Sensetivity * Time.deltaTime;
+            if (readInput)
+            {
+                _moveV = CnInputManager.GetAxis(verticalAxisMove);
+                _moveH = CnInputManager.GetAxis(horizontalAxisMove);
+                // Pitch accumulates and is clamped to cameraMinMaxAngle; yaw is a per-tick delta added
+                // to the current camera yaw.
+                _camV -= CnInputManager.GetAxis(verticalAxisCamera) * Sensetivity * Time.deltaTime;
+                _camH = CnInputManager.GetAxis(horizontalAxisCamera) * Sensetivity * Time.deltaTime;
+            }
             _camV = Mathf.Clamp(_camV, cameraMinMaxAngle.x, cameraMinMaxAngle.y);
 
             m_CameraAxis.rotation = Quaternion.Euler(_camV, m_CameraAxis.rotation.eulerAngles.y + _camH, 0);
