@@ -72,9 +72,10 @@ namespace Core.QuestSystem
                     return;
 
                 //Unique key
-                string no = "o_craft" + _currentObjID.ToString();
+                string no = "o_craft";
 
-                string value = GetAdditionalValue(no, "0");
+                // A save from before holds the count under the crafted item's id.
+                string value = GetAdditionalValue(no, GetAdditionalValue(no + _currentObjID, "0"));
 
                 int val = int.Parse(value);
 
