@@ -61,9 +61,9 @@ namespace Core.QuestSystem
                         count += item.count;
                 }
 
-                // Adds the current inventory total to the stored value each time, so progress can
-                // rise without any new items.
-                val = Mathf.Clamp(val + count, 0, _targetCount);
+                // Keeps the larger of the stored value and the current inventory total, so progress
+                // never drops.
+                val = Mathf.Clamp(Mathf.Max(val, count), 0, _targetCount);
 
                 WritePair(no, val.ToString());
                 WriteProgress(string.Format("{0}/{1}", val, _targetCount));
