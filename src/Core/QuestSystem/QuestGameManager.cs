@@ -64,6 +64,7 @@ namespace Core.QuestSystem
 
             QuestHelper.Log("Quest removed");
             _activeQuests.Remove(quest);
+            quest.OnValuesUpdateUnit -= OnQuestUpdatedHandler;
             RaiseOnQuestRemoved(quest);
             Save();
             return true;
