@@ -39,7 +39,7 @@ namespace Core.QuestSystem
 
         /// <summary>
         /// Also injected, so triggers are read once at injection and again on each config load; a
-        /// key seen twice makes Add throw.
+        /// key seen twice keeps its latest value.
         /// </summary>
         [Inject]
         private void TakeTriggerConfigs()
@@ -52,7 +52,7 @@ namespace Core.QuestSystem
                     // Any key containing "Stats" is kept, so it must also have the three
                     // pipe-separated parts.
                     if (trigger.Key.Contains("Stats"))
-                        _triggers.Add(trigger.Key, trigger.Value);
+                        _triggers[trigger.Key] = trigger.Value;
                 }
             }
         }
