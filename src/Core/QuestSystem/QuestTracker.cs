@@ -26,6 +26,7 @@ namespace Core.QuestSystem
         private List<QuestUnit> _quests = new List<QuestUnit>();
         private List<IQuestGiver> _givers = new List<IQuestGiver>();
         private HashSet<int> _completedQuests = new HashSet<int>();
+        private bool _listening;
 
         public IEnumerable<int> CompletedQuests
         {
@@ -44,12 +45,24 @@ namespace Core.QuestSystem
             // OnQuestRemoved is static, so this handler must be removed in OnDisable or a
             // destroyed tracker keeps receiving removals.
             QuestGameManager.OnQuestRemoved += OnQuestRemoveHandler;
+            _listening = true;
+        }
+
+        private void OnEnable()
+        {
+            if (_listening || _eventSignal == null) {
+                return;
+            }
+            _eventSignal.Listen(OnRecieveEvent);
+            QuestGameManager.OnQuestRemoved += OnQuestRemoveHandler;
+            _listening = true;
         }
 
         private void OnDisable()
         {
             QuestGameManager.OnQuestRemoved -= OnQuestRemoveHandler;
             _eventSignal.Unlisten(OnRecieveEvent);
+            _listening = false;
         }
 
         public void AddQuestToComplete(int questID)
