@@ -27,7 +27,7 @@ namespace Core.QuestSystem.Rewards
         {
             base.ApplyReward();
 
-            var quest = _tracker.GetQuest((int)_value);
+            var quest = _tracker.GetQuest(System.Convert.ToInt32(_value));
             // An unknown quest ID adds nothing, but the reward is still marked applied.
             if (quest != null)
             {
