@@ -525,11 +525,12 @@ public class EnvironmentItemSource : EnvironmentObject
         string id, guid, uniqueStr;
 
         // Joins type number and instance ID as digits; a too-long or negative string fails
-        // TryParse and sets UniqueId to 0.
+        // TryParse and falls back to the joined string's hash.
         id = ((int)this.objectType).ToString();
         guid = this.transform.GetInstanceID().ToString();
         uniqueStr = id + guid;
-        int.TryParse(uniqueStr, out this.UniqueId);
+        if (!int.TryParse(uniqueStr, out this.UniqueId))
+            this.UniqueId = uniqueStr.GetHashCode();
     }
 
     public void UpdateNest(bool state)
