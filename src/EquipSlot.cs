@@ -77,8 +77,8 @@ public class EquipSlot : BaseSlot
         _currentDurability -= count;
         SetDurabilityFill(_currentDurability / _maxDurability);
 
-        // Stored as int, so fractional wear is truncated in the saved record.
-        InventoryDB.inventoryDB.SetDurability(items[0].id, (int)_currentDurability);
+        // Stored as int, so fractional wear is truncated in the saved record; a positive remainder below one is kept as one.
+        InventoryDB.inventoryDB.SetDurability(items[0].id, _currentDurability > 0 ? Mathf.Max(1, (int)_currentDurability) : (int)_currentDurability);
 
         if (_currentDurability <= 0)
         {
