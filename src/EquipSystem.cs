@@ -384,6 +384,8 @@ public class EquipSystem : MonoBehaviour
         Interface_AttackButton.instance.Disable();
 
         SmartPool.Instance.Despawn(_weaponEquiped.gameObject);
+
+        _weaponEquiped = null;
     }
 
     public void DestroyWeapon()

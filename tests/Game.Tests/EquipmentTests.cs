@@ -77,6 +77,24 @@ public class EquipmentTests : GameSceneTest
     }
 
     [Fact]
+    public void AWeaponTakenOffWearsNoMore()
+    {
+        StartNewGame();
+        Give(AllItems.MakeshiftStoneAxe, 1);
+        EventManager.Instance.OnEquip((int)AllItems.MakeshiftStoneAxe);
+        EventManager.Instance.OnUnequip(BalanceManager.GetItemData((int)AllItems.MakeshiftStoneAxe));
+        int broken = 0;
+        EventManager.Instance.OnEquipedItemBreak += id => broken = id;
+
+        // Blows with bare hands leave the axe in the bag as it was.
+        Equip.DisDurability(100, WeaponType.Null);
+
+        Assert.Equal(0, broken);
+        Assert.Equal(100, InventoryDB.inventoryDB.GetRecord((int)AllItems.MakeshiftStoneAxe).durability);
+        Assert.Equal(1, Count(AllItems.MakeshiftStoneAxe));
+    }
+
+    [Fact]
     public void AWeaponWearsDownAndBreaks()
     {
         StartNewGame();
