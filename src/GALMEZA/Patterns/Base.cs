@@ -176,7 +176,7 @@ namespace GALMEZA.Patterns
                 var sts = pr.Status;
                 var ip = pr.Address;
                 Debug.LogWarning(String.Format("[Ping status : {0}]", sts.ToString()));
-                return pr.RoundtripTime;
+                return sts == System.Net.NetworkInformation.IPStatus.Success ? pr.RoundtripTime : float.PositiveInfinity;
             }
 
         }
