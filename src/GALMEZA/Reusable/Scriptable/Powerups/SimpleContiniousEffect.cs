@@ -3,7 +3,7 @@ using UnityEngine;
 namespace GALMEZA.Reusable.Scriptable.Powerups {
 	public abstract class SimpleContiniousEffect : SimpleEndlessEffect {
 		[SerializeField] private float _timer;
-		private float _executionTime;
+		[SerializeField] private float _executionTime;
 
 		public override bool IsComplete {
 			get { return _timer <= 0; }
