@@ -190,7 +190,7 @@ namespace GameItems
 		/// </summary>
 		public virtual void SetEmpty(bool state)
 		{
-			if (items != null && items.Length > 0)
+			if (state && items != null && items.Length > 0)
 			{
 				items[0].id = 0;
 			}
