@@ -549,12 +549,13 @@ namespace GameItems
         public void CancelCraft(List<ItemDataInfo> breakItems)
         {
             FinishCraft(SingletonMonoBehaviour<NetworkController>.Instance.CraftItemId);
+            int craftItemId = SingletonMonoBehaviour<NetworkController>.Instance.CraftItemId;
 
             foreach (ItemDataInfo item in breakItems)
             {
-                // Each returned item is matched to the first recipe row that uses it as an
-                // ingredient, whichever product that row belongs to.
-                var craftRec = craftTable.First(rec => rec.res_id == item.itemId);
+                // Each returned item is matched to the recipe row that uses it as an ingredient
+                // of the product being crafted.
+                var craftRec = craftTable.First(rec => rec.item_id == craftItemId && rec.res_id == item.itemId);
                 InventoryDB.inventoryDB.AddItem(craftRec.res_id,
                     craftRec.res_count * SingletonMonoBehaviour<NetworkController>.Instance.CraftMultipier);
             }
@@ -586,12 +587,11 @@ namespace GameItems
                         // Shop entries are matched to the ingredient by item name, not by ID.
                         if (shopRes.Name == item.name)
                         {
-                            // The amount bought is res_count minus the available count modulo
-                            // res_count, priced per unit as HP / files[0].Cnt. For example, with
-                            // res_count 5 and 7 available, 5 - 7 % 5 = 3 units are priced. This
-                            // counts only one recipe's worth and ignores the multiplier, even
-                            // though the shortage test above uses it.
-                            _summaryCost += (craftRecord.res_count - (item.count + itemInChestsCount) % craftRecord.res_count)*
+                            // The amount bought is res_count times the multiplier minus the
+                            // available count, priced per unit as HP / files[0].Cnt. For example,
+                            // with res_count 5, multiplier 2 and 7 available, 10 - 7 = 3 units are
+                            // priced.
+                            _summaryCost += (craftRecord.res_count*multiplier - (item.count + itemInChestsCount))*
                                             (shopRes.HP/shopRes.files[0].Cnt);
                             Debug.Log("shop res count  " + shopRes.Count);
                         }
@@ -616,7 +616,7 @@ namespace GameItems
                     Debug.Log(" there is item id " + item.id + "   name  = " + item.name);
                     // Adds the same quantity that CheckCostOfItems priced, so the charge and the
                     // granted items stay matched. Both methods must change together.
-                    InventoryDB.inventoryDB.AddItem(craftRecord.res_id, craftRecord.res_count - (item.count + itemInChestsCount) % craftRecord.res_count, ItemSource.Shop);
+                    InventoryDB.inventoryDB.AddItem(craftRecord.res_id, craftRecord.res_count*multiplier - (item.count + itemInChestsCount), ItemSource.Shop);
 
                 }
             }

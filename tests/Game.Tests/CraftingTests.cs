@@ -76,6 +76,25 @@ public class CraftingTests : GameSceneTest
     }
 
     [Fact]
+    public void IngredientsBoughtForACraftOfTwoAreEnoughForBoth()
+    {
+        StartNewGame();
+        Give(AllItems.Wood, 4);
+        Wallet.AddCurrency(Wallet.GOLD_PREFS_NAME, 4);
+        Pick(AllItems.MakeshiftStoneAxe);
+        Press("MultiplierUp");
+
+        // Two stones at 2 gold each.
+        Press("Craft");
+        Assert.True(Boot.Press("Action"));
+        Assert.Equal(0, Wallet.Gold);
+        Assert.Equal(2, Count(AllItems.Stone));
+
+        Press("Craft");
+        Assert.True(Craft.IsCrafting);
+    }
+
+    [Fact]
     public void IngredientsShortInTheBagAreTakenFromTheChests()
     {
         StartNewGame();
