@@ -111,9 +111,9 @@ namespace GameItems
 		}
 
 	    /// <summary>
-	    /// Produces one DB row per item type, each sharing the same stats. The multi-type branch
-	    /// leaves targetLock, durability, bonusHp, damageReduce and runSpeed at their defaults,
-	    /// while the null-type branch copies them and leaves itemType at 0.
+	    /// Produces one DB row per item type, each sharing the same stats. Both branches copy
+	    /// targetLock, durability, bonusHp, damageReduce and runSpeed,
+	    /// while the null-type branch leaves itemType at 0.
 	    /// </summary>
 	    public ItemDataDB[] ToDB()
 	    {
@@ -128,6 +128,7 @@ namespace GameItems
 	               itemType = (int)t,
 	               damageType = (int) damageType,
 	               attackType = (int) attackType,
+	               attackRange = attackRange,
 	               eatScores = eatScores,
 	               healthScores = healthScores,
 	               damageScores = damageScores,
@@ -136,6 +137,11 @@ namespace GameItems
                    GetExp = GetExp,
 	               equip = (int) equip,
 	               stackCount = stackCount,
+	               targetLock = targetLock,
+	               durability = durability,
+	               bonusHp = bonusHp,
+	               damageReduce = damageReduce,
+	               runSpeed = runSpeed,
                    MadnessRegen = MadnessRegen,
                    SupplyType = this.SupplyType
 	           }));
@@ -149,6 +155,7 @@ namespace GameItems
                     hand = (int)hand,
                     damageType = (int)damageType,
                     attackType = (int)attackType,
+                    attackRange = attackRange,
                     eatScores = eatScores,
                     healthScores = healthScores,
                     damageScores = damageScores,
