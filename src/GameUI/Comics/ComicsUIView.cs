@@ -328,7 +328,8 @@ namespace GameUI.Comics
             if (_activeTyper != null) // none yet while the first slide fades in
                 _activeTyper.CompleteImmediate(); //press 2nd  time to quit
 
-            StopCoroutine(_waitCoroutine);
+            if (_waitCoroutine != null)
+                StopCoroutine(_waitCoroutine);
             _waitCoroutine = null;
             RaiseOnSlideSkip(navigation, _currentSlideID);
 
