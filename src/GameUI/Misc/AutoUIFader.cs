@@ -58,9 +58,14 @@ namespace GameUI.Misc
         {
             if (immediate)
             {
-                // An immediate change leaves raycastTarget as the last fade set it.
+                // An immediate change ends any running fade and sets raycastTarget for the new alpha.
+                StopAllCoroutines();
                 foreach (var item in _targetViews)
+                {
+                    item.CrossFadeAlpha(_min_alpha, 0f, true);
                     item.canvasRenderer.SetAlpha(_min_alpha);
+                    item.raycastTarget = _min_alpha > 0;
+                }
             }
             else
                 Hide();
@@ -93,8 +98,13 @@ namespace GameUI.Misc
         {
             if (immediate)
             {
+                StopAllCoroutines();
                 foreach (var item in _targetViews)
+                {
+                    item.CrossFadeAlpha(_max_alpha, 0f, true);
                     item.canvasRenderer.SetAlpha(_max_alpha);
+                    item.raycastTarget = _max_alpha > 0;
+                }
             }
             else
                 Show();
@@ -120,13 +130,13 @@ namespace GameUI.Misc
             {
                 item.raycastTarget = false;
                 // ignoreTimeScale is true, so the fade still runs while timeScale is 0. The wait
-                // loop below counts scaled deltaTime, though.
+                // loop below counts unscaled deltaTime to match.
                 item.CrossFadeAlpha(targetValue, time, true);
             }
 
             while (time > 0)
             {
-                time -= Time.deltaTime;
+                time -= Time.unscaledDeltaTime;
                 yield return null;
             }
 
