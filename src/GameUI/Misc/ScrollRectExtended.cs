@@ -43,10 +43,10 @@ namespace GameUI.Misc
             if (!vertical)
                 targetPos.y = content.anchoredPosition.y;
 
-            // Content is kept between its own negative size and 0. For example, a width of 800
-            // limits x to [-800, 0].
-            targetPos.x = Mathf.Clamp(targetPos.x, -content.sizeDelta.x, 0f);
-            targetPos.y = Mathf.Clamp(targetPos.y, -content.sizeDelta.y, 0f);
+            // Content is kept between the negative of its size minus the view size and 0. For example,
+            // a width of 800 in a 300 wide view limits x to [-500, 0].
+            targetPos.x = Mathf.Clamp(targetPos.x, -Mathf.Max(0f, content.rect.size.x - viewRect.rect.size.x), 0f);
+            targetPos.y = Mathf.Clamp(targetPos.y, -Mathf.Max(0f, content.rect.size.y - viewRect.rect.size.y), 0f);
 
             _moveCoroutine = MoveCoroutine(targetPos, speed);
             StartCoroutine(_moveCoroutine);
