@@ -31,7 +31,11 @@ public class InteractionController : MonoBehaviour
 		RaycastHit[] hits = Physics.RaycastAll(SettingsController.Instance.GetNPCamera().ScreenPointToRay(pos), PickupTrigger.instance.InteractRange);
 		foreach (RaycastHit hit in hits)
 		{
-			IInteractable[] iinteractables = hit.collider.GetComponents<IInteractable>() ?? hit.collider.GetComponentsInParent<IInteractable>();
+			IInteractable[] iinteractables = hit.collider.GetComponents<IInteractable>();
+			if (iinteractables.Length == 0)
+			{
+				iinteractables = hit.collider.GetComponentsInParent<IInteractable>();
+			}
 			if (iinteractables == null)
 			{
 				// A null array returns from the whole method, which skips the fallback effect
@@ -68,6 +72,11 @@ public class InteractionController : MonoBehaviour
 	{
 		GameObject resourcePrefab = SmartPool.Instance.Spawn(prefab, position, rot);
 		DB_Core dbItem = resourcePrefab.GetComponentInParent<DB_Core>();
+		// Tappable items are used on tap and are not queued for automatic pickup.
+		if (dbItem != null && dbItem.canInteract)
+		{
+			return;
+		}
 		// Items of the same id are merged into the first queued entry by adding their counts, so
 		// Use runs once per id.
 		DB_Core repeatedDBItem = itemsToAdd.FirstOrDefault(x => ((x.items != null) && (x.items[0].id == dbItem.items[0].id)));
