@@ -602,7 +602,7 @@ public class LocationManager_v2 : MonoBehaviour
         }
         // The map may come from streaming assets by coroutine, so placement waits until segments
         // are filled.
-        while (segments.Count == 0)
+        while (segments == null || segments.Count == 0)
         {
             yield return null;
         }
@@ -744,10 +744,11 @@ public class LocationManager_v2 : MonoBehaviour
                     yield return null;
                 }
 
-                // A scene loaded in the meantime is skipped, but stays in ToLoadScenes, because
-                // only SceneLoaded removes entries.
+                // A scene loaded in the meantime is skipped and taken out of ToLoadScenes here.
                 if (SceneManager.GetSceneByName(item.sceneName).isLoaded)
                 {
+                    ToLoadScenes.Remove(item);
+                    if (setKinematic && ToLoadScenes.Count == 0) SetKinematicPlayer(false);
                     continue;
                 }
                 if (!item.isBundle)
