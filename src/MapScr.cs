@@ -66,8 +66,8 @@ public class MapScr : MonoBehaviour
         }
         else
         {
-            _xCoordinate = Player.position.x * _directionCorrector.y * _scaleCorrector.y;
-            _yCoordinate = Player.position.z * _directionCorrector.x * _scaleCorrector.x;
+            _xCoordinate = Player.position.x * _directionCorrector.x * _scaleCorrector.x;
+            _yCoordinate = Player.position.z * _directionCorrector.y * _scaleCorrector.y;
         }
 
         _dotTransform.localPosition = new Vector3(_xCoordinate, _yCoordinate);

@@ -29,8 +29,8 @@ public class ControlsTests : GameSceneTest
         Assert.True(Boot.Press("Map"));
         Frames(1);
         var dot = (RectTransform)Object.FindObjectOfType<MapScr>().Get("_dotTransform");
-        Assert.Equal(-Player.transform.position.x * 530f / 1000f, dot.localPosition.x, 1);
-        Assert.Equal(Player.transform.position.z * 581f / 950f, dot.localPosition.y, 1);
+        Assert.Equal(Player.transform.position.x * 581f / 950f, dot.localPosition.x, 1);
+        Assert.Equal(-Player.transform.position.z * 530f / 1000f, dot.localPosition.y, 1);
     }
 
     [Fact]
