@@ -32,6 +32,7 @@ namespace Networking
 
         private bool _isRatingServer;
         private bool _isPrimaryServer;
+        private byte[] _pendingData;
         
 
         public TcpConnect(string cryptKey = "", string initVector = "")
@@ -259,7 +260,8 @@ namespace Networking
         {
             if (!_socketLocked)
             {
-                _commands.Add(command);
+                lock (_commands)
+                    _commands.Add(command);
                 string commandText = command.CreateCommand(command);
 
                 byte[] data = _cryptKey.Length > 0 ? EncryptCommand(commandText) : Encoding.ASCII.GetBytes(commandText);
@@ -271,7 +273,10 @@ namespace Networking
                     _clientSocket.SendAsync(socketEventArg);
                 }
                 else
+                {
+                    _pendingData = data;
                     ReconnectSocket();
+                }
             }
         }
 
@@ -279,9 +284,10 @@ namespace Networking
         {
             if (!_socketLocked)
             {
-                _commands.Add(command);
+                lock (_commands)
+                    _commands.Add(command);
 
-                byte[] data = EncryptCommand(stream.GetBuffer());
+                byte[] data = EncryptCommand(stream.ToArray());
                 SocketAsyncEventArgs socketEventArg = new SocketAsyncEventArgs();
 
                 if (_clientSocket.Connected)
@@ -290,13 +296,17 @@ namespace Networking
                     _clientSocket.SendAsync(socketEventArg);
                 }
                 else
+                {
+                    _pendingData = data;
                     ReconnectSocket();
+                }
             }
         }
 
         public void RegisterCommand(CommandProcessor command)
         {
-            _commands.Add(command);
+            lock (_commands)
+                _commands.Add(command);
         }
 
         private void ReconnectSocket()
@@ -308,7 +318,7 @@ namespace Networking
             try
             {
                 UnityEngine.Debug.Log("###### clientSocket.BeginConnect : ip : " + _ip + " port : " + _port);
-                _clientSocket.BeginConnect(IPAddress.Parse(_ip), _port, ConnectCallback, _clientSocket);
+                _clientSocket.BeginConnect(IPAddress.Parse(_ip), _port, ReconnectCallback, _clientSocket);
             }
             catch (SocketException ex)
             {
@@ -334,6 +344,12 @@ namespace Networking
                     _clientSocket.SendTimeout = 500;
                     _clientSocket.ReceiveTimeout = 500;
                     _clientSocket.BeginReceive(_recieveBuffer, 0, _recieveBuffer.Length, SocketFlags.None, ReceiveCallback, null);
+                    if (_pendingData != null)
+                    {
+                        byte[] pending = _pendingData;
+                        _pendingData = null;
+                        _clientSocket.Send(pending);
+                    }
                 }
             }
             catch (Exception ex)
@@ -342,6 +358,23 @@ namespace Networking
             }
 
             _socketLocked = false;
+        }
+
+        private void ReconnectCallback(System.IAsyncResult ar)
+        {
+            ConnectCallback(ar);
+
+            if (!_clientSocket.Connected)
+            {
+                try
+                {
+                    TryToReconnectToSecondaryServer();
+                }
+                catch (Exception ex)
+                {
+                    UnityEngine.Debug.Log(ex.Message);
+                }
+            }
         }
 
         private void TryToReconnectToSecondaryServer()
@@ -378,12 +411,15 @@ namespace Networking
         private void ProcessCommands(string strMessage)
         {
             var stringCmd = GetCommandName(strMessage);
-            var cmd = _commands.FirstOrDefault(item => item.CommandName == stringCmd);
-            if (cmd != null)
+            CommandProcessor cmd;
+            lock (_commands)
             {
-                cmd.ProcessCommand(strMessage);
-                _commands.Remove(cmd);
+                cmd = _commands.FirstOrDefault(item => item.CommandName == stringCmd);
+                if (cmd != null)
+                    _commands.Remove(cmd);
             }
+            if (cmd != null)
+                cmd.ProcessCommand(strMessage);
         }
 
         private void ProcessCommand(byte[] commandBytes)
@@ -415,13 +451,15 @@ namespace Networking
                     break;
             }
 
-            cmd = _commands.FirstOrDefault(item => item.CommandName == commandName);
+            lock (_commands)
+            {
+                cmd = _commands.FirstOrDefault(item => item.CommandName == commandName);
+                if (cmd != null)
+                    _commands.Remove(cmd);
+            }
 
             if (cmd != null)
-            {
                 cmd.ProcessCommand(commandBytes);
-                _commands.Remove(cmd);
-            }
         }
 
         private string GetCommandName(string jsonMessage)
