@@ -540,6 +540,8 @@ public class PlacingItemSystem : MonoBehaviour
         }
         else
         {
+            if (_placing != null)
+                StopCoroutine(_placing);
             GameObject b = SmartPool.Instance.Spawn(Resources.Load("Items/" + DB_Core.IdToName(_placeData.items[0].id)) as GameObject);
             PlacingItem = b;
             TurnOn(b);
