@@ -53,7 +53,7 @@ namespace Player
                         {
                             for (int i = 0; i < itemsInInventory.Count; i++)
                             {
-                                if (itemsInInventory[i].eatScores != 0 && itemsInInventory[i].healthScores != 0)
+                                if (itemsInInventory[i].eatScores != 0 && itemsInInventory[i].healthScores != 0 && !_ignoredItems.Contains(itemsInInventory[i].id))
                                 {
                                     EventManager.Instance.OnFeeding(itemsInInventory[i].id);
                                     Debug.Log("<color=green>feed animal</color>");
