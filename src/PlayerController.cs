@@ -225,21 +225,21 @@ public class PlayerController : MonoBehaviour
 		}
 		else
 		{
-			if (AnimatorUsed) { _noGroundmoveDir = (Vector3.forward * forwardSpeed + (Vector3.up * _moveDir.y)); }
-			// Gravity is added each frame without Time.deltaTime, so fall acceleration depends on
+			if (AnimatorUsed) { _noGroundmoveDir = (Vector3.forward * forwardSpeed); }
+			// Gravity is scaled by Time.deltaTime, so fall acceleration does not depend on
 			// frame rate.
-			_moveDir += Physics.gravity * _gravityMultiplier ;
+			_moveDir += Physics.gravity * _gravityMultiplier * Time.deltaTime;
 		}
-		// _previouslyGrounded is synced before the landing test, so that test never sees a change
-		// and the landing branch does not run.
-		if (_previouslyGrounded != my_isGrounded)
-		{
-			_previouslyGrounded = my_isGrounded;
-		}
+		// _previouslyGrounded is synced after the landing test, so that test sees the change
+		// from the last frame and the landing branch runs.
 		if (!_previouslyGrounded && my_isGrounded)
 		{
 			PlayLandingSound();
 			_moveDir.y = 0f;
+		}
+		if (_previouslyGrounded != my_isGrounded)
+		{
+			_previouslyGrounded = my_isGrounded;
 		}
 		if (m_Animator != null)
 		{
