@@ -222,6 +222,7 @@ public class PositionCorrection : MonoBehaviour
     public void RotateAnimalBody()
     {
         // Ray length scales with the animal; at most 10 hits fit in _hits.
+        Array.Clear(_hits, 0, _hits.Length);
         int rayHits = Physics.RaycastNonAlloc(_сastPoint.position, _сastPoint.up, _hits, Scale * _rotationCastHight, _layerMask, QueryTriggerInteraction.Ignore);
 
         if(rayHits == 0)
@@ -308,6 +309,7 @@ public class PositionCorrection : MonoBehaviour
             var mHight = partBone.CastHight;
             var mDistance = partBone.CastDistance;
 
+            Array.Clear(_hits, 0, _hits.Length);
             int rayHits = Physics.RaycastNonAlloc(partBone.CastPoint.position - (partBone.CastPoint.forward * mHight * Scale)
                 , partBone.CastPoint.forward, _hits, (mHight + mDistance) * Scale, _layerMask, QueryTriggerInteraction.Ignore);
 
