@@ -497,11 +497,11 @@ public class SaveController : MonoBehaviour
     }
 
     /// <summary>
-    /// Expects the keys file to exist already; the null cast result is used directly.
+    /// A missing or unreadable keys file starts a fresh table, so this overload can create the file.
     /// </summary>
     public void WriteKey<T>(string key, T value, int saveID)
 	{
-		var DataHolder = BinSaveToFile.Load(loadPath + KEYS_FILE_NAME + saveID) as Hashtable;
+		var DataHolder = (BinSaveToFile.Load(loadPath + KEYS_FILE_NAME + saveID) as Hashtable) ?? new Hashtable();
 		// overwrites
 		if (DataHolder.ContainsKey(key))
 			DataHolder.Remove (key);
@@ -537,8 +537,7 @@ public class SaveController : MonoBehaviour
 	public bool HasKey(string key, int saveID)
 	{
 		var DataHolder = BinSaveToFile.Load(loadPath + KEYS_FILE_NAME + saveID) as Hashtable;
-		// Relies on the keys file existing for this slot.
-		return DataHolder.ContainsKey(key);
+		return DataHolder != null && DataHolder.ContainsKey(key);
 	}
 	
 	/// <summary>
@@ -601,7 +600,7 @@ public class SaveController : MonoBehaviour
 		// The tracked list is rebuilt only from what this slot's location file holds.
 		objects.Clear();
 
-		var allData = BinSaveToFile.Load(loadPath + LOCATION_FILE_NAME + MySingleton.saveID) as Hashtable;
+		var allData = (BinSaveToFile.Load(loadPath + LOCATION_FILE_NAME + MySingleton.saveID) as Hashtable) ?? new Hashtable();
 
 		foreach (SerialObject rep in allData.Values)
 		{
