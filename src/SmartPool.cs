@@ -11,7 +11,7 @@ public class SmartPool : MonoBehaviour {
 
     public static SmartPool Instance {
         // Created on first use if none exists. Awake makes the latest instance the current one.
-        get { return m_instance ?? (m_instance = new GameObject("SmartPool").AddComponent<SmartPool>()); }
+        get { return m_instance != null ? m_instance : (m_instance = new GameObject("SmartPool").AddComponent<SmartPool>()); }
     }
 
     private List<Pool> pools = new List<Pool>();
