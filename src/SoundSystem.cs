@@ -142,12 +142,18 @@ public class SoundSystem : MonoBehaviour {
         Wallet.OnGoldChanged += OnGoldChangedHandler;
         GameEvents.EventManager.Instance.setSoundEnabled += SetVolume;
         PlayerStats.playerUpdate += PlayerUpdate;
+        if(_musicSwap != null) {
+            StartCoroutine(_musicSwap);
+        }
     }
     void OnDisable() {
         GameEvents.EventManager.Instance.onEat -= PlayEatSound;
         Wallet.OnGoldChanged -= OnGoldChangedHandler;
         GameEvents.EventManager.Instance.setSoundEnabled -= SetVolume;
         PlayerStats.playerUpdate -= PlayerUpdate;
+        if(_musicSwap != null) {
+            StopCoroutine(_musicSwap);
+        }
     }
 
     void OnGoldChangedHandler() {
