@@ -68,7 +68,7 @@ namespace Survival.Minions
                     {
                         cp.filledPlace.fillAmount = 1;
                         cp.reset = cp.Reset();
-                        StartCoroutine(cp.reset);
+                        cp.StartCoroutine(cp.reset);
                     }
                 }
             }
