@@ -65,6 +65,8 @@ public class TameRunBehaviourState : FSMState<AI.SmartAI, AI.SmartAI.States> {
                 // target.
                 if (Vector3.Distance(entity.leader.transform.position, entity.selfTransform.position) < (entity.AttackDistance * 1.5f))  {
                     entity.ChangeState(tameIdleState);
+                } else if(entity.navAgent.enabled) {
+                    entity.navAgent.SetDestination(entity.leader.transform.position);
                 }
 
             }
