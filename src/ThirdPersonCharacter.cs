@@ -27,7 +27,7 @@ public class ThirdPersonCharacter : MonoBehaviour
     CapsuleCollider m_Capsule;
     bool m_Crouching;
 
-    [SerializeField]
+    [field: SerializeField]
     public Animator m_Animator { get; private set; }
     [SerializeField] float m_RunCycleLegOffset = 0.2f; //specific to the character in sample assets, will need to be modified to work with others
     [SerializeField] public float m_MoveSpeedMultiplier = 1f;
