@@ -18,8 +18,9 @@ public class TreesToTerrain : MonoBehaviour
 			setParent = false;
 			foreach (Transform zone in transform)
 			{
-				foreach (Transform items in zone)
+				for (int i = zone.childCount - 1; i >= 0; i--)
 				{
+					Transform items = zone.GetChild(i);
 					// Casts down from 100 units above each item; every mesh-collider hit reparents
 					// it, so the last such hit along the ray becomes the parent.
 					RaycastHit[] hit = Physics.RaycastAll(items.position+Vector3.up*100 , Vector3.down);
