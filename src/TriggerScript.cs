@@ -24,11 +24,12 @@ public class TriggerScript : MonoBehaviour
 
     void OnTriggerEnter(Collider collider)
     {
-        // CubeEnter has no entry, so a CubeEnter trigger never fires its event.
+        // Each trigger type maps to its own event.
         actions = new Dictionary<TriggerType, Action>();
         actions.Add(TriggerType.TutorialCrouch, crouch);
         actions.Add(TriggerType.TutorialBucket, bucket);
         actions.Add(TriggerType.TutorialRockFall, rockFall);
+        actions.Add(TriggerType.CubeEnter, cubeEnter);
         // The map is rebuilt on every entry so it holds the current subscribers of each static
         // event.
         actions.Add(TriggerType.LionAgression, lionAgression);
