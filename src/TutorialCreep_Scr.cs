@@ -61,11 +61,11 @@ public class TutorialCreep_Scr : EnvironmentObject
 
             creepAnimator.SetFloat("State", Mathf.Lerp(creepAnimator.GetFloat("State"), speedFW, Time.unscaledDeltaTime * 2f));
             float distance = Vector3.Distance(selfTrans.position, player.position);
-            Vector3 oldRot = selfTrans.localEulerAngles;
+            Quaternion oldRot = selfTrans.rotation;
             selfTrans.LookAt(player.position);
             // Turns only a fraction of the way toward the player each frame, scaled by real time,
             // so rotation is smooth even in slow motion.
-            selfTrans.eulerAngles = Vector3.Lerp(oldRot, selfTrans.eulerAngles, Time.unscaledDeltaTime * 1f);
+            selfTrans.rotation = Quaternion.Slerp(oldRot, selfTrans.rotation, Time.unscaledDeltaTime * 1f);
             // Bands are checked nearest first: under 3 attack, under 3.5 time at endTime (0.05),
             // under 4 at 0.25, under 4.5 at 0.5, under 5 trigger Jump. Beyond 5 nothing changes,
             // so an earlier slowdown persists.
