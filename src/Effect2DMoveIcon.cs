@@ -56,8 +56,8 @@ public class Effect2DMoveIcon : MonoBehaviour
     {
         // Reuses an existing ButtonDynamic if present; ButtonDynamic removes itself on arrival, so
         // a new one is added next time.
-        var ben = (go.GetComponent<ButtonDynamic>()?? go.AddComponent<ButtonDynamic>());
-        ben.Init(go, ViewportPosition, destination, speedButton, canvas, 3f, scaleStart, scaleFinish);
+        var buttonDynamic = (go.GetComponent<ButtonDynamic>()?? go.AddComponent<ButtonDynamic>());
+        buttonDynamic.Init(go, ViewportPosition, destination, speedButton, canvas, 3f, scaleStart, scaleFinish);
 
     }
 }

@@ -659,17 +659,17 @@ public class PlayerAttack : MonoBehaviour {
     /// <param name="pos">Pos.</param>
     public static void OnClick(Vector3 pos)
     {
-        Transform nctrnf = null;
+        Transform npCameraTransform = null;
 
         if (SettingsController.Instance.GetNPCamera() != null)
         {
-            nctrnf = SettingsController.Instance.GetNPCamera().transform;
+            npCameraTransform = SettingsController.Instance.GetNPCamera().transform;
         }
         if (_instance)
         {
             // Relies on the camera lookup having returned a camera; the ray argument is passed on
             // but Attack does not use it.
-            instance.Attack(new Ray(nctrnf.position, nctrnf.forward));
+            instance.Attack(new Ray(npCameraTransform.position, npCameraTransform.forward));
         }
     }
 

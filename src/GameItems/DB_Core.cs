@@ -66,10 +66,10 @@ public class DB_Core : InteractableBase {
 
     public void Despawn()
     {
-        var ieis = transform.GetComponent<EnvironmentItemSource>();
-        if (ieis != null)
+        var itemSource = transform.GetComponent<EnvironmentItemSource>();
+        if (itemSource != null)
         {
-            ieis.DestroyedToLocationManager();
+            itemSource.DestroyedToLocationManager();
         }
         SmartPool.Instance.Despawn(gameObject);
     }
@@ -221,8 +221,8 @@ public class DB_Core : InteractableBase {
 			var process = processedItems.FirstOrDefault (x => x.id == item.id);
 			if (process == null) {
 				// Copying keeps the later += from changing the counts stored in items.
-				var thetrue = item.CreateCopy ();
-				processedItems.Add (thetrue);
+				var copy = item.CreateCopy ();
+				processedItems.Add (copy);
 			} else
 				process.count += item.count;
 		}
