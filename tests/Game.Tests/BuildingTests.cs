@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 15: building from the bag (PlacingItemSystem).</summary>
+/// <summary>Building from the bag (PlacingItemSystem).</summary>
 public class BuildingTests : GameSceneTest
 {
     static PlacingItemSystem Placing => PlacingItemSystem.Instance;

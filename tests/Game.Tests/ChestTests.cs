@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 16: chests.</summary>
+/// <summary>Chests.</summary>
 public class ChestTests : GameSceneTest
 {
     static ChestController Chest => Object.FindObjectOfType<ChestController>();

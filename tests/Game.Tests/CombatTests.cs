@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 11: combat and tools, from a tap on the screen in aggressive mode.</summary>
+/// <summary>Combat and tools, from a tap on the screen in aggressive mode.</summary>
 public class CombatTests : GameSceneTest
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 34: controls, camera, map and compass.</summary>
+/// <summary>Controls, camera, map and compass.</summary>
 public class ControlsTests : GameSceneTest
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 9: cooking at the pot of a built cooking fire (EventManager.onCookButton -> CraftManager.CookButton).</summary>
+/// <summary>Cooking at the pot of a built cooking fire (EventManager.onCookButton -> CraftManager.CookButton).</summary>
 public class CookingTests : GameSceneTest
 {
     /// <summary>Builds a cooking fire from the bag and stands the player by its pot.</summary>

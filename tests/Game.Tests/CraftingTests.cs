@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 8: crafting in the craft tab (CraftManager), with ingredients from the bag, the chests or the shop.</summary>
+/// <summary>Crafting in the craft tab (CraftManager), with ingredients from the bag, the chests or the shop.</summary>
 public class CraftingTests : GameSceneTest
 {
     static CraftManager Craft => CraftManager.instance;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 12: the creatures' state machine (SmartAI) and their nests (SmartAIGroup).</summary>
+/// <summary>The creatures' state machine (SmartAI) and their nests (SmartAIGroup).</summary>
 public class CreatureTests : GameSceneTest
 {
     static SmartAIGroup Nest => Find<SmartAIGroup>("BoarGroup");

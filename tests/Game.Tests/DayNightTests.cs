@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 17: the clock, night, sleeping and the day/night music.</summary>
+/// <summary>The clock, night, sleeping and the day/night music.</summary>
 public class DayNightTests : GameSceneTest
 {
     [Fact]

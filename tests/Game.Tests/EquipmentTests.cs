@@ -2,7 +2,7 @@ using GameEvents;
 using GameItems;
 using Xunit;
 
-/// <summary>Job 10: equipment and durability.</summary>
+/// <summary>Equipment and durability.</summary>
 public class EquipmentTests : GameSceneTest
 {
     static EquipSystem Equip => EquipSystem.Instance;

@@ -1,7 +1,7 @@
 using GameItems;
 using Xunit;
 
-/// <summary>Job 5: experience and levels.</summary>
+/// <summary>Experience and levels.</summary>
 public class ExperienceTests : GameSceneTest
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 7: gathering and pickup.</summary>
+/// <summary>Gathering and pickup.</summary>
 public class GatheringTests : GameSceneTest
 {
     [Fact]

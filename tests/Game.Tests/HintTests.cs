@@ -8,7 +8,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 21: hints and the tutorial.</summary>
+/// <summary>Hints and the tutorial.</summary>
 public class HintTests : GameSceneTest
 {
     static HelperController Hints => SingletonMonoBehaviour<HelperController>.Instance;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 6: the inventory (the bag).</summary>
+/// <summary>The inventory (the bag).</summary>
 public class InventoryTests : GameSceneTest
 {
     static InventorySlot[] Slots => Hud.containerInventory.GetComponentsInChildren<InventorySlot>();

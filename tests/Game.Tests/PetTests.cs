@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 13 and 14: taming a pet (SmartAI.GetTame) and the pets panel (MinionsManager, CreepSlot, MinionPlacing).</summary>
+/// <summary>Taming a pet (SmartAI.GetTame) and the pets panel (MinionsManager, CreepSlot, MinionPlacing).</summary>
 public class PetTests : GameSceneTest
 {
     /// <summary>Opens the pets panel (it reads the owned pets from the cloud save): one slot a pet; gives the pet's.</summary>

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 20: quests, from the giver to the reward in the quest window.</summary>
+/// <summary>Quests, from the giver to the reward in the quest window.</summary>
 public class QuestTests : GameSceneTest
 {
     static QuestGameManager Quests => Object.FindObjectOfType<QuestGameManager>();

@@ -7,7 +7,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Job 18: saving (the autosave, at the period the settings give; the game menu to a slot) and loading a slot back.</summary>
+/// <summary>Saving (the autosave, at the period the settings give; the game menu to a slot) and loading a slot back.</summary>
 public class SaveTests : GameSceneTest
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 3 and 4: the survival stats, eating and drinking.</summary>
+/// <summary>The survival stats, eating and drinking.</summary>
 public class SurvivalTests : GameSceneTest
 {
     [Fact]

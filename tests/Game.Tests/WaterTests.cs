@@ -2,7 +2,7 @@ using GameEvents;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 35: water: diving (the character swims), air, drowning and surfacing.</summary>
+/// <summary>Water: diving (the character swims), air, drowning and surfacing.</summary>
 public class WaterTests : GameSceneTest
 {
     [Fact]

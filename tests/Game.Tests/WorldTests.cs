@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Job 19: the world streamed around the player, and harvested objects coming back.</summary>
+/// <summary>The world streamed around the player, and harvested objects coming back.</summary>
 public class WorldTests : GameSceneTest
 {
     static bool Loaded(string scene) => SceneManager.GetSceneByName(scene).isLoaded;
