@@ -95,15 +95,9 @@ public class CombatTests : GameSceneTest
     public void ABowShotSpendsAnArrow()
     {
         StartNewGame();
-        Wield(AllItems.MakeshiftWoodenBow);
-        Give(AllItems.MakeshiftWoodenArrows, 3);
-        EventManager.Instance.OnEquip((int)AllItems.MakeshiftWoodenArrows);
-        Stand(new Vector3(50f, SceneSetups.GroundHeight, 50f), 0f);
+        ReadyTheBow();
 
-        Tap();
-        Anim.SetFloat("ArrowMarker", 1f);
-        Frames(2);
-        SwingLands();
+        Shoot();
 
         Assert.Equal(2, Count(AllItems.MakeshiftWoodenArrows));
         var arrow = Object.FindObjectOfType<ArrowScript>();
@@ -116,22 +110,34 @@ public class CombatTests : GameSceneTest
     public void AnArrowStopsAtWhatIsInItsWay()
     {
         StartNewGame();
-        Wield(AllItems.MakeshiftWoodenBow);
-        Give(AllItems.MakeshiftWoodenArrows, 3);
-        EventManager.Instance.OnEquip((int)AllItems.MakeshiftWoodenArrows);
-        Stand(new Vector3(50f, SceneSetups.GroundHeight, 50f), 0f);
+        ReadyTheBow();
         // The arrow leaves the hand upward: a roof above the player is in its way.
         var roof = new GameObject("Roof").AddComponent<BoxCollider>();
         roof.size = new Vector3(10f, 1f, 10f);
         roof.transform.position = new Vector3(50f, SceneSetups.GroundHeight + 8f, 50f);
 
-        Tap();
-        Anim.SetFloat("ArrowMarker", 1f);
-        Frames(2);
-        SwingLands();
+        Shoot();
 
         var arrow = Object.FindObjectOfType<ArrowScript>();
         Assert.True(RunUntil(() => !arrow.enabled, 60), "the arrow stops at the roof");
         Assert.True(arrow.transform.position.y < roof.transform.position.y);
+    }
+
+    /// <summary>The wooden bow in hand, 3 arrows equipped, the player standing on the island.</summary>
+    static void ReadyTheBow()
+    {
+        Wield(AllItems.MakeshiftWoodenBow);
+        Give(AllItems.MakeshiftWoodenArrows, 3);
+        EventManager.Instance.OnEquip((int)AllItems.MakeshiftWoodenArrows);
+        Stand(new Vector3(50f, SceneSetups.GroundHeight, 50f), 0f);
+    }
+
+    /// <summary>A tap, and the animation's arrow marker releases the arrow.</summary>
+    static void Shoot()
+    {
+        Tap();
+        Anim.SetFloat("ArrowMarker", 1f);
+        Frames(2);
+        SwingLands();
     }
 }
