@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// SmartPool's store for one prefab name. Spawn reuses a despawned copy when there is one and
+/// SmartPool's store for one prefab name. Spawn reuses the copy despawned first when there is one and
 /// otherwise instantiates the given prefab; copies carry the prefab's name, so SmartPool finds
 /// their pool again by name. Despawned copies wait inactive under the pool's parent.
 /// </summary>
@@ -26,8 +26,8 @@ public class Pool
         // Copies destroyed with their scene compare equal to null and are skipped.
         while (go == null && _despawned.Count > 0)
         {
-            go = _despawned[_despawned.Count - 1];
-            _despawned.RemoveAt(_despawned.Count - 1);
+            go = _despawned[0];
+            _despawned.RemoveAt(0);
         }
         if (go == null)
         {

@@ -141,9 +141,9 @@ public class PetTests : GameSceneTest
         Assert.InRange(Vector3.Distance(pet.transform.position, Player.transform.position), 0f, 6f);
         Assert.True(raptor.filledPlace.fillAmount > 0.99f);
 
-        // A second summon waits out the cooldown: the pet is not brought to the player again.
+        // A second summon, from the panel opened again, waits out the cooldown: the pet is not brought to the player again.
         Player.transform.position += new Vector3(0f, 0f, 30f);
-        raptor.GetComponent<Button>().onClick.Invoke();
+        OpenPets(Creeps.Raptor).GetComponent<Button>().onClick.Invoke();
         Frames(2);
         Assert.InRange(Vector3.Distance(pet.transform.position, Player.transform.position), 20f, 40f);
     }
