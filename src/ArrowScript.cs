@@ -24,6 +24,8 @@ public class ArrowScript : MonoBehaviour
     [SerializeField, Range(0f, 10f)]
     private float h = 10f;
     public float gravForce = 1.5f;
+    // A free flight that meets nothing ends after this many seconds.
+    public float maxFlightTime = 10f;
     public EnvironmentObject eo;
 
     GameItems.DB_Core _core;
@@ -105,9 +107,11 @@ public class ArrowScript : MonoBehaviour
     private IEnumerator FollowTargetSimple()
     {
         trailRenderer.enabled = true;
-        while (true)
+        float flightTime = 0f;
+        while (flightTime < maxFlightTime)
         {
             yield return null;
+            flightTime += Time.deltaTime;
             // Flight follows the arrow's up axis at launchForce, plus a constant downward drift of
             // gravForce; the drift is added to the speed rather than built up over time.
             newPos = selfTrans.position + (selfTrans.up * launchForce + Vector3.down * gravForce) * Time.deltaTime;

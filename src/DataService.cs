@@ -49,9 +49,9 @@ public class DataService
 
 			// then save to Application.persistentDataPath
 			while(!loadDb.isDone){}
-			// If the read failed the bytes may be empty, and an empty file is still written, so
-			// the existence check above will pass on every later run.
-			System.IO.File.WriteAllBytes(databaseFilePath, loadDb.bytes);
+			// A failed read writes nothing, so the next run tries the copy again.
+			if (string.IsNullOrEmpty(loadDb.error))
+				System.IO.File.WriteAllBytes(databaseFilePath, loadDb.bytes);
 			Debug.LogError("Connection here");
 			Debug.Log("Database written");
 		}
@@ -198,11 +198,9 @@ public class DataService
 	
 	public bool AddItem(InventoryDB_Record record)
 	{
-	    var r = GetTableLocal<InventoryDB_Record>().FirstOrDefault(x => x.id == record.id);
-	    // The record is first combined with the existing one through the + operator, and the
-	    // result is then added again as a delta.
-	    r += record;
-		AddItems<InventoryDB_Record>(new InventoryDB_Record[]{ r });
+	    var r = GetTableLocal<InventoryDB_Record>().FirstOrDefault(x => x.id == record.id) ?? record;
+	    // The record goes in as a delta; AddItems adds its count to the cached row (r) or adds it as a new row.
+		AddItems<InventoryDB_Record>(new InventoryDB_Record[]{ record });
 
 	    EventManager.Instance.OnItemAdded(record.id, r.count);
 		return false;
@@ -411,6 +409,9 @@ public class DataService
 
 	void ReWriteChestTables(SQLiteConnection connection)
 	{
+		// Chest tables not read this session are cached first, so dropping them loses no rows.
+		GetTableLocal<ChestInfo_Record>();
+		GetTableLocal<ChestDB_Record>();
 		connection.DropTable<ChestInfo_Record>();
 		connection.CreateTable<ChestInfo_Record>(CreateFlags.None);
 		connection.DropTable<ChestDB_Record>();

@@ -61,11 +61,10 @@ public class EffectPickupProgress : MonoBehaviour
             i += Time.deltaTime / _args.Time;
         }
         pickupIndicator.gameObject.SetActive(false);
-        // Callback runs after the indicator hides but before _inProgress is cleared, so a callback
-        // starting a new pickup still sees it busy.
-        if (_args.Callback != null) _args.Callback();
+        // The state is cleared before the callback, so a pickup the callback starts keeps its own.
         _inProgress = false;
         pickup = null;
+        if (_args.Callback != null) _args.Callback();
     }
 
 }

@@ -114,16 +114,15 @@ public class ModifyFirstPersonController : MonoBehaviour
             _moveDir.y = 0f;
         }
 
-        // This is updated before the landing check below, so that check compares the grounded
-        // state with itself.
-        _previouslyGrounded = _characterController.isGrounded;
-
         if (!_previouslyGrounded && _characterController.isGrounded)
         {
             PlayLandingSound();
             _moveDir.y = 0f;
             _jumping = false;
         }
+
+        // Updated after the landing check, so that check compares with the last frame.
+        _previouslyGrounded = _characterController.isGrounded;
 
         if (!isLock)
         {

@@ -8,12 +8,12 @@ public class PlayerInsideTrigger : MonoBehaviour
 	{
 		PlayerStats _playerStats = _collider.GetComponent<PlayerStats>();
 		if(_playerStats != null)
-			_playerStats.IsInside = false;
+			_playerStats.IsInside = true;
 	}
 	private void OnTriggerExit(Collider _collider)
 	{
 		PlayerStats _playerStats = _collider.GetComponent<PlayerStats>();
 		if(_playerStats != null)
-			_playerStats.IsInside = true;
+			_playerStats.IsInside = false;
 	}
 }

@@ -94,10 +94,6 @@ public class PlayerStats : EnvironmentObject, IEat, IWater
             if (lvl != oldLvl)
             {
                 MySingleton.Instance.googleAnalytics.SendEvent("System", "levelUp" + lvl, "Player", 1);
-                // This fires onPlayerLevelUp a second time when the level changed, on top of the
-                // calls made in the loop above. Listeners such as OnPlayerReachedLevel can
-                // therefore run more than once for a single gain.
-                onPlayerLevelUp();
 
                 var customParams = new Dictionary<string, int>
                 {
@@ -860,10 +856,12 @@ public class PlayerStats : EnvironmentObject, IEat, IWater
 
     public void SetHealthLevel(int health)
     {
-        // The maximum is reset to 100 before armour is reapplied, so the bonuses are not added
-        // twice on load. Current health is set last so that it can exceed 100 when armour allows
-        // it.
+        // The maximum, damage reduction and run speed bonus are reset before armour is reapplied,
+        // so the bonuses are not added twice on load. Current health is set last so that it can
+        // exceed 100 when armour allows it.
         Health.MaxValue = 100;
+        DamageReduce.CurrentValue = 0;
+        runSpeedAdditive = 0;
 
         SetArmorBonuses();
         

@@ -59,7 +59,7 @@ public static class SafePlayerPrefs
 		return result;
 	}
 
-    public static void SetFloat(string key, int value)
+    public static void SetFloat(string key, float value)
     {
         PlayerPrefs.SetFloat(key, value);
 
@@ -75,7 +75,7 @@ public static class SafePlayerPrefs
         var chechSum = (CHECH_SUM_KEY + key).GetHashCode();
         float modifierHashCode = PlayerPrefs.GetFloat(chechSum.ToString(), defaultValue);
 
-        if (modifierHashCode != defaultValue	&& result.GetHashCode() != modifierHashCode.GetHashCode())
+        if (modifierHashCode != defaultValue	&& (float)result.GetHashCode() != modifierHashCode)
         {
             Debug.LogError(key + " Has Been Modified");
             result = defaultValue;

@@ -40,8 +40,9 @@ public class Matrix : Object
         {
             for(int j = 0; j < sm.PlaceItemsMatrix[i].Length; ++j)
             {
-                // Every cell gets a new instance of one prefab, including cells that were empty
-                // when saved, since those are written as a zero vector.
+                // Cells that were empty when saved are written as a zero vector and stay empty.
+                if (sm.PlaceItemsMatrix[i][j] == Vector3.zero)
+                    continue;
                 GameObject newObjec = Instantiate(Resources.Load("Items/" + sm.path)) as GameObject;
                 newObjec.transform.position = sm.PlaceItemsMatrix[i][j];
                 newObjec.transform.rotation = sm.rotation;

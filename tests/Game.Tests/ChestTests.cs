@@ -17,6 +17,12 @@ public class ChestTests : GameSceneTest
         Give(AllItems.CaneChest, 1);
         var chest = StartPlacing(AllItems.CaneChest).GetComponent<DB_Chest>();
         Find<Button>("AcceptPlace").onClick.Invoke();
+        return OpenChest(chest);
+    }
+
+    /// <summary>Opens the chest with the Use button, standing beside it.</summary>
+    static DB_Chest OpenChest(DB_Chest chest)
+    {
         Player.transform.position = chest.transform.position - new Vector3(1f, 0f, 0f);
         Frames(2);
         Hud._playerControls.use.GetComponent<Button>().onClick.Invoke();
@@ -51,6 +57,22 @@ public class ChestTests : GameSceneTest
 
         Assert.Equal(9, Count(AllItems.Wood));
         Assert.Equal(6, chest.itemsListChest.Single().count);
+    }
+
+    [Fact]
+    public void AChestKeepsItsItemsThroughASaveMadeBeforeItIsOpenedAgain()
+    {
+        StartNewGame();
+        Give(AllItems.Wood, 15);
+        BuildAndOpenChest();
+        Move(InBag.First(s => s.items[0].id == (int)AllItems.Wood), 10);
+        SaveAndLoad();
+
+        // Saved again before the loaded chest is opened.
+        SaveAndLoad();
+
+        var chest = OpenChest(Object.FindObjectOfType<DB_Chest>());
+        Assert.Equal(10, chest.itemsListChest.Single().count);
     }
 
     [Fact]

@@ -104,6 +104,9 @@ public class CombatTests : GameSceneTest
         Assert.NotNull(arrow);
         Assert.True(arrow.enabled);
         Assert.Null(arrow.transform.parent);
+        // Shot into the open sky, it meets nothing and goes back to the pool.
+        Seconds(15f);
+        Assert.False(arrow.gameObject.activeSelf);
     }
 
     [Fact]

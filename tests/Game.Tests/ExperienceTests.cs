@@ -24,11 +24,14 @@ public class ExperienceTests : GameSceneTest
         StartNewGame();
         int capacity = InventoryDB.InventoryCapacity;
         Assert.Equal(1, PlayerStats.GetCurrentLevel());
+        int levelUps = 0;
+        PlayerStats.onPlayerLevelUp += () => levelUps++;
 
         PlayerStats.experience += 60;
 
-        // 60 points pass level 2 (23) and level 3 (about 48).
+        // 60 points pass level 2 (23) and level 3 (about 48), each reported once.
         Assert.Equal(3, PlayerStats.GetCurrentLevel());
+        Assert.Equal(2, levelUps);
         Assert.Equal(capacity + 1, InventoryDB.InventoryCapacity);
         Assert.Equal("3", Events.GetEventValue("GetLevel"));
         Assert.True(Events.IsEventExist("GetLevel3"));

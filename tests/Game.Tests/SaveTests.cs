@@ -19,12 +19,19 @@ public class SaveTests : GameSceneTest
         var bed = StartPlacing(AllItems.Bed);
         var placed = bed.transform.position;
         Find<Button>("AcceptPlace").onClick.Invoke();
-        // A foundation beside it starts a grid of its own (matrix.xml).
-        Give(AllItems.WoodenFoundation, 1);
+        // A foundation beside it starts a grid of its own (matrix.xml), and two more beside it make an L with one cell empty.
+        Give(AllItems.WoodenFoundation, 3);
         Stand(Player.transform.position + new Vector3(6f, 0f, 0f), 90f);
-        StartPlacing(AllItems.WoodenFoundation);
+        var foundation = StartPlacing(AllItems.WoodenFoundation);
         Find<Button>("AcceptPlace").onClick.Invoke();
-        Assert.Single(MatrixManager.instance.matrixList);
+        foreach (var side in new[] { Vector2.right, Vector2.up })
+        {
+            var end = foundation.GetComponentsInChildren<PlaceItem>().Single(p => p.pointDelta == side).transform.position;
+            var away = (end - foundation.transform.position).normalized;
+            Stand(end + away * 3f, Quaternion.LookRotation(-away).eulerAngles.y, Mathf.Atan2(1.6f, 3f) * Mathf.Rad2Deg);
+            Find<Button>("AcceptPlace").onClick.Invoke();
+        }
+        Assert.Equal(3, Assert.Single(MatrixManager.instance.matrixList).placeItemMatrix.SelectMany(row => row).Count(p => p != null));
         Give(AllItems.MakeshiftStoneAxe, 1);
         EventManager.Instance.OnEquip((int)AllItems.MakeshiftStoneAxe);
         Player.Eat.CurrentValue = 900;
@@ -58,7 +65,7 @@ public class SaveTests : GameSceneTest
         Assert.False(MySingleton.isNewGame);
         Assert.Equal(wood, Count(AllItems.Wood));
         // The grid's pieces come back as they were saved, giving no experience for their placing again.
-        Assert.Single(MatrixManager.instance.matrixList);
+        Assert.Equal(3, Assert.Single(MatrixManager.instance.matrixList).placeItemMatrix.SelectMany(row => row).Count(p => p != null));
         Assert.Equal(experience, PlayerStats.experience);
         // The felled tree is still down (the environment state of island_1000).
         Assert.False(Find<EnvironmentItemSource>("Tree_01").GetComponent<ReCombine>().treeTopGO.activeSelf);
