@@ -29,9 +29,7 @@ public class BuildingTests : GameSceneTest
 
         // One more is left, so a new preview follows: aimed at the wall's end, it snaps there and, placed, joins the
         // wall's grid, the faces between the two hidden.
-        var end = wall.GetComponentsInChildren<PlaceItem>().Single(p => p.pointDelta == Vector2.right).transform.position;
-        var away = (end - wall.transform.position).normalized;
-        Stand(end + away * 3f, Quaternion.LookRotation(-away).eulerAngles.y, Mathf.Atan2(1.6f, 3f) * Mathf.Rad2Deg);
+        var end = AimAtBuildPoint(wall, Vector2.right);
         var next = Placing.PlacingItem;
         Assert.Equal(end, next.transform.position);
         Find<Button>("AcceptPlace").onClick.Invoke();

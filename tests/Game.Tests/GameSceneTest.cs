@@ -141,6 +141,18 @@ public abstract class GameSceneTest : GameTest
         Frames(2);
     }
 
+    /// <summary>
+    /// Stands 3 m out from the placed piece's build point on that side, looking down at it, so the next preview snaps
+    /// there; returns the point.
+    /// </summary>
+    protected static Vector3 AimAtBuildPoint(GameObject piece, Vector2 side)
+    {
+        var end = piece.GetComponentsInChildren<PlaceItem>().Single(p => p.pointDelta == side).transform.position;
+        var away = (end - piece.transform.position).normalized;
+        Stand(end + away * 3f, Quaternion.LookRotation(-away).eulerAngles.y, Mathf.Atan2(1.6f, 3f) * Mathf.Rad2Deg);
+        return end;
+    }
+
     /// <summary>A short tap in the middle of the screen (the "Pickup" touch area).</summary>
     protected static void Tap()
     {

@@ -26,12 +26,10 @@ public class SaveTests : GameSceneTest
         Find<Button>("AcceptPlace").onClick.Invoke();
         foreach (var side in new[] { Vector2.right, Vector2.up })
         {
-            var end = foundation.GetComponentsInChildren<PlaceItem>().Single(p => p.pointDelta == side).transform.position;
-            var away = (end - foundation.transform.position).normalized;
-            Stand(end + away * 3f, Quaternion.LookRotation(-away).eulerAngles.y, Mathf.Atan2(1.6f, 3f) * Mathf.Rad2Deg);
+            AimAtBuildPoint(foundation, side);
             Find<Button>("AcceptPlace").onClick.Invoke();
         }
-        Assert.Equal(3, Assert.Single(MatrixManager.instance.matrixList).placeItemMatrix.SelectMany(row => row).Count(p => p != null));
+        Assert.Equal(3, GridPieces());
         Give(AllItems.MakeshiftStoneAxe, 1);
         EventManager.Instance.OnEquip((int)AllItems.MakeshiftStoneAxe);
         Player.Eat.CurrentValue = 900;
@@ -65,7 +63,7 @@ public class SaveTests : GameSceneTest
         Assert.False(MySingleton.isNewGame);
         Assert.Equal(wood, Count(AllItems.Wood));
         // The grid's pieces come back as they were saved, giving no experience for their placing again.
-        Assert.Equal(3, Assert.Single(MatrixManager.instance.matrixList).placeItemMatrix.SelectMany(row => row).Count(p => p != null));
+        Assert.Equal(3, GridPieces());
         Assert.Equal(experience, PlayerStats.experience);
         // The felled tree is still down (the environment state of island_1000).
         Assert.False(Find<EnvironmentItemSource>("Tree_01").GetComponent<ReCombine>().treeTopGO.activeSelf);
@@ -77,4 +75,7 @@ public class SaveTests : GameSceneTest
         Assert.Equal(WeaponType.Melee, PlayerAttack.instance.WeaponType);
         Assert.InRange(Player.Eat.CurrentValue, 890, 900);
     }
+
+    /// <summary>The pieces of the one grid (its empty cells left out).</summary>
+    static int GridPieces() => Assert.Single(MatrixManager.instance.matrixList).placeItemMatrix.SelectMany(row => row).Count(p => p != null);
 }
